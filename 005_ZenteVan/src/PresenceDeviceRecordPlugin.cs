@@ -1,0 +1,24 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace ZenteVan
+{
+    /// <summary>
+    /// Accessors for one device entry of a presence record.
+    /// </summary>
+    public class PresenceDeviceRecordPlugin
+    {
+        #region DLL Imports
+
+        /// <summary>
+        /// The device type comes back as a raw uint that the caller maps to its enum.
+        /// </summary>
+        [DllImport("ZenteVan", CallingConvention = CallingConvention.StdCall)]
+        public static extern uint PresenceDeviceRecord_DeviceType(IntPtr self);
+
+        [DllImport("ZenteVan", CallingConvention = CallingConvention.StdCall)]
+        public static extern void PresenceDeviceRecord_Dispose(IntPtr self);
+
+        #endregion
+    }
+}
