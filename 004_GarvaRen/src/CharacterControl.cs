@@ -52,6 +52,7 @@ public class CharacterControl : MonoBehaviour
 
     void Start()
     {
+        StartCoroutine(SetIdleB());
     }
 
     void Update()
@@ -361,6 +362,9 @@ public class CharacterControl : MonoBehaviour
 
     public void SetPause(bool b)
     {
+        // Pausing drops the stored input, so the character stops instead of moving on its last input.
+        if (b)
+            NotSelected();
     }
 
     public void EnableInput(bool b)
@@ -480,7 +484,7 @@ public class CharacterControl : MonoBehaviour
             waiting = false;
             if (!animCTRL.GetCurrentAnimatorStateInfo(0).IsTag("combo"))
                 waiting = true;
-            else if (!animCTRL.GetCurrentAnimatorStateInfo(0).IsTag("combo"))
+            else if (!Husk.animCTRL.GetCurrentAnimatorStateInfo(0).IsTag("combo"))
                 waiting = true;
             yield return null;
         }

@@ -65,9 +65,9 @@ public class CheckPointControl : MonoBehaviour
 		// Only a level-end point records time, writes the file and leaves the scene.
 		if (!bCheckPoint) {
 			if (ControlCenter.gameCTRL.GetTotalTime () > 0) {
-				int index = ControlCenter.GetSceneIndex () - 1;
-				// Leaderboards exist only for scene indices 2 to 10, stored as 1 to 9.
-				if (index >= 1 && index <= 9) {
+				int index = ControlCenter.GetSceneIndex () - 2;
+				// Leaderboards exist only for scene indices 2 to 10, stored as 0 to 8.
+				if (index >= 0 && index <= 8) {
 					ControlCenter.gamificationCTRL.SetLeaderboard (index, ControlCenter.gameCTRL.GetTotalTime ());
 				}
 			}

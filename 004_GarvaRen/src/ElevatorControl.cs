@@ -42,12 +42,23 @@ public class ElevatorControl : ObjectControl
 		return true;
 	}
 	
-	/// <summary>
-	/// The argument is ignored; this always marks the elevator free.
-	/// </summary>
 	public void SetAvailable (bool b = true)
 	{
-		bCanInteract = true;
+		bCanInteract = b;
+	}
+
+	public override bool CheckIfPossible (CharacterControl c, int dir)
+	{
+		return CanGoUp () || CanGoDown ();
+	}
+
+	/// <summary>
+	/// Rides up to ElevatorDoors[0] when it can, else down to ElevatorDoors[1].
+	/// </summary>
+	public override void PerformAction (CharacterControl c, int dir)
+	{
+		int target = CanGoUp () ? 0 : 1;
+		StartCoroutine (UseElevator (c, transSELF.position, ElevatorDoors [target].transSELF.position, target));
 	}
 	
 	public IEnumerator UseElevator (CharacterControl c, Vector3 s, Vector3 e, int targetelevator)

@@ -30,6 +30,7 @@ public class HiddenObjectControl : MonoBehaviour {
 
 	// Achievement ids are offset by one from HiddenItemNR.
 	ControlCenter.gamificationCTRL.UnlockAchievement (HiddenItemNR + 1);
+	ControlCenter.gamificationCTRL.CollectablesCTRL.HiddenObjectUnlocked (HiddenItemNR);
 
 	StartCoroutine(DisableHands());
 	}

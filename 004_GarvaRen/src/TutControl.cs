@@ -42,7 +42,7 @@ public class TutControl : MonoBehaviour {
                 str = "the triggers";
             }
             else {
-                str = "'" + PlayerPrefs.GetString("SwitchLeft") + " and '" + PlayerPrefs.GetString("SwitchRight") + "' ";
+                str = "'" + PlayerPrefs.GetString("SwitchLeft") + "' and '" + PlayerPrefs.GetString("SwitchRight") + "' ";
             }
         }
         // The name is split before capitals, so "RightControl" reads "Right Control".

@@ -16,6 +16,13 @@ namespace ZenteVan
         [DllImport("ZenteVan", CallingConvention = CallingConvention.StdCall)]
         public static extern uint PresenceDeviceRecord_DeviceType(IntPtr self);
 
+        /// <summary>
+        /// The titles running on the device, as a new list that PresenceTitleRecordsList_Dispose
+        /// releases.
+        /// </summary>
+        [DllImport("ZenteVan", CallingConvention = CallingConvention.StdCall)]
+        public static extern IntPtr PresenceDeviceRecord_PresenceTitleRecords(IntPtr self);
+
         [DllImport("ZenteVan", CallingConvention = CallingConvention.StdCall)]
         public static extern void PresenceDeviceRecord_Dispose(IntPtr self);
 

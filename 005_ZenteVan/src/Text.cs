@@ -108,9 +108,8 @@ namespace ZenteVan
         {
             get
             {
-                // Only a native value of exactly 1 counts as active; any other value reads as
-                // false.
-                return (PresenceTitleRecordPlugin.PresenceTitleRecord_IsTitleActive(m_Self) == 1);
+                // Any nonzero native value counts as active.
+                return (PresenceTitleRecordPlugin.PresenceTitleRecord_IsTitleActive(m_Self) != 0);
             }
         }
         public string Presence

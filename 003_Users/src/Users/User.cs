@@ -81,7 +81,7 @@ namespace Users
         {
             PlatformProfile profile = new PlatformProfile();
 
-            UsersManager.GetPlatformProfile(Index, out profile);
+            bool gotProfile = UsersManager.GetPlatformProfile(Index, out profile);
 
             // Controller ids come from native only on the first refresh; later changes arrive
             // through pairing events, which edit this list directly.
@@ -92,6 +92,9 @@ namespace Users
                 shouldQueryControllerIdsFromNative = false;
             }
 
+            // The profile fields are updated only when the native lookup succeeded.
+            if (!gotProfile)
+                return;
             OnlineHash = profile.OnlineHash;
             ApplicationDisplayName = profile.ApplicationDisplayName;
             GameDisplayName = profile.GameDisplayName;

@@ -558,24 +558,23 @@ namespace Users
         {
             try
             {
-                if (OnControllerPairingChanged != null)
+                // Either id may not match a tracked user (for example an unpaired side), in
+                // which case null is passed to subscribers.
+                User previousUser = FindUserById(previousUserId);
+                User user = FindUserById(userId);
+                // The local controller lists are patched here, subscribed or not, rather than
+                // re-queried, since each User reads them from native only once. A null list (the
+                // query failed) stays null.
+                if (previousUser != null && previousUser.pairedControllerIds != null)
                 {
-                    // Either id may not match a tracked user (for example an unpaired side), in
-                    // which case null is passed to subscribers.
-                    User previousUser = FindUserById(previousUserId);
-                    User user = FindUserById(userId);
-                    if (previousUser != null)
-                    {
-                        // The local controller lists are patched here rather than re-queried,
-                        // since each User reads them from native only once.
-                        previousUser.pairedControllerIds.Remove(controllerId);
-                    }
-                    if (user != null)
-                    {
-                        user.pairedControllerIds.Add(controllerId);
-                    }
-                    OnControllerPairingChanged(controllerType, controllerId, previousUser, user);
+                    previousUser.pairedControllerIds.Remove(controllerId);
                 }
+                if (user != null && user.pairedControllerIds != null)
+                {
+                    user.pairedControllerIds.Add(controllerId);
+                }
+                if (OnControllerPairingChanged != null)
+                    OnControllerPairingChanged(controllerType, controllerId, previousUser, user);
             }
             catch (Exception ex)
             {

@@ -109,7 +109,7 @@ namespace GarvaRen
                 // Any character entering the trigger ends the bash interaction.
                 bCanInteract = false;
 
-                if (c.Name == CharacterControl.NameChar.Mayah)
+                if (c.Name == CharacterControl.NameChar.Husk)
                 {
                     SetDoor(true);
                 }

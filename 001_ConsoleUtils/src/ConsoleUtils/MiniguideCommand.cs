@@ -1,0 +1,12 @@
+namespace ConsoleUtils
+{
+	/// <summary>
+	/// What the mini guide opens on when ShowMiniGuideWithCommandUIAsync shows it.
+	/// </summary>
+	public enum MiniguideCommand
+	{
+		None,
+		Party,
+		Invite,
+	}
+}

@@ -1,0 +1,11 @@
+namespace Users
+{
+    /// <summary>
+    /// Options of the sign-in account picker.
+    /// </summary>
+    public enum AccountPickerOptions
+    {
+        None = 0,
+        AllowGuests = 1,
+    }
+}

@@ -1,0 +1,58 @@
+using System;
+using UnityPlugin;
+
+namespace ZenteVan
+{
+    /// <summary>
+    /// Owns a native PresenceData made by PresenceService.CreatePresenceData: the rich presence
+    /// string id and the service configuration it belongs to.
+    /// </summary>
+    public class PresenceData : UnityAOT.IWrappedObject, System.IDisposable
+    {
+        public string PresenceId
+        {
+            get
+            {
+                return Utils.MarshalCachedString(ref m_PresenceId, () => PresenceDataPlugin.PresenceData_PresenceId(m_Self));
+            }
+        }
+        public string ServiceConfigurationId
+        {
+            get
+            {
+                return Utils.MarshalCachedString(ref m_ServiceConfigurationId, () => PresenceDataPlugin.PresenceData_ServiceConfigurationId(m_Self));
+            }
+        }
+
+        public PresenceData(System.IntPtr self)
+        {
+            SetNativePtr(self);
+        }
+
+        public PresenceData()
+        {
+            m_Self = System.IntPtr.Zero;
+        }
+
+        public void SetNativePtr(IntPtr self) { m_Self = self; }
+        public IntPtr GetNativePtr() { return m_Self; }
+
+        ~PresenceData()
+        {
+            Dispose();
+        }
+
+        public void Dispose()
+        {
+            if (m_Self != IntPtr.Zero)
+            {
+                PresenceDataPlugin.PresenceData_Dispose(m_Self);
+                m_Self = System.IntPtr.Zero;
+            }
+        }
+
+        private IntPtr m_Self = System.IntPtr.Zero;
+        private string m_PresenceId = null;
+        private string m_ServiceConfigurationId = null;
+    }
+}

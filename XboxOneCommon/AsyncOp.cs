@@ -1,0 +1,216 @@
+using System;
+using System.Runtime.InteropServices;
+using UnityPlugin;
+
+namespace UnityAOT
+{
+    /// <summary>
+    /// An asynchronous native call. Its GCHandle goes to native code as userData and comes back in
+    /// the completion thunk, which resolves it with GetMyObject, completes the op and frees it.
+    /// </summary>
+    public abstract class AsyncOp<TOp> where TOp : AsyncOp<TOp>
+    {
+        private GCHandle m_Handle;
+
+        public uint Result { get; protected set; }
+        public bool IsComplete { get; protected set; }
+
+        public IntPtr GetHandle()
+        {
+            return GCSys<TOp>.SetupHandle(ref m_Handle, (TOp)this);
+        }
+
+        public void FreeHandle()
+        {
+            GCSys<TOp>.FreeHandle(ref m_Handle);
+        }
+
+        /// <summary>
+        /// Gives the op back when the native call started; otherwise no callback will come, so the
+        /// handle is freed and null returned.
+        /// </summary>
+        public TOp Validate(bool started)
+        {
+            if (started)
+            {
+                return (TOp)this;
+            }
+            FreeHandle();
+            return null;
+        }
+
+        public static TOp GetMyObject(IntPtr userData)
+        {
+            return GCSys<TOp>.GetObject(userData);
+        }
+    }
+
+    public class ActionAsyncOp : AsyncOp<ActionAsyncOp>
+    {
+        public delegate void ActionAsyncCallback(ActionAsyncOp op);
+
+        private ActionAsyncCallback m_Callback;
+        private Action<string> m_Logger;
+
+        public uint Status { get; private set; }
+
+        public ActionAsyncOp(ActionAsyncCallback callback, Action<string> logger)
+        {
+            m_Callback = callback;
+            m_Logger = logger;
+        }
+
+        public void Complete(uint result, uint status)
+        {
+            Result = result;
+            Status = status;
+            IsComplete = true;
+            if (m_Callback != null)
+            {
+                try
+                {
+                    m_Callback(this);
+                }
+                catch (Exception ex)
+                {
+                    if (m_Logger != null)
+                    {
+                        m_Logger(Utils.FormatException(ex));
+                    }
+                }
+            }
+        }
+
+        public static readonly GenericActionCallback GenericActionThunk = OnGenericAction;
+
+        [MonoPInvokeCallback(typeof(GenericActionCallback))]
+        private static void OnGenericAction(uint result, uint status, IntPtr userData)
+        {
+            ActionAsyncOp op = null;
+            try
+            {
+                op = GetMyObject(userData);
+                if (op != null)
+                {
+                    op.Complete(result, status);
+                    op.FreeHandle();
+                }
+            }
+            catch (Exception ex)
+            {
+                if (op != null && op.m_Logger != null)
+                {
+                    op.m_Logger(Utils.FormatException(ex));
+                }
+                else
+                {
+                    Console.Error.WriteLine(Utils.FormatException(ex));
+                }
+            }
+        }
+    }
+
+    public class GetObjectAsyncOp<T> : AsyncOp<GetObjectAsyncOp<T>> where T : class, IWrappedObject, new()
+    {
+        public delegate void GetObjectAsyncCallback(GetObjectAsyncOp<T> op);
+
+        private GetObjectAsyncCallback m_Callback;
+
+        /// <summary>
+        /// The object the native call produced; null when it gave none.
+        /// </summary>
+        public T Value { get; private set; }
+
+        public GetObjectAsyncOp(GetObjectAsyncCallback callback)
+        {
+            m_Callback = callback;
+        }
+
+        public void Complete(uint result, IntPtr lresult)
+        {
+            Result = result;
+            if (lresult != IntPtr.Zero)
+            {
+                T value = new T();
+                value.SetNativePtr(lresult);
+                Value = value;
+            }
+            IsComplete = true;
+            if (m_Callback != null)
+            {
+                m_Callback(this);
+            }
+        }
+    }
+
+    public class GetPODAsyncOp<T> : AsyncOp<GetPODAsyncOp<T>>
+    {
+        public delegate void GetPODAsyncCallback(GetPODAsyncOp<T> op);
+
+        private GetPODAsyncCallback m_Callback;
+
+        public T Value { get; private set; }
+
+        public GetPODAsyncOp(GetPODAsyncCallback callback)
+        {
+            m_Callback = callback;
+        }
+
+        public void Complete(uint result, T value)
+        {
+            Result = result;
+            Value = value;
+            IsComplete = true;
+            if (m_Callback != null)
+            {
+                m_Callback(this);
+            }
+        }
+    }
+
+    public class GetStringAsyncOp : AsyncOp<GetStringAsyncOp>
+    {
+        public delegate void GetStringAsyncCallback(GetStringAsyncOp op);
+
+        private GetStringAsyncCallback m_Callback;
+
+        public string Value { get; private set; }
+
+        public GetStringAsyncOp(GetStringAsyncCallback callback)
+        {
+            m_Callback = callback;
+        }
+
+        public void Complete(uint result, string value)
+        {
+            Result = result;
+            Value = value;
+            IsComplete = true;
+            if (m_Callback != null)
+            {
+                m_Callback(this);
+            }
+        }
+
+        public static readonly GenericStringCallback GetStringAsyncThunk = OnGetString;
+
+        [MonoPInvokeCallback(typeof(GenericStringCallback))]
+        private static void OnGetString(uint result, IntPtr value, IntPtr userData)
+        {
+            try
+            {
+                GetStringAsyncOp op = GetMyObject(userData);
+                if (op != null)
+                {
+                    op.Complete(result, Marshal.PtrToStringUni(value));
+                    op.FreeHandle();
+                }
+            }
+            catch (Exception ex)
+            {
+                // No exception may cross back into native code.
+                Console.Error.WriteLine(Utils.FormatException(ex));
+            }
+        }
+    }
+}

@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.InteropServices;
+using UnityAOT;
+using Users;
+using XboxOne;
+
+namespace Examples.Plugins
+{
+    /// <summary>
+    /// The console's users: the list and its profiles, a sign-in request, controller pairing,
+    /// audio-device and sign-out events, pictures and the live context's trace level.
+    /// </summary>
+    static class UsersExample
+    {
+        // Exports of the stand-in (not the platform's) that make the platform raise its events.
+        [DllImport("Users")]
+        static extern void StandIn_PairController([MarshalAs(UnmanagedType.LPWStr)] string type, ulong controllerId, int userId);
+        [DllImport("Users")]
+        static extern void StandIn_AudioDevice(int kind, int userId);
+        [DllImport("Users")]
+        static extern void StandIn_SignOut(int id);
+
+        static void Print(User user)
+        {
+            Console.WriteLine("  #{0} id={1} {2} xuid={3} signedIn={4} live={5} sponsoredGuest={6} age={7} score={8} controllers=[{9}]",
+                user.Index, user.Id, user.OnlineID, user.UID, user.IsSignedIn, user.IsSignedInLiveUser, user.IsSponsoredGuest,
+                user.AgeGroup, user.GamerScore, user.pairedControllerIds == null ? "?" : string.Join(",", user.pairedControllerIds));
+        }
+
+        public static void Run()
+        {
+            UsersManager.Create();
+            Console.WriteLine("users (app current: {0}):", UsersManager.GetAppCurrentUser().OnlineID);
+            UsersManager.Users.ForEach(Print);
+
+            var events = new List<string>();
+            UsersManager.OnUsersChanged += (id, added) => events.Add("users changed: " + id + (added ? " added" : " removed"));
+            UsersManager.OnUserSignIn += id => events.Add("signed in: " + id);
+            UsersManager.OnUserSignOut += id => events.Add("signed out: " + id);
+            UsersManager.OnControllerPairingChanged += (type, id, previous, user) =>
+                events.Add("controller " + type + " " + id + ": " + (previous == null ? "-" : previous.OnlineID) + " -> " + (user == null ? "-" : user.OnlineID));
+            UsersManager.OnAudioDeviceAdded += args => events.Add("audio device added for " + args.User.OnlineID);
+
+            bool signInDone = false;
+            UsersManager.OnSignInComplete += (result, id) => { events.Add("sign-in complete: result " + result + ", user " + id); signInDone = true; };
+            UsersManager.RequestSignIn(AccountPickerOptions.None);
+            Program.WaitFor(() => signInDone);
+
+            StandIn_PairController("Gamepad", 1001, 3);
+            StandIn_AudioDevice(0, 1);
+            StandIn_SignOut(2);
+            Program.WaitFor(() => events.Count >= 6);
+            events.ForEach(e => Console.WriteLine(e));
+
+            Console.WriteLine("users now:");
+            UsersManager.Users.ForEach(u => { u.Refresh(); Print(u); });
+
+            GetObjectAsyncOp<PicturePngData> gamer = UsersManager.GetGamerPictureAsync(0, Picture.Size.Medium, null);
+            GetObjectAsyncOp<PicturePngData> app = UsersManager.GetApplicationPictureAsync(0, Picture.Size.Small, null);
+            Program.WaitFor(() => gamer.IsComplete && app.IsComplete);
+            Console.WriteLine("gamer picture: {0} PNG bytes; application picture: {1} PNG bytes", gamer.Value.Data.Length, app.Value.Data.Length);
+
+            UsersManager.SetTraceLevelForUsersLiveContext(1, XboxServicesDiagnosticsTraceLevel.Verbose);
+            UsersManager.Destroy();
+        }
+    }
+}

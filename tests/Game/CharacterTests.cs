@@ -1,0 +1,163 @@
+using GarvaRenStart;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Game
+{
+    /// <summary>
+    /// The three characters in a chapter, driven with the pad or the keyboard; the tests play the
+    /// animation assets' part by setting Animator states and their state behaviours.
+    /// </summary>
+    public class CharacterTests
+    {
+        static void Stick(float x, float seconds)
+        {
+            Host.SetAxis("XBOX_XAs", x);
+            Play.Seconds(seconds);
+            Host.SetAxis("XBOX_XAs", 0f);
+            Host.Step();
+        }
+
+        static void Pull(string trigger)
+        {
+            Host.SetAxis(trigger, 1f);
+            Host.Step();
+            Host.SetAxis(trigger, 0f);
+            Host.Step();
+        }
+
+        /// <summary>The state behaviour that sets a bool when the state is entered.</summary>
+        static void OnEntry(Animator anim, string state, string parameter, bool value)
+        {
+            anim.AddBehaviour(state, new OnEntryState { sName = parameter, bSet = value });
+        }
+
+        [Fact]
+        public void HuskWalksAndJumpsThenTheWheelSwitchesToSpoonerWhoKicksHusk()
+        {
+            Play.Chapter();
+            Host.Pads = new[] { "Pad" };
+            HuskControl husk = Scenes.Husk;
+            SpoonerControl spooner = Scenes.Spooner;
+
+            Stick(-1f, 0.4f);
+            Assert.InRange(husk.transform.position.x, -2.2f, -1.8f);
+            Assert.Equal(-1, husk.GetDirection());
+            Play.Press(KeyCode.JoystickButton0);
+            Play.Seconds(0.2f);
+            Assert.True(husk.transform.position.y > 0.5f);
+            Play.Seconds(1f);
+            Assert.InRange(husk.transform.position.y, -0.05f, 0.05f);
+            Assert.False(husk.animCTRL.GetBool("OnAir"));
+
+            Pull("XBOX_TRIGGERL");
+            float huskX = husk.transform.position.x;
+            Stick(-1f, 0.8f);
+            Assert.InRange(spooner.transform.position.x, -3.2f, -2.8f);
+            Assert.Equal(huskX, husk.transform.position.x);
+            GuiControl gui = ControlCenter.gameCTRL.guiCTRL;
+            Assert.Same(gui.arrCharacterIcons[1], gui.transPivotCharacters.GetChild(2));
+
+            OnEntry(husk.animCTRL, "Fly", "Move", false);
+            Play.Press(KeyCode.JoystickButton1);
+            Assert.Equal(23, spooner.animCTRL.GetInteger("SpecialType"));
+            spooner.animCTRL.SetNextState(0, "Kick", "kick");
+            husk.animCTRL.SetState(0, "Fly", "fly");
+            Play.Seconds(0.3f);
+            Assert.False(husk.IsThereInput());
+            Play.Seconds(1.5f);
+            Assert.True(husk.transform.position.x > 3f);
+            Assert.True(husk.IsThereInput());
+            Assert.True(spooner.IsThereInput());
+        }
+
+        [Fact]
+        public void InTheCitySpoonerThrowsHuskOnceBothReachTheCombo()
+        {
+            Play.Chapter(ControlCenter.GetLevelByChapter(5));
+            Host.Pads = new[] { "Pad" };
+            HuskControl husk = Scenes.Husk;
+            SpoonerControl spooner = Scenes.Spooner;
+            Pull("XBOX_TRIGGERL");
+            Play.Seconds(0.6f);
+
+            OnEntry(husk.animCTRL, "Fly", "Move", false);
+            Play.Press(KeyCode.JoystickButton1);
+            Assert.Equal(61, husk.animCTRL.GetInteger("SpecialType"));
+            Assert.False(husk.IsThereInput());
+            Play.Seconds(0.5f);
+            Assert.True(husk.animCTRL.GetBool("Special"));
+
+            spooner.animCTRL.SetState(0, "Throw", "combo");
+            husk.animCTRL.SetState(0, "Thrown", "combo");
+            Play.Seconds(0.1f);
+            Assert.False(husk.animCTRL.GetBool("Special"));
+            husk.animCTRL.SetState(0, "Fly", "fly");
+            Play.Seconds(0.9f);
+            Assert.True(husk.transform.position.y > 0.5f);
+            Play.Seconds(1.5f);
+            Assert.True(husk.transform.position.x > 5f);
+            Assert.True(husk.IsThereInput());
+            Assert.True(spooner.IsThereInput());
+        }
+
+        [Fact]
+        public void CrawlZoneLowersHuskOnceHeCrawlsSlowsHimAndForbidsTheJump()
+        {
+            Play.Chapter();
+            Host.Pads = new[] { "Pad" };
+            HuskControl husk = Scenes.Husk;
+            husk.transform.position = new Vector3(132.5f, 0f, 0f);
+            Play.Seconds(0.1f);
+            Assert.Equal(ZoneControl.Zone.Crawl, husk.GetZoneState());
+            Assert.Equal(1.45f, husk.charCTRL.height);
+
+            husk.animCTRL.SetState(0, "Crawl", "Crawl");
+            Host.Step();
+            Assert.Equal(0.7f, husk.charCTRL.height);
+            Play.Press(KeyCode.JoystickButton0);
+            Assert.NotEqual(21, husk.animCTRL.GetInteger("SpecialType"));
+            Stick(1f, 0.2f);
+            Assert.InRange(husk.transform.position.x, 133.1f, 133.3f);
+
+            Stick(1f, 0.6f);
+            Assert.Equal(ZoneControl.Zone.Default, husk.GetZoneState());
+            Assert.Equal(1.45f, husk.charCTRL.height);
+        }
+
+        [Fact]
+        public void RopeTriggerTakesHuskDownTheRopeAndBackUpOntoTheFloor()
+        {
+            Play.Chapter();
+            HuskControl husk = Scenes.Husk;
+            husk.transform.position = new Vector3(111.5f, 8.2f, 0f);
+            Play.Seconds(0.3f);
+
+            Play.Press(KeyCode.S);
+            Assert.Equal(31, husk.animCTRL.GetInteger("SpecialType"));
+            Play.Seconds(0.2f);
+            Assert.False(husk.IsThereInput());
+            Assert.Equal(new Vector3(113f, 8f, 0f), husk.transform.position);
+
+            OnEntry(husk.animCTRL, "RopeDown", "ApplyPhysics", false);
+            husk.animCTRL.SetState(0, "RopeDown", "down");
+            Play.Seconds(0.6f);
+            Assert.Equal(112.5f, husk.transform.position.x, 3);
+            Assert.Equal(6.3f, husk.transform.position.y, 3);
+            Assert.True(husk.IsThereInput());
+
+            OnEntry(husk.animCTRL, "RopeClimb", "ApplyPhysics", true);
+            OnEntry(husk.animCTRL, "RopeClimb", "MoveV", true);
+            husk.animCTRL.SetState(0, "RopeClimb", "climbing");
+            Host.SetKeys(new[] { KeyCode.W });
+            Play.Seconds(0.3f);
+            Host.SetKeys(new KeyCode[0]);
+            Assert.Equal(32, husk.animCTRL.GetInteger("SpecialType"));
+            Assert.False(husk.IsThereInput());
+            Play.Seconds(1.1f);
+            Assert.Equal(111.75f, husk.transform.position.x, 3);
+            Assert.Equal(8f, husk.transform.position.y, 1);
+            Assert.True(husk.IsThereInput());
+        }
+    }
+}
