@@ -250,7 +250,7 @@ namespace GarvaRenStart
             CheckPointControl end = CheckPoint("LevelEnd", 170, chapter < 8 ? ControlCenter.GetLevelByChapter(chapter + 1) : first + 9, camShake);
             end.bCheckPoint = false;
             end.bEndOfDemo = chapter == 8;
-            game.checkpoints = new[] { CheckPoint("Start", 0, first, camShake), CheckPoint("CheckPoint", 60, first + 1, camShake), end };
+            game.checkpoints = new[] { CheckPoint("CheckPoint", 60, first + 1, camShake), end };
 
             HiddenObjectControl hidden = Make<HiddenObjectControl>("HiddenObject", null, new Vector3(20, 1, 0), typeof(SphereCollider), typeof(AudioSource));
             hidden.GetComponent<SphereCollider>().isTrigger = true;
@@ -293,7 +293,7 @@ namespace GarvaRenStart
             gui.arrCharacterIcons = new RectTransform[3];
             for (int i = 0; i < 3; i++) {
                 float a = i * 120 * Mathf.Deg2Rad;
-                gui.arrCharacterIcons[i] = Make<RectTransform>("Icon" + i, gui.transPivotCharacters, new Vector3((float)Math.Sin(a), 0, -(float)Math.Cos(a)) * 1.5f, typeof(Image));
+                gui.arrCharacterIcons[i] = Make<RectTransform>("Icon" + i, gui.transPivotCharacters, new Vector3(-(float)Math.Sin(a), 0, -(float)Math.Cos(a)) * 1.5f, typeof(Image));
             }
             gui.AudioNext = Make<AudioSource>("Next", gui.transform, Vector3.zero);
             gui.AudioPrevious = Make<AudioSource>("Previous", gui.transform, Vector3.zero);

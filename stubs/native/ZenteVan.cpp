@@ -9,9 +9,10 @@
 //   device       xuid type=<device type>
 //   titlepresence xuid device=<device type> id name active view presence modified [broadcast provider session start viewers]
 //   richpresence id=<presence id> text   (the string a presence id shows)
-//   blocklist    words=<blocked words>
+//   blocklist    words=<blocked words>   (a string holding one, in any case, is offensive)
 // Presence records are kept in memory from the file and changed by SetPresence*; they are read
-// again when CONSOLE_DATA names another file.
+// again when CONSOLE_DATA names another file. Device presence changes come only from the
+// test-only export PresenceService_TestDevicePresenceChange.
 #include "data.h"
 #include <algorithm>
 #include <cctype>
@@ -362,7 +363,7 @@ namespace
             return nullptr;
         std::lock_guard<std::recursive_mutex> lock(g_Mutex);
         Subscription* s = new Subscription{ device, xuid, u"", titleId, g_NextSubscriptionId++, SubPendingSubscribe, callback, userData };
-        s->uri = u"https://userpresence.xboxlive.com/users/xuid(" + s->xuid + (device ? u")/devices" : u")/titles/" + ToU16(std::to_string(titleId)));
+        s->uri = u"https://presence.example/users/xuid(" + s->xuid + (device ? u")/devices" : u")/titles/" + ToU16(std::to_string(titleId)));
         g_Subscriptions.insert(s);
         Post([s] {
             std::lock_guard<std::recursive_mutex> lock(g_Mutex);

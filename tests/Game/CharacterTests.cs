@@ -53,10 +53,10 @@ namespace Tests.Game
             Pull("XBOX_TRIGGERL");
             float huskX = husk.transform.position.x;
             Stick(-1f, 0.8f);
-            Assert.InRange(spooner.transform.position.x, -3.2f, -2.8f);
-            Assert.Equal(huskX, husk.transform.position.x);
             GuiControl gui = ControlCenter.gameCTRL.guiCTRL;
             Assert.Same(gui.arrCharacterIcons[1], gui.transPivotCharacters.GetChild(2));
+            Assert.InRange(spooner.transform.position.x, -3.2f, -2.8f);
+            Assert.Equal(huskX, husk.transform.position.x);
 
             OnEntry(husk.animCTRL, "Fly", "Move", false);
             Play.Press(KeyCode.JoystickButton1);
@@ -107,6 +107,7 @@ namespace Tests.Game
             Play.Chapter();
             Host.Pads = new[] { "Pad" };
             HuskControl husk = Scenes.Husk;
+            // Just inside the crawl zone.
             husk.transform.position = new Vector3(132.5f, 0f, 0f);
             Play.Seconds(0.1f);
             Assert.Equal(ZoneControl.Zone.Crawl, husk.GetZoneState());
@@ -130,6 +131,7 @@ namespace Tests.Game
         {
             Play.Chapter();
             HuskControl husk = Scenes.Husk;
+            // At the edge of the lifts' upper floor, facing the rope's trigger.
             husk.transform.position = new Vector3(111.5f, 8.2f, 0f);
             Play.Seconds(0.3f);
 

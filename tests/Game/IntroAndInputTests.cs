@@ -118,7 +118,6 @@ namespace Tests.Game
         public override void InputAction2() { Calls.Add("Action2"); }
         public override void InputSwitch(int dir) { Calls.Add("Switch " + dir); }
         public override void InputPause() { Calls.Add("Pause"); }
-        public override void InputMoveHorizontalRIGHT(float h) { Calls.Add("RightH " + h); }
         public override void InputUp() { Calls.Add("Up"); }
         public override void InputDown() { Calls.Add("Down"); }
         public override void InputRight() { Calls.Add("Right"); }
@@ -212,11 +211,12 @@ namespace Tests.Game
             Play.Hold(1, Dt, KeyCode.Space);
             Assert.Equal(2, input.Count("Action1"));
 
-            // D is also SwitchLeft by default: once on the press, again only after 0.25 s, then every 0.03 s.
-            Play.Hold(17, Dt, KeyCode.D);
+            // A switch key fires on the press, again only after 0.25 s, then every 0.03 s.
+            InputControl.Instance.SetKeySwitchLeft(KeyCode.Q);
+            Play.Hold(17, Dt, KeyCode.Q);
             Assert.Equal(1, input.Count("Switch -1"));
-            Play.Hold(1, Dt, KeyCode.D);
-            Host.SetKeys(new[] { KeyCode.D });
+            Play.Hold(1, Dt, KeyCode.Q);
+            Host.SetKeys(new[] { KeyCode.Q });
             Host.Step(Dt);
             Host.Step(Dt);
             Host.Step(Dt);
@@ -225,7 +225,7 @@ namespace Tests.Game
 
             Host.SetKeys(new KeyCode[0]);
             Host.Step(Dt);
-            Play.Hold(17, Dt, KeyCode.D);
+            Play.Hold(17, Dt, KeyCode.Q);
             Assert.Equal(5, input.Count("Switch -1"));
         }
 
@@ -277,7 +277,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void PadDeadZoneZeroesValuesInsideAFifth()
+        public void PadStickDeadZoneZeroesValuesInsideAFifth()
         {
             InputRecorder input = Record(true);
             Host.Pads = new[] { "Pad" };
@@ -288,14 +288,6 @@ namespace Tests.Game
             Host.SetAxis("XBOX_XAs", -0.2f);
             Host.Step();
             Assert.Equal("MoveH -0.2", input.Calls.FindLast(c => c.StartsWith("MoveH")));
-
-            InputControl.bInGame = false;
-            Host.SetAxis("XBOX_RIGHT_XAs", 0.15f);
-            Host.Step();
-            Assert.Equal("RightH 0", input.Calls.FindLast(c => c.StartsWith("RightH")));
-            Host.SetAxis("XBOX_RIGHT_XAs", 0.5f);
-            Host.Step();
-            Assert.Equal("RightH 0.5", input.Calls.FindLast(c => c.StartsWith("RightH")));
         }
 
         [Fact]

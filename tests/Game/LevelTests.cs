@@ -20,6 +20,8 @@ namespace Tests.Game
         /// </summary>
         public static void Boot(bool rebind = false)
         {
+            if (Folder != null && Directory.Exists(Folder))
+                Directory.Delete(Folder, true);
             Folder = Path.Combine(Path.GetTempPath(), "gt2-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
             Environment.SetEnvironmentVariable("GARVAREN_DATA", Folder);
