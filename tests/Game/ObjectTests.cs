@@ -11,8 +11,8 @@ namespace Tests.Game
     {
         public ObjectTests()
         {
-            Chapters.Boot(true);
-            Chapters.EnterChapter(0);
+            Play.Boot(true);
+            Play.EnterChapter(0);
         }
 
         [Fact]
@@ -20,15 +20,15 @@ namespace Tests.Game
         {
             Transform crate = GameObject.Find("Crate").transform;
             Scenes.Tent.transSELF.position = new Vector3(28.5f, 0, 0);
-            Chapters.Press(KeyCode.E);
-            Chapters.Run(0.6f);
-            Chapters.Press(KeyCode.RightControl);
-            Chapters.Run(0.5f);
+            Play.Press(KeyCode.E);
+            Play.Seconds(0.6f);
+            Play.Press(KeyCode.RightControl);
+            Play.Seconds(0.5f);
             Assert.Equal(30f, crate.position.x);
             Assert.False(Scenes.Tent.IsThereInput());
 
             Scenes.Tent.animCTRL.SetState(0, "Push", "block");
-            Chapters.Run(1.2f);
+            Play.Seconds(1.2f);
             Assert.Equal(34.08f, crate.position.x, 3);
             Assert.Equal(34.08f - 2.64f, Scenes.Tent.transSELF.position.x, 3);
             Assert.True(Scenes.Tent.IsThereInput());
@@ -41,13 +41,13 @@ namespace Tests.Game
             ElevatorControl bottom = GameObject.Find("LiftBottom").GetComponent<ElevatorControl>();
             ElevatorControl top = GameObject.Find("LiftTop").GetComponent<ElevatorControl>();
             Scenes.Husk.transSELF.position = new Vector3(103.5f, 0, 0);
-            Chapters.Press(KeyCode.RightControl);
-            Chapters.Run(1f);
+            Play.Press(KeyCode.RightControl);
+            Play.Seconds(1f);
             Assert.False(bottom.CanInteract());
             Assert.False(top.CanBeUsed());
             Assert.False(Scenes.Husk.IsThereInput());
 
-            Chapters.Run(4f);
+            Play.Seconds(4f);
             Assert.Equal(105f, Scenes.Husk.transSELF.position.x, 3);
             Assert.True(Scenes.Husk.transSELF.position.y > 7f);
             Assert.True(top.CanBeUsed());

@@ -16,20 +16,20 @@ namespace Tests.Game
     {
         public PresentationTests()
         {
-            Chapters.Boot();
+            Play.Boot();
         }
 
         [Fact]
         public void TheCameraFollowsTheSelectedCharacterWithinTheLevelLimits()
         {
-            Chapters.EnterChapter(0);
+            Play.EnterChapter(0);
             Transform cam = ControlCenter.gameCTRL.camCTRL.transSELF;
             Scenes.Husk.transSELF.position = new Vector3(100, 0, 0);
-            Chapters.Run(6f);
+            Play.Seconds(6f);
             Assert.InRange(cam.position.x, 99.8f, 100.2f);
 
             Scenes.Husk.transSELF.position = new Vector3(215, 0, 0);
-            Chapters.Run(6f);
+            Play.Seconds(6f);
             Camera view = ControlCenter.gameCTRL.camCTRL.cam;
             float limit = ControlCenter.gameCTRL.camCTRL.rectLimit.max.x - view.orthographicSize * view.aspect;
             Assert.InRange(cam.position.x, limit - 0.2f, limit + 0.01f);
@@ -40,27 +40,27 @@ namespace Tests.Game
         {
             ControlCenter.SetCurrentLevel(ControlCenter.GetLevelByChapter(2));
             ControlCenter.LoadGame();
-            Chapters.Run(5.5f);
+            Play.Seconds(5.5f);
             ComicTransitionControl comic = GameObject.Find("MainCamera").GetComponent<ComicTransitionControl>();
             Assert.Same(comic, InputControl.inputCTRL);
             Assert.Equal("Comic1", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 
-            Chapters.Run(2.5f);
-            Chapters.Press(KeyCode.D);
+            Play.Seconds(2.5f);
+            Play.Press(KeyCode.D);
             Assert.True(comic.ForwardSound.isPlaying);
-            Chapters.Run(2.5f);
+            Play.Seconds(2.5f);
             Assert.False(comic.Comics[0].gameObject.activeSelf);
 
-            Chapters.Press(KeyCode.A);
+            Play.Press(KeyCode.A);
             Assert.True(comic.BackwardSound.isPlaying);
-            Chapters.Run(2.5f);
+            Play.Seconds(2.5f);
             Assert.True(comic.Comics[0].gameObject.activeSelf);
             Assert.False(comic.Comics[1].gameObject.activeSelf);
 
-            Chapters.Press(KeyCode.Escape);
-            Chapters.Run(2.5f);
+            Play.Press(KeyCode.Escape);
+            Play.Seconds(2.5f);
             Assert.Equal("Chapter3", LoadingScreen.sLevelToLoad);
-            Chapters.Run(3.2f);
+            Play.Seconds(3.2f);
             Assert.Equal("game", ControlCenter.sCurrentStage);
             Assert.Equal(4, ControlCenter.GetSceneIndex());
             Assert.Empty(Host.Errors);
@@ -69,25 +69,25 @@ namespace Tests.Game
         [Fact]
         public void TheScreenshotKeySavesNumberedPictures()
         {
-            Chapters.EnterChapter(0);
+            Play.EnterChapter(0);
             new GameObject("Screenshots").AddComponent<ScreenshotControl>();
             string before = Directory.GetCurrentDirectory();
-            Directory.SetCurrentDirectory(Chapters.Folder);
+            Directory.SetCurrentDirectory(Play.Folder);
             try {
-                Chapters.Press(KeyCode.S);
+                Play.Press(KeyCode.S);
                 Host.Step();
-                Chapters.Press(KeyCode.S);
+                Play.Press(KeyCode.S);
             } finally {
                 Directory.SetCurrentDirectory(before);
             }
-            Assert.Single(Directory.GetFiles(Chapters.Folder, "*_000_low.png"));
-            Assert.Single(Directory.GetFiles(Chapters.Folder, "*_001_low.png"));
+            Assert.Single(Directory.GetFiles(Play.Folder, "*_000_low.png"));
+            Assert.Single(Directory.GetFiles(Play.Folder, "*_001_low.png"));
         }
 
         [Fact]
         public void ATutorialZoneShowsItsCharactersHintWithTheBoundSwitchKeys()
         {
-            Chapters.EnterChapter(0);
+            Play.EnterChapter(0);
             GameObject panel = new GameObject("TutorialPanel");
             GameObject frame = new GameObject("Frame");
             frame.transform.SetParent(panel.transform, false);
@@ -102,29 +102,29 @@ namespace Tests.Game
             tut.forThisChar = CharacterControl.NameChar.Husk;
             tut.kindOfKey = TutControl.KindOfKey.Triggers;
             tut.info = "Switch with key";
-            Chapters.Run(0.1f);
+            Play.Seconds(0.1f);
             Assert.False(panel.activeSelf);
 
             Scenes.Spooner.transSELF.position = new Vector3(10, 0, 0);
-            Chapters.Run(0.1f);
+            Play.Seconds(0.1f);
             Assert.False(panel.activeSelf);
 
             Scenes.Husk.transSELF.position = new Vector3(10.5f, 0, 0);
-            Chapters.Run(0.1f);
+            Play.Seconds(0.1f);
             Assert.True(panel.activeSelf);
             Assert.StartsWith("Switch with '", text.text);
             Assert.Contains("D' and '", text.text);
             Assert.EndsWith("A' ", text.text);
 
             Scenes.Husk.transSELF.position = new Vector3(0, 0, 0);
-            Chapters.Run(0.1f);
+            Play.Seconds(0.1f);
             Assert.False(panel.activeSelf);
         }
 
         [Fact]
         public void StepsSoundByTheSurfaceUnderfootAndTheMenuPlaysItsClips()
         {
-            Chapters.EnterChapter(0);
+            Play.EnterChapter(0);
             AudioCharacterControl audio = Scenes.Husk.audioCTRL;
             Scenes.Husk.PlaySFX(0);
             Assert.Contains(audio.Source.clip, audio.FS_Grass);
@@ -133,9 +133,9 @@ namespace Tests.Game
             Scenes.Husk.PlaySFX(1);
             Assert.Contains(audio.SourceBackup.clip, audio.Landing_Steel);
 
-            Chapters.Press(KeyCode.Escape);
-            Chapters.Run(0.3f);
-            Chapters.Press(KeyCode.DownArrow);
+            Play.Press(KeyCode.Escape);
+            Play.Seconds(0.3f);
+            Play.Press(KeyCode.DownArrow);
             GameMenuControl menu = ControlCenter.instance.MenuCTRL;
             Assert.Same(menu.HoverClip, menu.audioButton.clip);
             Assert.True(menu.audioButton.isPlaying);
