@@ -12,10 +12,7 @@ namespace UnityAOT
     {
         public MonoPInvokeCallbackAttribute(Type type)
         {
-            DelegateType = type;
         }
-
-        public Type DelegateType { get; private set; }
     }
 
     /// <summary>

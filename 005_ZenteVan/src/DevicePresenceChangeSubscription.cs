@@ -32,11 +32,6 @@ namespace ZenteVan
             }
         }
 
-        public DevicePresenceChangeEventArgs(System.IntPtr self)
-        {
-            SetNativePtr(self);
-        }
-
         public DevicePresenceChangeEventArgs()
         {
             m_Self = System.IntPtr.Zero;
@@ -77,20 +72,6 @@ namespace ZenteVan
                 return (RealTimeActivitySubscriptionState)DevicePresenceChangeSubscriptionPlugin.DevicePresenceChangeSubscription_State(m_Self);
             }
         }
-        public string ResourceUri
-        {
-            get
-            {
-                return Utils.MarshalCachedString(ref m_ResourceUri, () => DevicePresenceChangeSubscriptionPlugin.DevicePresenceChangeSubscription_ResourceUri(m_Self));
-            }
-        }
-        public uint SubscriptionId
-        {
-            get
-            {
-                return DevicePresenceChangeSubscriptionPlugin.DevicePresenceChangeSubscription_SubscriptionId(m_Self);
-            }
-        }
         public string XboxUserId
         {
             get
@@ -102,19 +83,10 @@ namespace ZenteVan
         {
             DevicePresenceChangeSubscriptionPlugin.DevicePresenceChangeSubscription_Cleanup(m_Self);
         }
-        public void SetUserDataInternal(System.IntPtr userData)
-        {
-            DevicePresenceChangeSubscriptionPlugin.DevicePresenceChangeSubscription_SetUserDataInternal(m_Self, userData);
-        }
 
         public DevicePresenceChangeSubscription(System.IntPtr self)
         {
             SetNativePtr(self);
-        }
-
-        public DevicePresenceChangeSubscription()
-        {
-            m_Self = System.IntPtr.Zero;
         }
 
         public void SetNativePtr(IntPtr self) { m_Self = self; }
@@ -216,7 +188,6 @@ namespace ZenteVan
         }
 
         private IntPtr m_Self = System.IntPtr.Zero;
-        private string m_ResourceUri = null;
         private string m_XboxUserId = null;
         protected GCHandle m_Handle = new GCHandle();
     }

@@ -8,32 +8,11 @@ namespace ZenteVan
     /// </summary>
     public class PresenceBroadcastRecord : UnityAOT.IWrappedObject, System.IDisposable
     {
-        public string BroadcastId
-        {
-            get
-            {
-                return Utils.MarshalCachedString(ref m_BroadcastId, () => PresenceBroadcastRecordPlugin.PresenceBroadcastRecord_BroadcastId(m_Self));
-            }
-        }
         public string Provider
         {
             get
             {
                 return Utils.MarshalCachedString(ref m_Provider, () => PresenceBroadcastRecordPlugin.PresenceBroadcastRecord_Provider(m_Self));
-            }
-        }
-        public string Session
-        {
-            get
-            {
-                return Utils.MarshalCachedString(ref m_Session, () => PresenceBroadcastRecordPlugin.PresenceBroadcastRecord_Session(m_Self));
-            }
-        }
-        public System.DateTime StartTime
-        {
-            get
-            {
-                return Utils.MarshalCachedDateTime(ref m_StartTime, () => PresenceBroadcastRecordPlugin.PresenceBroadcastRecord_StartTime(m_Self));
             }
         }
         public uint ViewerCount
@@ -47,11 +26,6 @@ namespace ZenteVan
         public PresenceBroadcastRecord(System.IntPtr self)
         {
             SetNativePtr(self);
-        }
-
-        public PresenceBroadcastRecord()
-        {
-            m_Self = System.IntPtr.Zero;
         }
 
         public void SetNativePtr(IntPtr self) { m_Self = self; }
@@ -72,9 +46,6 @@ namespace ZenteVan
         }
 
         private IntPtr m_Self = System.IntPtr.Zero;
-        private string m_BroadcastId = null;
         private string m_Provider = null;
-        private string m_Session = null;
-        private System.DateTime m_StartTime;
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using UnityPlugin;
 
 namespace ZenteVan
 {
@@ -9,29 +8,9 @@ namespace ZenteVan
     /// </summary>
     public class PresenceData : UnityAOT.IWrappedObject, System.IDisposable
     {
-        public string PresenceId
-        {
-            get
-            {
-                return Utils.MarshalCachedString(ref m_PresenceId, () => PresenceDataPlugin.PresenceData_PresenceId(m_Self));
-            }
-        }
-        public string ServiceConfigurationId
-        {
-            get
-            {
-                return Utils.MarshalCachedString(ref m_ServiceConfigurationId, () => PresenceDataPlugin.PresenceData_ServiceConfigurationId(m_Self));
-            }
-        }
-
         public PresenceData(System.IntPtr self)
         {
             SetNativePtr(self);
-        }
-
-        public PresenceData()
-        {
-            m_Self = System.IntPtr.Zero;
         }
 
         public void SetNativePtr(IntPtr self) { m_Self = self; }
@@ -52,7 +31,5 @@ namespace ZenteVan
         }
 
         private IntPtr m_Self = System.IntPtr.Zero;
-        private string m_PresenceId = null;
-        private string m_ServiceConfigurationId = null;
     }
 }

@@ -35,11 +35,6 @@ namespace ZenteVan
             SetNativePtr(self);
         }
 
-        public PresenceDeviceRecord()
-        {
-            m_Self = System.IntPtr.Zero;
-        }
-
         public void SetNativePtr(IntPtr self) { m_Self = self; }
         public IntPtr GetNativePtr() { return m_Self; }
 

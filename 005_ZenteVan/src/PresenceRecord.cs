@@ -75,7 +75,6 @@ namespace ZenteVan
     /// </summary>
     public class PresenceRecordList : UnityAOT.WrappedCachedList<PresenceRecord>
     {
-        public PresenceRecordList(IntPtr self) : base(self) { }
         public PresenceRecordList() { }
 
         ~PresenceRecordList()

@@ -25,10 +25,8 @@ namespace Steamworks
         /// <summary>
         /// Waits for the call's answer; it arrives on the next SteamAPI.RunCallbacks.
         /// </summary>
-        public void Set(SteamAPICall_t hAPICall, APIDispatchDelegate func = null)
+        public void Set(SteamAPICall_t hAPICall)
         {
-            if (func != null)
-                m_Func = func;
             SteamAPI.Await(hAPICall, this);
         }
 

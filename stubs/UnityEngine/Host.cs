@@ -337,7 +337,7 @@ namespace UnityEngine
         }
 
         /// <summary>Instantiate: copies the object's whole hierarchy with its components and fields.</summary>
-        internal static Object Clone(Object original, Transform parent)
+        internal static Object Clone(Object original)
         {
             GameObject src = original as GameObject ?? ((Component)original).gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);

@@ -56,8 +56,6 @@ namespace UnityEngine
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
         public static Vector3 operator *(float d, Vector3 a) { return a * d; }
         public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-        public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 1e-10f; }
-        public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
         public override bool Equals(object o) { return o is Vector3 && ((Vector3)o).x == x && ((Vector3)o).y == y && ((Vector3)o).z == z; }
         public override int GetHashCode() { return HashCode.Combine(x, y, z); }
 
@@ -158,7 +156,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
             }
-            set { this = Euler(value.x, value.y, value.z); }
         }
 
         private static float Wrap(float a)
@@ -275,9 +272,9 @@ namespace UnityEngine
 
     public struct Keyframe
     {
-        public float time, value, inTangent, outTangent;
+        public float time, value;
 
-        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0; outTangent = 0; }
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     [Serializable]
@@ -285,12 +282,10 @@ namespace UnityEngine
     {
         private Keyframe[] _keys;
 
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-        public Keyframe[] keys
+        public AnimationCurve(params Keyframe[] keys)
         {
-            get { return (Keyframe[])_keys.Clone(); }
-            set { _keys = (Keyframe[])(value ?? new Keyframe[0]).Clone(); Array.Sort(_keys, (a, b) => a.time.CompareTo(b.time)); }
+            _keys = (Keyframe[])(keys ?? new Keyframe[0]).Clone();
+            Array.Sort(_keys, (a, b) => a.time.CompareTo(b.time));
         }
 
         /// <summary>Replaces key index with key, keeps the keys ordered by time, returns the key's new index.</summary>
@@ -301,7 +296,7 @@ namespace UnityEngine
             return Array.IndexOf(_keys, key);
         }
 
-        /// <summary>Hermite interpolation between keys; clamped to the first/last value outside them.</summary>
+        /// <summary>Hermite interpolation between keys (flat tangents); clamped to the first/last value outside them.</summary>
         public float Evaluate(float time)
         {
             if (_keys.Length == 0) return 0;
@@ -314,8 +309,7 @@ namespace UnityEngine
             float dt = k1.time - k0.time;
             if (dt <= 0) return k1.value;
             float t = (time - k0.time) / dt, t2 = t * t, t3 = t2 * t;
-            return (2 * t3 - 3 * t2 + 1) * k0.value + (t3 - 2 * t2 + t) * dt * k0.outTangent
-                 + (-2 * t3 + 3 * t2) * k1.value + (t3 - t2) * dt * k1.inTangent;
+            return (2 * t3 - 3 * t2 + 1) * k0.value + (-2 * t3 + 3 * t2) * k1.value;
         }
     }
 }

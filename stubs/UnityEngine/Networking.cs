@@ -27,7 +27,7 @@ namespace UnityEngine.Networking
                 byte[] bytes = File.ReadAllBytes(path);
                 int w, h;
                 ImageSize(bytes, out w, out h);
-                texture = new Texture2D(w, h, TextureFormat.RGBA32, false) { data = bytes };
+                texture = new Texture2D(w, h, TextureFormat.RGBA32, false);
             }
             catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is ArgumentException || e is NotSupportedException)
             {

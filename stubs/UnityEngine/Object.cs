@@ -47,11 +47,11 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.sceneData = Host.ddolScene;
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Host.Clone(original, null); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Host.Clone(original); }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            T copy = (T)Host.Clone(original, null);
+            T copy = (T)Host.Clone(original);
             Transform t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
             t.position = position;
             t.rotation = rotation;
@@ -93,8 +93,6 @@ namespace UnityEngine
         /// <summary>Sets activeSelf without messages (clones before their first frame).</summary>
         internal void SetActiveQuiet(bool value) { _active = value; }
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -105,7 +103,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return _transform; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return _active; } }
 
         public bool activeInHierarchy
@@ -120,8 +117,6 @@ namespace UnityEngine
                 return true;
             }
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         /// <summary>Fires OnEnable/OnDisable on the objects whose activeInHierarchy changes; deactivation stops their coroutines.</summary>
         public void SetActive(bool value)

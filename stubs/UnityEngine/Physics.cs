@@ -126,9 +126,7 @@ namespace UnityEngine
     /// <summary>Counts while enabled and its gameObject is active in the hierarchy.</summary>
     public abstract class Collider : Component
     {
-        private bool _enabled = true;
-
-        public bool enabled { get { return _enabled; } set { _enabled = value; } }
+        public bool enabled = true;
         public bool isTrigger;
 
         /// <summary>The Rigidbody on this object or the nearest parent with one.</summary>
@@ -159,7 +157,7 @@ namespace UnityEngine
             }
         }
 
-        internal bool Live { get { return _enabled && !destroyed && gameObject != null && gameObject.activeInHierarchy; } }
+        internal bool Live { get { return enabled && !destroyed && gameObject != null && gameObject.activeInHierarchy; } }
 
         internal abstract Box Bounds { get; }
 
@@ -261,11 +259,10 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A non-kinematic body with useGravity falls under Physics.gravity until its colliders rest on a solid one.</summary>
+    /// <summary>A non-kinematic body falls under Physics.gravity until its colliders rest on a solid one.</summary>
     public class Rigidbody : Component
     {
         public bool isKinematic;
-        public bool useGravity = true;
         public Vector3 velocity;
     }
 
@@ -371,7 +368,7 @@ namespace UnityEngine
             {
                 Rigidbody rb = go.GetComponent<Rigidbody>();
                 if (rb == null || rb.isKinematic || !go.activeInHierarchy) continue;
-                if (rb.useGravity) rb.velocity += gravity * dt;
+                rb.velocity += gravity * dt;
                 Box? own = null;
                 foreach (Collider c in live)
                     if (!c.isTrigger && c.attachedRigidbody == rb) own = own == null ? c.Bounds : own.Value.Encapsulate(c.Bounds);

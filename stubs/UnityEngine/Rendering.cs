@@ -19,8 +19,6 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         private Color[] pixels;
-        /// <summary>The encoded file a UnityWebRequestTexture read (null for made textures).</summary>
-        internal byte[] data;
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
@@ -46,15 +44,11 @@ namespace UnityEngine
 
     public class Mesh : Object { }
 
+    /// <summary>Shader values: nothing is drawn, so they are ignored.</summary>
     public class Material : Object
     {
-        private readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-        private readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
-
-        public void SetTexture(string name, Texture value) { textures[name] = value; }
-        public Texture GetTexture(string name) { Texture t; return textures.TryGetValue(name, out t) ? t : null; }
-        public void SetVector(string name, Vector4 value) { vectors[name] = value; }
-        public Vector4 GetVector(string name) { Vector4 v; vectors.TryGetValue(name, out v); return v; }
+        public void SetTexture(string name, Texture value) { }
+        public void SetVector(string name, Vector4 value) { }
     }
 
     public class Renderer : Component
@@ -62,12 +56,8 @@ namespace UnityEngine
         public bool enabled = true;
         private Material _material;
 
-        /// <summary>The renderer's material (one is made on first use when none was set).</summary>
-        public Material material
-        {
-            get { return _material ?? (_material = new Material()); }
-            set { _material = value; }
-        }
+        /// <summary>The renderer's material (made on first use).</summary>
+        public Material material { get { return _material ?? (_material = new Material()); } }
     }
 
     public class MeshRenderer : Renderer { }

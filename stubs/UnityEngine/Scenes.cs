@@ -24,7 +24,6 @@ namespace UnityEngine.SceneManagement
         public string name { get { return data == null ? null : data.name; } }
         public int buildIndex { get { return data == null ? -1 : data.buildIndex; } }
         public bool isLoaded { get { return data != null && data.loaded; } }
-        public bool IsValid() { return data != null; }
         internal Host.SceneData Data { get { return data; } }
     }
 

@@ -21,10 +21,8 @@ namespace UnityEngine.UI
         public float value;
     }
 
-    public class Shadow : Behaviour
+    public class Outline : Behaviour
     {
         public Color effectColor = new Color(0, 0, 0, 0.5f);
     }
-
-    public class Outline : Shadow { }
 }

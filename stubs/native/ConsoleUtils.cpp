@@ -11,8 +11,6 @@
 
 typedef void (*OnlineStateCallback)(int32_t state);
 typedef void (*BandwidthCallback)(uint32_t upBPS, uint32_t downBPS);
-typedef void (*ObjectResultCallback)(uint32_t result, void* lresult, void* userData);
-typedef void (*ActionCallback)(uint32_t result, uint32_t status, void* userData);
 typedef void (*StringCallback)(uint32_t result, const char16_t* value, void* userData);
 typedef void (*NoticeCallback)(void* userData);
 typedef void (*SnapCallback)(uint32_t result, bool lresult, void* userData);
@@ -20,7 +18,6 @@ typedef void (*SnapCallback)(uint32_t result, bool lresult, void* userData);
 namespace
 {
 const uint32_t kOk = 0;
-const uint32_t kStatusCompleted = 1;      // AsyncStatus.Completed
 const uint32_t kNoSuchUser = 0x80070525;  // HRESULT of "the specified account does not exist"
 const uint32_t kAccessDenied = 0x80070005; // a purchase the billing service refuses
 const uint32_t kNotFound = 0x80070490;     // no listing in the data
@@ -44,12 +41,6 @@ struct State
 std::mutex gMutex;
 State gState;
 
-Record First(const char* kind)
-{
-    std::vector<Record> r = Records(kind);
-    return r.empty() ? Record() : r[0];
-}
-
 // Caller holds gMutex.
 State& Data()
 {
@@ -67,14 +58,6 @@ State& Data()
     return gState;
 }
 
-const Record* SignedInUser(int id)
-{
-    for (const Record& u : Data().users)
-        if (u.num("id", -1) == id && u.num("signedin") == 1)
-            return &u;
-    return nullptr;
-}
-
 int OnlineState()
 {
     State& s = Data();
@@ -86,30 +69,11 @@ bool Dialog(int userId, ActionCallback callback, void* userData)
 {
     {
         std::lock_guard<std::mutex> lock(gMutex);
-        if (!SignedInUser(userId))
+        if (!SignedInUser(Data().users, userId))
             return false;
     }
-    Post([=] { callback(kOk, kStatusCompleted, userData); });
+    Post([=] { callback(kOk, AsyncCompleted, userData); });
     return true;
-}
-
-std::u16string Copy(const char16_t* s)
-{
-    return s ? std::u16string(s) : std::u16string();
-}
-
-// FNV-1a, 64 bit, as hex: the stand-in's keyed digest for tokens and signatures.
-std::string Digest(const std::string& s)
-{
-    uint64_t h = 1469598103934665603ull;
-    for (unsigned char c : s)
-    {
-        h ^= c;
-        h *= 1099511628211ull;
-    }
-    char buf[17];
-    std::snprintf(buf, sizeof buf, "%016llx", (unsigned long long)h);
-    return buf;
 }
 
 struct PeopleList
@@ -124,7 +88,7 @@ struct TokenAndSignature
 
 struct Listing
 {
-    std::u16string name, description, price;
+    std::u16string name, price;
 };
 
 struct ProductLicense
@@ -222,12 +186,12 @@ EXPORT bool RequestBandwidthMeasurement(BandwidthCallback callback)
 
 // For a signed-in user the token names the user and the signature digests the request; for anyone
 // else the request fails.
-EXPORT bool GetTokenAndSignatureAsync(int userId, const char16_t* httpMethod, const char16_t* url, const char16_t* headers, const char16_t* body, ObjectResultCallback callback, void* userData)
+EXPORT bool GetTokenAndSignatureAsync(int userId, const char16_t* httpMethod, const char16_t* url, const char16_t* headers, const char16_t* body, ObjectCallback callback, void* userData)
 {
     TokenAndSignature* result = nullptr;
     {
         std::lock_guard<std::mutex> lock(gMutex);
-        if (const Record* user = SignedInUser(userId))
+        if (const Record* user = SignedInUser(Data().users, userId))
         {
             std::string xuid = user->get("xuid");
             std::string token = "xuid=" + xuid + ";key=" + Digest(xuid + "|" + Data().title.get("scid"));
@@ -270,16 +234,16 @@ EXPORT bool LaunchRecentPlayersUIAsync(uint32_t userId, ActionCallback callback,
 // The error dialog needs no user.
 EXPORT bool ShowForError(const char16_t* appContext, uint32_t hResult, ActionCallback callback, void* userData)
 {
-    Post([=] { callback(kOk, kStatusCompleted, userData); });
+    Post([=] { callback(kOk, AsyncCompleted, userData); });
     return true;
 }
 
 // The picker closes with the preselected ids, at most the maximum count.
-EXPORT bool ShowPeoplePickerUIAsync(uint32_t userId, const char16_t* prompt, const char16_t** selectFrom, int numSelectFrom, const char16_t** preselected, int numPreselected, uint32_t minimumSelectionCount, uint32_t maximumSelectionCount, ObjectResultCallback callback, void* userData)
+EXPORT bool ShowPeoplePickerUIAsync(uint32_t userId, const char16_t* prompt, const char16_t** selectFrom, int numSelectFrom, const char16_t** preselected, int numPreselected, uint32_t minimumSelectionCount, uint32_t maximumSelectionCount, ObjectCallback callback, void* userData)
 {
     {
         std::lock_guard<std::mutex> lock(gMutex);
-        if (!SignedInUser((int)userId))
+        if (!SignedInUser(Data().users, (int)userId))
             return false;
     }
     PeopleList* list = new PeopleList();
@@ -308,7 +272,7 @@ EXPORT bool TrySnapOther(uint32_t userId, const char16_t* uri, SnapCallback call
 {
     {
         std::lock_guard<std::mutex> lock(gMutex);
-        if (!SignedInUser((int)userId) || Copy(uri).empty())
+        if (!SignedInUser(Data().users, (int)userId) || Copy(uri).empty())
             return false;
     }
     Post([=] { callback(kOk, true, userData); });
@@ -447,25 +411,23 @@ EXPORT void LicenseInformation_ProductLicenses_KeyValuePair_Dispose(ProductLicen
 EXPORT const char16_t* LicenseInformation_ProductLicenses_KeyValuePair_Key(ProductLicense* self) { return self->id.c_str(); }
 EXPORT ProductLicense* LicenseInformation_ProductLicenses_KeyValuePair_Value(ProductLicense* self) { return new ProductLicense(*self); }
 
-EXPORT const char16_t* ProductLicense_ProductId(ProductLicense* self) { return self->id.c_str(); }
 EXPORT int ProductLicense_IsActive(ProductLicense* self) { return self->active ? 1 : 0; }
 EXPORT void ProductLicense_Dispose(ProductLicense* self) { delete self; }
 
-EXPORT bool CurrentApp_LoadListingInformationAsync(ObjectResultCallback callback, void* userData)
+EXPORT bool CurrentApp_LoadListingInformationAsync(ObjectCallback callback, void* userData)
 {
     Listing* listing = nullptr;
     {
         std::lock_guard<std::mutex> lock(gMutex);
         const Record& r = Data().listing;
         if (!r.kind.empty())
-            listing = new Listing{ToU16(r.get("name")), ToU16(r.get("description")), ToU16(r.get("price"))};
+            listing = new Listing{ToU16(r.get("name")), ToU16(r.get("price"))};
     }
     Post([=] { callback(listing ? kOk : kNotFound, listing, userData); });
     return true;
 }
 
 EXPORT const char16_t* ListingInformation_Name(Listing* self) { return self->name.c_str(); }
-EXPORT const char16_t* ListingInformation_Description(Listing* self) { return self->description.c_str(); }
 EXPORT const char16_t* ListingInformation_FormattedPrice(Listing* self) { return self->price.c_str(); }
 EXPORT void ListingInformation_Dispose(Listing* self) { delete self; }
 

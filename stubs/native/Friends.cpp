@@ -10,10 +10,7 @@
 namespace
 {
     typedef void (*FriendsListCallback)(int userId, int type);
-    typedef void (*ActionCallback)(unsigned result, unsigned status, void* userData);
-    typedef void (*ObjectCallback)(unsigned result, void* lresult, void* userData);
 
-    const unsigned AsyncCompleted = 1;
     const int FilterFavorite = 1;
 
     // Layout of the managed _FriendProfile: seven UTF-16 string pointers, then the owner's id.
@@ -57,14 +54,6 @@ namespace
     // Friends lists refreshed so far, by (user, social group).
     std::map<std::pair<int, int>, std::vector<Friend>> g_Lists;
     int g_LoggedExceptions = 0;
-
-    bool IsSignedIn(int userId)
-    {
-        for (const Record& r : Records("user"))
-            if (r.num("id", -1) == userId)
-                return r.num("signedin") != 0;
-        return false;
-    }
 
     RelationshipList LoadRelationships(int userId, int filter)
     {
@@ -175,10 +164,8 @@ EXPORT bool RefreshFriendsListForUser(int userId, int type, FriendsListCallback 
         return false;
     Post([=] {
         std::vector<Friend> list;
-        for (const Record& r : Records("friend"))
+        for (const Record& r : FriendRecords(userId, type))
         {
-            if (r.num("user", -1) != userId || r.num("group", -1) != type)
-                continue;
             Friend f;
             f.appName = ToU16(r.get("appname"));
             f.appPicture = ToU16(r.get("apppic"));
@@ -236,7 +223,7 @@ EXPORT bool SocialRelationships_GetSocialRelationshipsAsync(int userId, ObjectCa
 EXPORT bool SocialRelationships_GetSocialRelationshipsByXUIDAsync(int userId, const char16_t* xuid, ObjectCallback callback, void* userData)
 {
     RelationshipList matches;
-    std::u16string wanted = xuid ? xuid : u"";
+    std::u16string wanted = Copy(xuid);
     for (const Relationship& rel : LoadRelationships(userId, 0))
         if (rel.xuid == wanted)
             matches.push_back(rel);

@@ -20,7 +20,6 @@ namespace
     typedef void (*UserObjectCallback)(int id);
     typedef void (*SignOutStartedCallback)(int id, void* deferral);
     typedef void (*SignInCompleteCallback)(int resultType, int userId);
-    typedef void (*ObjectCallback)(unsigned result, void* lresult, void* userData);
     typedef void (*PairingCallback)(const char16_t* controllerType, uint64_t controllerId, int previousUserId, int userId);
     typedef void (*NoticeCallback)();
 
@@ -109,17 +108,6 @@ namespace
         u.displayName = ToU16(gamertag);
     }
 
-    // The user's hash as the services know it: FNV-1a of the XUID, in hex.
-    std::u16string OnlineHash(const std::string& xuid)
-    {
-        uint64_t h = 1469598103934665603ull;
-        for (unsigned char c : xuid)
-            h = (h ^ c) * 1099511628211ull;
-        char buf[17];
-        std::snprintf(buf, sizeof buf, "%016llx", (unsigned long long)h);
-        return ToU16(buf);
-    }
-
     UserState* ById(int id)
     {
         for (auto& u : gAll)
@@ -152,7 +140,7 @@ namespace
             u->id = (int)r.num("id");
             SetDisplayName(*u, r.get("gamertag"));
             u->xuid = r.get("xuid");
-            u->onlineHash = OnlineHash(u->xuid);
+            u->onlineHash = ToU16(Digest(u->xuid)); // the user's hash as the services know it
             u->signedIn = r.num("signedin") != 0;
             u->guest = r.num("guest") != 0;
             u->sponsor = (int)r.num("sponsor", -1);
@@ -169,8 +157,7 @@ namespace
                 gConsole.push_back(u.get());
             gAll.push_back(std::move(u));
         }
-        std::vector<Record> app = Records("apppicture");
-        gAppPicture = app.empty() ? "" : app[0].get("picture");
+        gAppPicture = First("apppicture").get("picture");
         gAppCurrentUserId = gConsole.empty() ? -1 : gConsole[0]->id;
     }
 
@@ -526,7 +513,7 @@ EXPORT void StandIn_SetGamertag(int id, const char16_t* gamertag)
 // Pairs the controller with the user (-1: with no one), taking it from its previous user.
 EXPORT void StandIn_PairController(const char16_t* controllerType, uint64_t controllerId, int userId)
 {
-    std::u16string type = controllerType ? controllerType : u"";
+    std::u16string type = Copy(controllerType);
     Post([type, controllerId, userId] {
         int previous = -1, next = -1;
         {

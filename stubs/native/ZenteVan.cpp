@@ -23,10 +23,6 @@
 
 namespace
 {
-    typedef void (*ActionCallback)(unsigned result, unsigned status, void* userData);
-    typedef void (*ObjectCallback)(unsigned result, void* lresult, void* userData);
-
-    const unsigned AsyncCompleted = 1;
     enum { StateUnknown = 0, StateOnline = 1, StateAway = 2, StateOffline = 3 };
     enum { DeviceXboxOne = 7 };
     enum { DetailDefault = 0, DetailUser = 1, DetailDevice = 2, DetailTitle = 3, DetailAll = 4 };
@@ -167,18 +163,6 @@ namespace
         }
     }
 
-    bool FindSignedInUser(int userId, Record* user = nullptr)
-    {
-        for (const Record& r : Records("user"))
-            if (r.num("id", -1) == userId && r.num("signedin") == 1)
-            {
-                if (user)
-                    *user = r;
-                return true;
-            }
-        return false;
-    }
-
     // The stored record of xuid; a user the service has no record of is offline.
     Presence Lookup(const std::u16string& xuid)
     {
@@ -260,7 +244,7 @@ namespace
     {
         std::vector<std::u16string> out;
         for (unsigned i = 0; items && i < count; i++)
-            out.push_back(items[i] ? items[i] : u"");
+            out.push_back(Copy(items[i]));
         return out;
     }
 
@@ -281,9 +265,8 @@ namespace
     std::vector<std::u16string> GroupMembers(int userId, int group)
     {
         std::vector<std::u16string> out;
-        for (const Record& r : Records("friend"))
-            if (r.num("user", -1) == userId && r.num("group", -1) == group)
-                out.push_back(ToU16(r.get("xuid")));
+        for (const Record& r : FriendRecords(userId, group))
+            out.push_back(ToU16(r.get("xuid")));
         return out;
     }
 
@@ -312,8 +295,7 @@ namespace
     {
         std::lock_guard<std::recursive_mutex> lock(g_Mutex);
         LoadPresence();
-        std::vector<Record> titles = Records("title");
-        uint32_t titleId = titles.empty() ? 0 : (uint32_t)titles[0].unum("id");
+        uint32_t titleId = (uint32_t)First("title").unum("id");
         Presence& p = g_Presence[xuid];
         p.xuid = xuid;
         p.state = active ? StateOnline : StateAway;
@@ -330,10 +312,9 @@ namespace
                 p.devices.push_back(Device{ DeviceXboxOne, {} });
                 console = p.devices.end() - 1;
             }
-            std::vector<Record> listing = Records("listing");
             Title t{};
             t.id = titleId;
-            t.name = ToU16(listing.empty() ? "" : listing[0].get("name"));
+            t.name = ToU16(First("listing").get("name"));
             t.view = ViewFullScreen;
             console->titles.push_back(t);
             own = &console->titles.back();
@@ -359,7 +340,7 @@ namespace
 
     Subscription* Subscribe(bool device, int localUserId, const char16_t* xuid, uint32_t titleId, ObjectCallback callback, void* userData)
     {
-        if (!FindSignedInUser(localUserId) || !xuid || !callback)
+        if (!IsSignedIn(localUserId) || !xuid || !callback)
             return nullptr;
         std::lock_guard<std::recursive_mutex> lock(g_Mutex);
         Subscription* s = new Subscription{ device, xuid, u"", titleId, g_NextSubscriptionId++, SubPendingSubscribe, callback, userData };
@@ -421,7 +402,7 @@ EXPORT void LogCallbackException(const char16_t* message)
 
 EXPORT bool PresenceService_GetPresenceAsync(int userId, const char16_t* xboxUserId, ObjectCallback callback, void* userData)
 {
-    if (!FindSignedInUser(userId) || !xboxUserId)
+    if (!IsSignedIn(userId) || !xboxUserId)
         return false;
     std::u16string xuid = xboxUserId;
     Post([=] {
@@ -438,10 +419,11 @@ EXPORT bool PresenceService_GetPresenceAsync(int userId, const char16_t* xboxUse
 
 EXPORT bool PresenceService_SetPresenceAsync(int userId, bool isUserActiveInTitle, void* presenceData, ActionCallback callback, void* userData)
 {
-    Record user;
-    if (!FindSignedInUser(userId, &user))
+    std::vector<Record> users = Records("user");
+    const Record* user = SignedInUser(users, userId);
+    if (!user)
         return false;
-    std::u16string xuid = ToU16(user.get("xuid"));
+    std::u16string xuid = ToU16(user->get("xuid"));
     bool hasData = presenceData != nullptr;
     PresenceData data = hasData ? *(PresenceData*)presenceData : PresenceData();
     Post([=] {
@@ -458,7 +440,7 @@ EXPORT bool PresenceService_SetPresenceUserActiveAsync(int userId, bool isUserAc
 
 EXPORT bool PresenceService_GetPresenceForMultipleUsersAsync(int userId, const char16_t* const* xboxUserIds, unsigned numXboxUserIds, ObjectCallback callback, void* userData)
 {
-    if (!FindSignedInUser(userId))
+    if (!IsSignedIn(userId))
         return false;
     PostList(Query(Strings(xboxUserIds, numXboxUserIds), Filter()), callback, userData);
     return true;
@@ -467,7 +449,7 @@ EXPORT bool PresenceService_GetPresenceForMultipleUsersAsync(int userId, const c
 EXPORT bool PresenceService_GetPresenceForMultipleUsersAsyncEx(int userId, const char16_t* const* xboxUserIds, unsigned numXboxUserIds, const uint32_t* deviceTypes, unsigned numDeviceTypes,
     const uint32_t* titleIds, unsigned numTitleIds, int detailLevel, bool onlineOnly, bool broadcastingOnly, ObjectCallback callback, void* userData)
 {
-    if (!FindSignedInUser(userId))
+    if (!IsSignedIn(userId))
         return false;
     Filter f = MakeFilter(deviceTypes, numDeviceTypes, titleIds, numTitleIds, detailLevel, onlineOnly, broadcastingOnly);
     PostList(Query(Strings(xboxUserIds, numXboxUserIds), f), callback, userData);
@@ -476,7 +458,7 @@ EXPORT bool PresenceService_GetPresenceForMultipleUsersAsyncEx(int userId, const
 
 EXPORT bool PresenceService_GetPresenceForSocialGroupAsync(int userId, int socialGroup, ObjectCallback callback, void* userData)
 {
-    if (!FindSignedInUser(userId))
+    if (!IsSignedIn(userId))
         return false;
     PostList(Query(GroupMembers(userId, socialGroup), Filter()), callback, userData);
     return true;
@@ -486,7 +468,7 @@ EXPORT bool PresenceService_GetPresenceForSocialGroupAsync(int userId, int socia
 EXPORT bool PresenceService_GetPresenceForSocialGroupAsyncEx(int userId, int socialGroup, const char16_t* ownerXboxUserId, const uint32_t* deviceTypes, unsigned numDeviceTypes,
     const uint32_t* titleIds, unsigned numTitleIds, int detailLevel, bool onlineOnly, bool broadcastingOnly, ObjectCallback callback, void* userData)
 {
-    if (!FindSignedInUser(userId))
+    if (!IsSignedIn(userId))
         return false;
     int owner = userId;
     if (ownerXboxUserId && *ownerXboxUserId)
@@ -610,16 +592,16 @@ EXPORT void DevicePresenceChangeSubscription_SetUserDataInternal(Subscription* s
 
 EXPORT bool StringService_VerifyStringAsync(int userId, const char16_t* toVerify, ObjectCallback callback, void* userData)
 {
-    if (!FindSignedInUser(userId))
+    if (!IsSignedIn(userId))
         return false;
-    VerifyResult* result = new VerifyResult(Verify(toVerify ? toVerify : u""));
+    VerifyResult* result = new VerifyResult(Verify(Copy(toVerify)));
     Post([=] { callback(0, result, userData); });
     return true;
 }
 
 EXPORT bool StringService_VerifyStringsAsync(int userId, const char16_t* const* toVerify, unsigned numToVerify, ObjectCallback callback, void* userData)
 {
-    if (!FindSignedInUser(userId))
+    if (!IsSignedIn(userId))
         return false;
     List<VerifyResult>* results = new List<VerifyResult>();
     for (const std::u16string& s : Strings(toVerify, numToVerify))

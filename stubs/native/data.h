@@ -5,6 +5,8 @@
 #pragma once
 #include <chrono>
 #include <condition_variable>
+#include <cstdint>
+#include <cstdio>
 #include <cstdlib>
 #include <deque>
 #include <fstream>
@@ -21,6 +23,12 @@
 #else
 #define EXPORT extern "C" __attribute__((visibility("default")))
 #endif
+
+// The platform's completions, as XboxOneCommon declares them: an action's result and AsyncStatus,
+// or a call's result and the object it produced.
+typedef void (*ActionCallback)(uint32_t result, uint32_t status, void* userData);
+typedef void (*ObjectCallback)(uint32_t result, void* lresult, void* userData);
+const uint32_t AsyncCompleted = 1;
 
 // One line of the data file: a kind word, then key=value fields ("quoted" values may hold spaces).
 struct Record
@@ -108,6 +116,52 @@ inline std::vector<Record> Records(const std::string& kind)
     return out;
 }
 
+// The first record of the kind; an empty one when the data has none.
+inline Record First(const std::string& kind)
+{
+    std::vector<Record> r = Records(kind);
+    return r.empty() ? Record() : r[0];
+}
+
+// The signed-in user with this local id among users, or null; a call for anyone else does not start.
+inline const Record* SignedInUser(const std::vector<Record>& users, int id)
+{
+    for (const Record& u : users)
+        if (u.num("id", -1) == id && u.num("signedin") == 1)
+            return &u;
+    return nullptr;
+}
+
+inline bool IsSignedIn(int id)
+{
+    std::vector<Record> users = Records("user");
+    return SignedInUser(users, id) != nullptr;
+}
+
+// The friend records of a local user's social group.
+inline std::vector<Record> FriendRecords(int userId, int group)
+{
+    std::vector<Record> out;
+    for (const Record& r : Records("friend"))
+        if (r.num("user", -1) == userId && r.num("group", -1) == group)
+            out.push_back(r);
+    return out;
+}
+
+// FNV-1a, 64 bit, as hex: the stand-ins' digest for hashes, tokens and signatures.
+inline std::string Digest(const std::string& s)
+{
+    uint64_t h = 1469598103934665603ull;
+    for (unsigned char c : s)
+    {
+        h ^= c;
+        h *= 1099511628211ull;
+    }
+    char buf[17];
+    std::snprintf(buf, sizeof buf, "%016llx", (unsigned long long)h);
+    return buf;
+}
+
 // UTF-8 to UTF-16 (char16_t: LPWStr is two bytes a unit on every platform .NET marshals to).
 inline std::u16string ToU16(const std::string& s)
 {
@@ -134,6 +188,12 @@ inline std::u16string ToU16(const std::string& s)
             out += (char16_t)cp;
     }
     return out;
+}
+
+// A null string reads as empty.
+inline std::u16string Copy(const char16_t* s)
+{
+    return s ? std::u16string(s) : std::u16string();
 }
 
 inline std::string FromU16(const char16_t* s)

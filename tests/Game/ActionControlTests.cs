@@ -4,7 +4,8 @@ using Xunit;
 namespace Tests.Game
 {
     /// <summary>
-    /// The ActionControl coroutines, started through real actions on a character.
+    /// ActionControl's stair walk, which no chapter of the start holds, started through a real
+    /// StairUpAction on a character. The rope test (CharacterTests) goes through its other coroutines.
     /// </summary>
     public class ActionControlTests
     {
@@ -35,41 +36,6 @@ namespace Tests.Game
             return action;
         }
 
-        static void Run(float seconds)
-        {
-            for (float t = 0f; t < seconds; t += 0.02f)
-                Host.Step();
-        }
-
-        [Fact]
-        public void TreeUpCarriesTheCharacterToTheTrunkAndGivesInputBack()
-        {
-            TreeUpAction tree = Trigger<TreeUpAction>(Vector3.zero);
-            tree.PerformAction(husk, false);
-            Assert.False(husk.IsThereInput());
-            Run(0.1f);
-            Assert.False(husk.IsThereInput());
-            Run(0.2f);
-            Assert.Equal(new Vector3(-0.5f, 0.5f, -2f), husk.transSELF.position);
-            Assert.True(husk.IsThereInput());
-            Assert.Equal(1, husk.GetDirection());
-        }
-
-        [Fact]
-        public void DownActionHoldsAtTheStartUntilTheDownAnimation()
-        {
-            TreeDownAction tree = Trigger<TreeDownAction>(Vector3.zero);
-            tree.PerformAction(husk, false);
-            Run(0.5f);
-            Assert.Equal(new Vector3(-0.5f, -0.5f, 0f), husk.transSELF.position);
-            Assert.False(husk.IsThereInput());
-
-            husk.animCTRL.SetState(0, "TreeDown", "down");
-            Run(1.1f);
-            Assert.Equal(new Vector3(-0.5f, -2.2f, -2f), husk.transSELF.position);
-            Assert.True(husk.IsThereInput());
-        }
-
         [Fact]
         public void StairsClimbTheFloorsAndEndTheSpecialMove()
         {
@@ -78,7 +44,7 @@ namespace Tests.Game
             stairs.IsSteel = true;
             stairs.PerformAction(husk, false);
             Assert.True(husk.IsOnSteelStair());
-            Run(3.1f);
+            Play.Seconds(3.1f);
             Assert.Equal(new Vector3(0.5f, -0.5f + 7.2f, 0f), husk.transSELF.position);
             Assert.True(husk.IsThereInput());
             Assert.False(husk.animCTRL.GetBool("Special"));

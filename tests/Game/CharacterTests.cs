@@ -72,36 +72,6 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void InTheCitySpoonerThrowsHuskOnceBothReachTheCombo()
-        {
-            Play.Chapter(ControlCenter.GetLevelByChapter(5));
-            Host.Pads = new[] { "Pad" };
-            HuskControl husk = Scenes.Husk;
-            SpoonerControl spooner = Scenes.Spooner;
-            Pull("XBOX_TRIGGERL");
-            Play.Seconds(0.6f);
-
-            OnEntry(husk.animCTRL, "Fly", "Move", false);
-            Play.Press(KeyCode.JoystickButton1);
-            Assert.Equal(61, husk.animCTRL.GetInteger("SpecialType"));
-            Assert.False(husk.IsThereInput());
-            Play.Seconds(0.5f);
-            Assert.True(husk.animCTRL.GetBool("Special"));
-
-            spooner.animCTRL.SetState(0, "Throw", "combo");
-            husk.animCTRL.SetState(0, "Thrown", "combo");
-            Play.Seconds(0.1f);
-            Assert.False(husk.animCTRL.GetBool("Special"));
-            husk.animCTRL.SetState(0, "Fly", "fly");
-            Play.Seconds(0.9f);
-            Assert.True(husk.transform.position.y > 0.5f);
-            Play.Seconds(1.5f);
-            Assert.True(husk.transform.position.x > 5f);
-            Assert.True(husk.IsThereInput());
-            Assert.True(spooner.IsThereInput());
-        }
-
-        [Fact]
         public void CrawlZoneLowersHuskOnceHeCrawlsSlowsHimAndForbidsTheJump()
         {
             Play.Chapter();

@@ -5,8 +5,8 @@ using Xunit;
 namespace Tests.Game
 {
     /// <summary>
-    /// ControlCenter's progress, save string and scene choice, with the root as the intro scene
-    /// holds it and the scene table that ships with the game (Levels.txt).
+    /// ControlCenter's progress, save string and scene choice, with the root the start builds (Play.Boot,
+    /// which leaves the progress Fresh) and the scene table that ships with the game (Levels.txt).
     /// </summary>
     public class ControlCenterTests
     {
@@ -16,15 +16,8 @@ namespace Tests.Game
 
         public ControlCenterTests()
         {
-            Host.Reset();
-            Host.BuildScenes = ControlCenter.GetBuildScenes();
-            GameObject root = new GameObject("ControlCenter");
-            root.AddComponent<ControlCenter>();
-            root.AddComponent<AudioMasterControl>();
-            collectables = root.AddComponent<Collectables>();
-            root.AddComponent<Gamification>().CollectablesCTRL = collectables;
-            Host.Step();
-            ControlCenter.SetData(Fresh);
+            Play.Boot();
+            collectables = ControlCenter.gamificationCTRL.CollectablesCTRL;
         }
 
         [Fact]

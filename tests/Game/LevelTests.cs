@@ -102,11 +102,9 @@ namespace Tests.Game
         [Fact]
         public void TheCloudSaveIsLoadedAtBoot()
         {
-            Host.Reset();
             Directory.CreateDirectory(Path.Combine(Play.Folder, "Steam"));
             File.WriteAllText(Play.Steam("settings.sav"), "21/3/10/8/10/1/0/0/0/0/0/0/0/1/");
-            Scenes.Boot();
-            Host.Step();
+            Play.Restart();
 
             Assert.Equal("21/3/10/8/10/1/0/0/0/0/0/0/0/1/", ControlCenter.GetData());
             Assert.Equal(0.8f, ControlCenter.audioMaster.GetMusicVolumeFloat(), 3);

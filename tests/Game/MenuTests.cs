@@ -87,7 +87,7 @@ namespace Tests.Game
             Play.Seconds(3.2f);
             Assert.Equal("Chapter1", SceneManager.GetActiveScene().name);
 
-            string save = Path.Combine(Environment.GetEnvironmentVariable("STEAM_STANDIN_DIR"), "settings.sav");
+            string save = Play.Steam("settings.sav");
             File.Delete(save);
             Play.OpenMenu();
             Play.Press(KeyCode.UpArrow);
@@ -178,7 +178,7 @@ namespace Tests.Game
 
             Play.Press(KeyCode.Backspace);
             Assert.False(audio.gameObject.activeSelf);
-            string saved = File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("STEAM_STANDIN_DIR"), "settings.sav"));
+            string saved = File.ReadAllText(Play.Steam("settings.sav"));
             Assert.StartsWith("0/1/8/9/10/", saved);
         }
 

@@ -61,9 +61,7 @@ namespace Tests.Game
         public static void Chapter(int level = 0)
         {
             Boot();
-            ControlCenter.SetCurrentLevel(level);
-            ControlCenter.LoadGame();
-            Seconds(4f);
+            Enter(level);
         }
 
         /// <summary>Goes to a level as the game does and waits out the loading screen.</summary>

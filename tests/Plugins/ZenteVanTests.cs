@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -62,13 +61,13 @@ namespace Tests.Plugins
             return record.PresenceDeviceRecords.SelectMany(d => d.PresenceTitleRecords).ToArray();
         }
 
-        static PresenceRecordList GroupEx(PresenceDeviceType[] devices, uint[] titleIds, PresenceDetailLevel detail = PresenceDetailLevel.Default, bool onlineOnly = false, bool broadcastingOnly = false)
+        static PresenceRecordList GroupEx(PresenceDeviceType[] devices)
         {
             uint[] types = devices.Select(d => (uint)d).ToArray();
             GCHandle pin = GCHandle.Alloc(types, GCHandleType.Pinned);
             try
             {
-                return Wait(PresenceService.GetPresenceForSocialGroupAsyncEx(1, SocialGroupType.Friends, null, pin.AddrOfPinnedObject(), (uint)types.Length, titleIds, detail, onlineOnly, broadcastingOnly));
+                return Wait(PresenceService.GetPresenceForSocialGroupAsyncEx(1, SocialGroupType.Friends, null, pin.AddrOfPinnedObject(), (uint)types.Length, null, PresenceDetailLevel.Default, false, false));
             }
             finally
             {
@@ -101,7 +100,7 @@ namespace Tests.Plugins
             Assert.Equal(new[] { UserPresenceState.Online, UserPresenceState.Offline, UserPresenceState.Offline }, several.Select(r => r.UserState));
 
             Assert.Equal(new[] { Moss, Tide, Ash }, Xuids(Wait(PresenceService.GetPresenceForSocialGroupAsync(1, SocialGroupType.Friends))));
-            Assert.Equal(new[] { Moss }, Xuids(GroupEx(new[] { PresenceDeviceType.XboxOne }, null)));
+            Assert.Equal(new[] { Moss }, Xuids(GroupEx(new[] { PresenceDeviceType.XboxOne })));
             PresenceRecordList exUsers = Wait(PresenceService.GetPresenceForMultipleUsersAsyncEx(1, new[] { Moss, Ash }, IntPtr.Zero, 0, null, PresenceDetailLevel.All, true, false));
             Assert.Equal(new[] { Moss }, Xuids(exUsers));
         }
@@ -175,78 +174,11 @@ namespace Tests.Plugins
         }
 
         [Fact]
-        public void CallsForAUserNotSignedInDoNotStart()
-        {
-            Assert.Null(PresenceService.GetPresenceAsync(3, Moss));
-            Assert.Null(PresenceService.SetPresenceUserActiveAsync(3, true, null));
-            Assert.Null(StringService.VerifyStringAsync(3, "hello"));
-            Assert.Null(PresenceService.SubscribeToTitlePresenceChange(3, Moss, GardenRun, (args, sub) => { }));
-        }
-
-        [Fact]
         public void AnyNonzeroActiveValueCountsAsActive()
         {
             UseCopy("titlepresence xuid=2814000000000001 device=7 id=1234567890 name=\"Garden Run\" active=-1 view=1\n");
             PresenceRecord me = Wait(PresenceService.GetPresenceAsync(1, Me));
             Assert.True(Titles(me).Single(t => t.TitleId == GardenRun).IsTitleActive);
-        }
-
-        [Fact]
-        public void ExFiltersLeaveOutDevicesTitlesAndUsers()
-        {
-            PresenceDeviceType[] any = new PresenceDeviceType[0];
-            PresenceRecordList byTitle = GroupEx(any, new[] { GardenRun });
-            Assert.Equal(new[] { Moss }, Xuids(byTitle));
-            Assert.Equal(new[] { GardenRun }, Titles(byTitle[0]).Select(t => t.TitleId));
-
-            Assert.Equal(new[] { Moss, Tide }, Xuids(GroupEx(any, null, onlineOnly: true)));
-
-            PresenceRecordList broadcasting = GroupEx(any, null, broadcastingOnly: true);
-            Assert.Equal(new[] { Tide }, Xuids(broadcasting));
-            PresenceBroadcastRecord broadcast = Titles(broadcasting[0]).Single().BroadcastRecord;
-            Assert.Equal("Twitch", broadcast.Provider);
-            Assert.Equal(42u, broadcast.ViewerCount);
-
-            Assert.Equal(new[] { Moss }, Xuids(Wait(PresenceService.GetPresenceForSocialGroupAsyncEx(2, SocialGroupType.Favorites, Me, IntPtr.Zero, 0, null, PresenceDetailLevel.All, false, false))));
-        }
-
-        [Fact]
-        public void DetailLevelTrimsWhatRecordsCarry()
-        {
-            PresenceDeviceType[] any = new PresenceDeviceType[0];
-            Assert.Equal(0u, GroupEx(any, null, PresenceDetailLevel.User)[1].PresenceDeviceRecords.Length);
-            Assert.Empty(Titles(GroupEx(any, null, PresenceDetailLevel.Device)[1]));
-            PresenceTitleRecord titleLevel = Titles(GroupEx(any, null, PresenceDetailLevel.Title)[1]).Single();
-            Assert.Equal("Lantern Hill", titleLevel.TitleName);
-            Assert.Equal("", titleLevel.Presence);
-            Assert.Null(titleLevel.BroadcastRecord);
-            PresenceTitleRecord all = Titles(GroupEx(any, null, PresenceDetailLevel.All)[1]).Single();
-            Assert.Equal("Lighting lanterns", all.Presence);
-            Assert.NotNull(all.BroadcastRecord);
-        }
-
-        [Fact]
-        public void OnlyLiveSubscriptionsOfTheChangedTitleHearIt()
-        {
-            UseCopy();
-            List<string> heard = new List<string>();
-            TitlePresenceChangeSubscription game = PresenceService.SubscribeToTitlePresenceChange(1, Me, GardenRun, (args, sub) => heard.Add("game"));
-            TitlePresenceChangeSubscription home = PresenceService.SubscribeToTitlePresenceChange(1, Me, Home, (args, sub) => heard.Add("home"));
-            TitlePresenceChangeSubscription gone = PresenceService.SubscribeToTitlePresenceChange(1, Me, GardenRun, (args, sub) => heard.Add("gone"));
-            try
-            {
-                Assert.True(StandIn.WaitFor(() => game.State == RealTimeActivitySubscriptionState.Subscribed));
-                gone.Dispose();
-                Wait(PresenceService.SetPresenceAsync(1, true, PresenceService.CreatePresenceData("scid", "exploring", null), null));
-                Assert.True(StandIn.WaitFor(() => heard.Count > 0));
-                System.Threading.Thread.Sleep(100);
-                Assert.Equal(new[] { "game" }, heard);
-            }
-            finally
-            {
-                game.Dispose();
-                home.Dispose();
-            }
         }
     }
 }

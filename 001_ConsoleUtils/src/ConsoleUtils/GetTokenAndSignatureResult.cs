@@ -31,11 +31,6 @@ namespace ConsoleUtils
 			}
 		}
 		
-		public GetTokenAndSignatureResult(IntPtr self)
-		{
-			SetNativePtr(self);
-		}
-		
 		public GetTokenAndSignatureResult()
 		{
 			m_Self = IntPtr.Zero;

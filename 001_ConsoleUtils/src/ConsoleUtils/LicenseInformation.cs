@@ -14,7 +14,6 @@ namespace ConsoleUtils
 		IntPtr m_Self;
 		
 		private string m_CurrentLicenseUserXuid;
-		private DateTime m_ExpirationDate;
 		private ProductLicenseMap m_ProductLicenses;
 		
 		public string CurrentLicenseUserXuid
@@ -41,14 +40,6 @@ namespace ConsoleUtils
 			get
 			{
 				return LicenseInformationPlugin.LicenseInformation_IsTrial(m_Self) != 0;
-			}
-		}
-		
-		public DateTime ExpirationDate
-		{
-			get
-			{
-				return Utils.MarshalCachedDateTime(ref m_ExpirationDate, () => LicenseInformationPlugin.LicenseInformation_ExpirationDate(m_Self));
 			}
 		}
 		
@@ -98,19 +89,6 @@ namespace ConsoleUtils
 		public ProductLicenseMap(IntPtr self)
 		{
 			m_Self = self;
-		}
-		
-		public uint Count
-		{
-			get
-			{
-				return LicenseInformationPlugin.LicenseInformation_ProductLicenses_Length(m_Self);
-			}
-		}
-		
-		public bool ContainsKey(string productId)
-		{
-			return LicenseInformationPlugin.LicenseInformation_ProductLicenses_HasKey(m_Self, productId);
 		}
 		
 		/// <summary>

@@ -10,9 +10,6 @@ namespace ConsoleUtils
 		[DllImport("ConsoleUtils", CallingConvention = CallingConvention.StdCall)]
 		public static extern IntPtr ListingInformation_Name(IntPtr self);
 		
-		[DllImport("ConsoleUtils", CallingConvention = CallingConvention.StdCall)]
-		public static extern IntPtr ListingInformation_Description(IntPtr self);
-		
 		/// <summary>
 		/// The price as the store displays it, currency included.
 		/// </summary>
@@ -31,7 +28,6 @@ namespace ConsoleUtils
 		IntPtr m_Self;
 		
 		private string m_Name;
-		private string m_Description;
 		private string m_FormattedPrice;
 		
 		public string Name
@@ -42,25 +38,12 @@ namespace ConsoleUtils
 			}
 		}
 		
-		public string Description
-		{
-			get
-			{
-				return Utils.MarshalCachedString(ref m_Description, () => ListingInformationPlugin.ListingInformation_Description(m_Self));
-			}
-		}
-		
 		public string FormattedPrice
 		{
 			get
 			{
 				return Utils.MarshalCachedString(ref m_FormattedPrice, () => ListingInformationPlugin.ListingInformation_FormattedPrice(m_Self));
 			}
-		}
-		
-		public ListingInformation(IntPtr self)
-		{
-			SetNativePtr(self);
 		}
 		
 		public ListingInformation()

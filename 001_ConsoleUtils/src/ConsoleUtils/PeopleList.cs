@@ -9,10 +9,6 @@ namespace ConsoleUtils
 	/// </summary>
 	public class PeopleList: WrappedCachedList<string>
 	{
-		public PeopleList(IntPtr self): base(self)
-		{
-		}
-		
 		public PeopleList(): base()
 		{
 		}

@@ -2,13 +2,9 @@ namespace ConsoleUtils
 {
 	using System;
 	using System.Runtime.InteropServices;
-	using UnityPlugin;
 	
 	public class ProductLicensePlugin
 	{
-		[DllImport("ConsoleUtils", CallingConvention = CallingConvention.StdCall)]
-		public static extern IntPtr ProductLicense_ProductId(IntPtr self);
-		
 		/// <summary>
 		/// Returns an int flag instead of a marshalled bool; nonzero means active.
 		/// </summary>
@@ -25,16 +21,6 @@ namespace ConsoleUtils
 	public class ProductLicense: IDisposable
 	{
 		IntPtr m_Self;
-		
-		private string m_ProductId;
-		
-		public string ProductId
-		{
-			get
-			{
-				return Utils.MarshalCachedString(ref m_ProductId, () => ProductLicensePlugin.ProductLicense_ProductId(m_Self));
-			}
-		}
 		
 		public bool IsActive
 		{

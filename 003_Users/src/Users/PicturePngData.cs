@@ -47,11 +47,6 @@ namespace Users
             }
         }
 
-        public PicturePngData(IntPtr self)
-        {
-            SetNativePtr(self);
-        }
-
         public PicturePngData()
         {
             m_Self = IntPtr.Zero;
