@@ -171,12 +171,7 @@ namespace ZenteVan
         }
         private static DevicePresenceChangeSubscription GetMyObject(IntPtr handlePtr)
         {
-            if (handlePtr != System.IntPtr.Zero)
-            {
-                System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.FromIntPtr(handlePtr);
-                return handle.Target as DevicePresenceChangeSubscription;
-            }
-            return null;
+            return GCSys<DevicePresenceChangeSubscription>.GetObject(handlePtr);
         }
         private System.IntPtr GetHandle()
         {
