@@ -35,6 +35,8 @@ namespace GarvaRenStart
                 Loading();
             } else if (index >= 2 && index <= 10) {
                 Chapter(index - 2);
+            } else if (sceneName == "Secret") {
+                Chapter(9);
             } else if (sceneName.StartsWith("Comic")) {
                 Comic(int.Parse(sceneName.Substring(5)));
             }
@@ -51,13 +53,23 @@ namespace GarvaRenStart
             return first;
         }
 
-        static AudioClip Clip() { return new AudioClip { name = "clip", length = 0.5f }; }
+        /// <summary>A placeholder clip named after the field it fills.</summary>
+        static AudioClip Clip(string field) { return new AudioClip { name = field, length = 0.5f }; }
 
-        static AudioClip[] Clips(int n)
+        /// <summary>n placeholder clips named after their field and numbered.</summary>
+        static AudioClip[] Clips(string field, int n)
         {
             AudioClip[] clips = new AudioClip[n];
-            for (int i = 0; i < n; i++) clips[i] = Clip();
+            for (int i = 0; i < n; i++) clips[i] = Clip(field + i);
             return clips;
+        }
+
+        /// <summary>A child AudioSource holding a clip named after the field it fills.</summary>
+        static AudioSource Source(string field, Transform parent)
+        {
+            AudioSource source = Make<AudioSource>(field, parent, Vector3.zero);
+            source.clip = Clip(field);
+            return source;
         }
 
         #region Scene 0: the persistent root and the intro
@@ -72,6 +84,7 @@ namespace GarvaRenStart
             steam.cloud = steam.GetComponent<SteamCloudControl>();
             steam.CollectablesCTRL = collectables;
             center.MenuCTRL = Menu(root);
+            Make<ScreenshotControl>("Screenshots", root, Vector3.zero);
 
             Intro();
         }
@@ -80,8 +93,9 @@ namespace GarvaRenStart
         {
             GameMenuControl menu = Make<GameMenuControl>("GameMenu", root, Vector3.zero, typeof(AudioSource));
             menu.audioButton = menu.GetComponent<AudioSource>();
-            menu.SelectClip = Clip(); menu.HoverClip = Clip(); menu.ReturnClip = Clip(); menu.ForwardClip = Clip();
-            menu.BackwardClip = Clip(); menu.UnlockedClip = Clip(); menu.LockedClip = Clip();
+            menu.SelectClip = Clip("SelectClip"); menu.HoverClip = Clip("HoverClip"); menu.ReturnClip = Clip("ReturnClip");
+            menu.ForwardClip = Clip("ForwardClip"); menu.BackwardClip = Clip("BackwardClip");
+            menu.UnlockedClip = Clip("UnlockedClip"); menu.LockedClip = Clip("LockedClip");
             menu.Cam = Make<Camera>("MenuCamera", menu.transform, new Vector3(0, 0, -10));
             menu.Cam.enabled = false;
             menu.Canvas = Make<RectTransform>("Canvas", menu.transform, Vector3.zero).gameObject;
@@ -198,10 +212,8 @@ namespace GarvaRenStart
             for (int i = 0; i < 4; i++) comic.arrComicMask[i] = new Texture2D(1, 1, TextureFormat.RGBA32, false);
             comic.RenderComic001 = new RenderTexture(1, 1, 0);
             comic.RenderComic002 = new RenderTexture(1, 1, 0);
-            comic.ForwardSound = Make<AudioSource>("Forward", comic.transform, Vector3.zero);
-            comic.BackwardSound = Make<AudioSource>("Backward", comic.transform, Vector3.zero);
-            comic.ForwardSound.clip = Clip();
-            comic.BackwardSound.clip = Clip();
+            comic.ForwardSound = Source("ForwardSound", comic.transform);
+            comic.BackwardSound = Source("BackwardSound", comic.transform);
             comic.InfoController = Make<Text>("Info", comic.transform, Vector3.zero).gameObject;
             comic.InfoController.SetActive(false);
             Make<LoadSceneInControl>("LoadSceneIn", null, Vector3.zero);
@@ -214,12 +226,13 @@ namespace GarvaRenStart
         const int Ground = 11, Characters = 8, ActionTriggers = 12, Objects = 16;
 
         /// <summary>
-        /// Chapter n (0-based) along x: the start checkpoint at 0, the walk, a checkpoint at 60, the
-        /// objects from 30 on, the level end at 170; a dead trigger behind the start at -10.
+        /// Chapter n (0-based; 9 is the secret level, first level 90) along x, as the README's layout
+        /// lists it: the start at 0, the objects from 4 on, a checkpoint at 60, the level end at 170
+        /// and the cliff at 218; the nuclear and dead triggers behind the start.
         /// </summary>
         static void Chapter(int chapter)
         {
-            int first = ControlCenter.GetLevelByChapter(chapter);
+            int first = chapter < 9 ? ControlCenter.GetLevelByChapter(chapter) : 90;
             GameControl game = Make<GameControl>("GameControl", null, Vector3.zero);
             game.SettingMode = chapter < 4 ? GameControl.Mode.Jungle : GameControl.Mode.City;
 
@@ -239,7 +252,11 @@ namespace GarvaRenStart
             game.guiCTRL = Gui();
             game.deadCTRL = Slogan();
 
-            Box<Transform>("Ground", null, new Vector3(90, -0.5f, 0), new Vector3(260, 1, 4), Ground, false);
+            Floor("Ground", -20, 33, 0, 3);
+            Floor("CratePit", 33, 35.2f, -2, 1);
+            Floor("Ground", 35.2f, 115, 0, 3);
+            Floor("Pool", 115, 125, -2, 1);
+            Floor("Ground", 125, 218, 0, 3);
 
             Husk = Character<HuskControl>("Husk", CharacterControl.NameChar.Husk, 0);
             Spooner = Character<SpoonerControl>("Spooner", CharacterControl.NameChar.Spooner, 1);
@@ -247,22 +264,60 @@ namespace GarvaRenStart
             game.arrayCharacters = new CharacterControl[] { Husk, Spooner, Tent };
             cam.transCHAR = Husk.transSELF;
 
-            CheckPointControl end = CheckPoint("LevelEnd", 170, chapter < 8 ? ControlCenter.GetLevelByChapter(chapter + 1) : first + 9, camShake);
+            // The last chapter's and the secret level's ends keep the chapter's own last checkpoint.
+            CheckPointControl end = CheckPoint("LevelEnd", 170, chapter < 8 ? ControlCenter.GetLevelByChapter(chapter + 1) : first + 1, camShake);
             end.bCheckPoint = false;
             end.bEndOfDemo = chapter == 8;
+            end.bEndOfSecretLevel = chapter == 9;
             game.checkpoints = new[] { CheckPoint("CheckPoint", 60, first + 1, camShake), end };
 
-            HiddenObjectControl hidden = Make<HiddenObjectControl>("HiddenObject", null, new Vector3(20, 1, 0), typeof(SphereCollider), typeof(AudioSource));
-            hidden.GetComponent<SphereCollider>().isTrigger = true;
-            hidden.Diamond = Make<MeshRenderer>("Diamond", hidden.transform, Vector3.zero).gameObject;
-            hidden.audioDiamond = hidden.GetComponent<AudioSource>();
-            hidden.audioDiamond.clip = Clip();
-            hidden.HiddenItemNR = chapter;
+            if (chapter < 9) {
+                HiddenObjectControl hidden = Make<HiddenObjectControl>("HiddenObject", null, new Vector3(20, 1, 0), typeof(SphereCollider));
+                hidden.GetComponent<SphereCollider>().isTrigger = true;
+                hidden.Diamond = Make<MeshRenderer>("Diamond", hidden.transform, Vector3.zero).gameObject;
+                hidden.audioDiamond = Source("audioDiamond", hidden.transform);
+                hidden.HiddenItemNR = chapter;
+            }
 
+            Box<NuclearTrigger>("NuclearTrigger", null, new Vector3(-5, 1, 0), new Vector3(1, 4, 4), 0, true);
             Box<DeadTrigger>("DeadTrigger", null, new Vector3(-10, 1, 0), new Vector3(1, 4, 4), 0, true).gameObject.tag = "Dead";
-            Box<NuclearTrigger>("NuclearTrigger", null, new Vector3(-14, 1, 0), new Vector3(1, 4, 4), 0, true);
 
             Stations(camShake);
+            Climbs();
+            Surroundings(cam);
+        }
+
+        /// <summary>Solid ground from x to x2 with its top at top, thick units thick and depth deep (Spooner drops through the bridge at z -3).</summary>
+        static Transform Floor(string name, float x, float x2, float top, float thick, float depth = 8)
+        {
+            return Box<Transform>(name, null, new Vector3((x + x2) / 2, top - thick / 2, 0), new Vector3(x2 - x, thick, depth), Ground, false);
+        }
+
+        /// <summary>A zone of a kind, its trigger box at pos.</summary>
+        static ZoneControl Zone(ZoneControl.Zone kind, Vector3 pos, Vector3 size, bool resetOnExit)
+        {
+            ZoneControl zone = Box<ZoneControl>(kind + "Zone", null, pos, size, 0, true);
+            zone.kindOfZone = kind;
+            zone.bResetToDefaultOnExit = resetOnExit;
+            return zone;
+        }
+
+        /// <summary>
+        /// A TriggerControl at pos: its collider (size, centred at offset) on the action triggers'
+        /// layer, and a child per action type at pos, in order, none mirrored.
+        /// </summary>
+        static TriggerControl Trigger(string name, Vector3 pos, Vector3 offset, Vector3 size, params Type[] actions)
+        {
+            TriggerControl trigger = Make<TriggerControl>(name, null, pos);
+            Box<Transform>("Trigger", trigger.transform, offset, size, ActionTriggers, true);
+            trigger.arrTriggers = new Action[actions.Length];
+            for (int i = 0; i < actions.Length; i++) {
+                GameObject go = new GameObject(actions[i].Name);
+                go.transform.SetParent(trigger.transform, false);
+                trigger.arrTriggers[i] = new Action { action = (ActionControl)go.AddComponent(actions[i]) };
+            }
+            trigger.arrCombos = new Action[0];
+            return trigger;
         }
 
         /// <summary>An object with a box collider (a trigger or solid) on a layer.</summary>
@@ -295,8 +350,8 @@ namespace GarvaRenStart
                 float a = i * 120 * Mathf.Deg2Rad;
                 gui.arrCharacterIcons[i] = Make<RectTransform>("Icon" + i, gui.transPivotCharacters, new Vector3(-(float)Math.Sin(a), 0, -(float)Math.Cos(a)) * 1.5f, typeof(Image));
             }
-            gui.AudioNext = Make<AudioSource>("Next", gui.transform, Vector3.zero);
-            gui.AudioPrevious = Make<AudioSource>("Previous", gui.transform, Vector3.zero);
+            gui.AudioNext = Source("AudioNext", gui.transform);
+            gui.AudioPrevious = Source("AudioPrevious", gui.transform);
             return gui;
         }
 
@@ -307,7 +362,7 @@ namespace GarvaRenStart
             slogan.slogans = new[] { Make<Text>("Slogan", slogan.transform, Vector3.zero).gameObject };
             slogan.slogans[0].SetActive(false);
             slogan.AudioSrc = slogan.GetComponent<AudioSource>();
-            slogan.DeathSounds = Clips(2);
+            slogan.DeathSounds = Clips("DeathSounds", 2);
             return slogan;
         }
 
@@ -340,8 +395,8 @@ namespace GarvaRenStart
             audio.Source = c.GetComponent<AudioSource>();
             audio.SourceBackup = Make<AudioSource>("AudioBackup", c.transform, Vector3.zero);
             foreach (System.Reflection.FieldInfo f in typeof(AudioCharacterControl).GetFields())
-                if (f.FieldType == typeof(AudioClip[])) f.SetValue(audio, Clips(6));
-            audio.BashDoor = Clip();
+                if (f.FieldType == typeof(AudioClip[])) f.SetValue(audio, Clips(f.Name, 6));
+            audio.BashDoor = Clip("BashDoor");
             c.audioCTRL = audio;
 
             SetHands hands = Make<SetHands>("Hands", c.transform, new Vector3(0, 1.1f, 0));
@@ -370,10 +425,10 @@ namespace GarvaRenStart
 
         /// <summary>
         /// One of each object along the way, from x 30 on (the stations block the walk as the level's
-        /// puzzles would): crate and car alarm, plank, door, toggle switch with its door, pressure
-        /// switch with the rope dispenser, both garages, the lift pair, rope bridge, push zone, crawl
-        /// zone, toxic barrel, the rope hanging from the lifts' upper floor with its trigger and actions,
-        /// and the shroom.
+        /// puzzles would): crate with its pit and car alarm, plank, door, toggle switch with its door,
+        /// pressure switch with the rope dispenser, the jungle garage, the lift pair up to the upper
+        /// floor with the urban garage, the rope hanging from it, the rope bridge over the pool with
+        /// Spooner's ledge out of it, push zone, crawl zone, toxic barrel and the shroom.
         /// </summary>
         static void Stations(CameraShake camShake)
         {
@@ -384,13 +439,13 @@ namespace GarvaRenStart
             crate.fallMask = 1 << Ground;
             crate.charMask = 1 << Characters;
             crate.audioDrag = crate.GetComponent<AudioSource>();
-            crate.DragSounds = Clips(2);
-            crate.audioDrop = Make<AudioSource>("Drop", crate.transform, Vector3.zero);
+            crate.DragSounds = Clips("DragSounds", 2);
+            crate.audioDrop = Source("audioDrop", crate.transform);
             crate.ShakeFX = camShake;
             CarAlarm car = Box<CarAlarm>("Car", null, new Vector3(38, 1, 0), new Vector3(3, 2, 4), 0, true, typeof(MeshRenderer), typeof(AudioSource));
             car.CarLights = car.GetComponent<MeshRenderer>();
             car.AlarmSound = car.GetComponent<AudioSource>();
-            car.AlarmSound.clip = Clip();
+            car.AlarmSound.clip = Clip("AlarmSound");
             crate.CarAlarms = new[] { car };
 
             PlankControl plank = Make<PlankControl>("Plank", null, new Vector3(45, 0, 0));
@@ -400,8 +455,8 @@ namespace GarvaRenStart
             plankBox.size = new Vector3(0.3f, 4, 2);
             plankBox.center = new Vector3(0, 2, 0);
             plank.audioPush = Make<AudioSource>("Top", plank.transform, new Vector3(0, 4, 0));
-            plank.PushPlank = Clips(2);
-            plank.PushSteel = Clips(2);
+            plank.PushPlank = Clips("PushPlank", 2);
+            plank.PushSteel = Clips("PushSteel", 2);
             PlankBreak breaker = Box<PlankBreak>("Break", null, new Vector3(47, 0.5f, 0), new Vector3(4, 1, 4), 0, true);
             breaker.Plank = plank;
             breaker.ParticleUpBreak = Make<ParticleSystem>("DustUp", breaker.transform, Vector3.zero).gameObject;
@@ -418,8 +473,8 @@ namespace GarvaRenStart
             toggle.Meshfilter.mesh = new Mesh { name = "SwitchOn" };
             toggle.OffMesh = new Mesh { name = "SwitchOff" };
             toggle.Door = Door("SwitchDoor", 68, DoorControl.TypeOfDoor.Switch);
-            toggle.OnSound = Make<AudioSource>("On", toggle.transform, Vector3.zero);
-            toggle.OffSound = Make<AudioSource>("Off", toggle.transform, Vector3.zero);
+            toggle.OnSound = Source("OnSound", toggle.transform);
+            toggle.OffSound = Source("OffSound", toggle.transform);
 
             PressureSwitchControl pressure = Box<PressureSwitchControl>("PressureSwitch", null, new Vector3(75, 0.25f, 0), new Vector3(2, 0.5f, 2), 0, true);
             pressure.transSELF = pressure.transform;
@@ -428,80 +483,155 @@ namespace GarvaRenStart
             pressure.objOff = Make<Transform>("Off", pressure.transform, Vector3.zero).gameObject;
             pressure.OnSound = Make<AudioSource>("OnSound", pressure.transform, Vector3.zero);
             pressure.OffSound = Make<AudioSource>("OffSound", pressure.transform, Vector3.zero);
-            pressure.OnClips = Clips(2);
-            pressure.OffClips = Clips(2);
+            pressure.OnClips = Clips("OnClips", 2);
+            pressure.OffClips = Clips("OffClips", 2);
             pressure.Dispender = Dispenser();
 
             GarageJungleControl jungle = Box<GarageJungleControl>("GarageJungle", null, new Vector3(88, 1.5f, 0), new Vector3(3, 3, 2), Objects, false);
             jungle.transSELF = jungle.transform;
             jungle.animCurveOpen = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
             jungle.animCurveClose = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0));
-            jungle.audioOpen = Make<AudioSource>("Open", jungle.transform, Vector3.zero);
-            jungle.audioClose = Make<AudioSource>("Close", jungle.transform, Vector3.zero);
+            jungle.audioOpen = Source("audioOpen", jungle.transform);
+            jungle.audioClose = Source("audioClose", jungle.transform);
             jungle.objDead = Box<Transform>("Dead", jungle.transform, new Vector3(0, -1, 0), new Vector3(3, 0.5f, 2), 0, true).gameObject;
             jungle.objDead.tag = "Dead";
-            GarageUrbanControl urban = Box<GarageUrbanControl>("GarageUrban", null, new Vector3(95, 1.5f, 0), new Vector3(3, 3, 2), Objects, false, typeof(Animation));
+
+            Floor("UpperFloor", 100, 112, 8, 1).gameObject.AddComponent<SurfaceType>().Surface = SurfaceType.Surfaces.Concreet;
+            GarageUrbanControl urban = Box<GarageUrbanControl>("GarageUrban", null, new Vector3(102, 9.5f, 0), new Vector3(3, 3, 2), Objects, false, typeof(Animation));
             urban.transSELF = urban.transform;
             urban.anim = urban.GetComponent<Animation>();
             urban.anim["GarageOpen"].length = 1;
             urban.anim.enabled = false;
-
-            Box<Transform>("UpperFloor", null, new Vector3(108, 7.5f, 0), new Vector3(8, 1, 4), Ground, false);
             ElevatorControl bottom = Lift("LiftBottom", new Vector3(105, 1, 0));
             ElevatorControl top = Lift("LiftTop", new Vector3(105, 9, 0));
             bottom.ElevatorDoors = new[] { top, null };
             top.ElevatorDoors = new[] { null, bottom };
-
-            RopeBridgeControl bridge = Box<RopeBridgeControl>("RopeBridge", null, new Vector3(115, 0, 0), Vector3.one, 0, true, typeof(LineRenderer));
-            bridge.lineRenderer = bridge.GetComponent<LineRenderer>();
-            bridge.transSTART = bridge.transform;
-            bridge.transEND = Make<Transform>("BridgeEnd", null, new Vector3(125, 0, 0));
-            bridge.iPoints = 10;
-            bridge.ropeCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0));
-            bridge.objCollider = Box<Transform>("Plank", null, Vector3.zero, new Vector3(1, 0.2f, 1), Ground, false).gameObject;
-            Host.MakePrefab(bridge.objCollider);
-            Box<ZoneControl>("BridgeZone", null, new Vector3(120, 1, 0), new Vector3(10, 2, 4), 0, true).kindOfZone = ZoneControl.Zone.Bridge;
-
-            Box<PlankPusher>("PushZone", null, new Vector3(130, 1.5f, 0), new Vector3(4, 3, 4), 0, true).bRightSide = true;
-            ZoneControl crawl = Box<ZoneControl>("CrawlZone", null, new Vector3(133, 1, 0), new Vector3(2, 2, 4), 0, true);
-            crawl.kindOfZone = ZoneControl.Zone.Crawl;
-            crawl.bResetToDefaultOnExit = true;
-            ToxicBarrelControl barrel = Box<ToxicBarrelControl>("ToxicBarrel", null, new Vector3(137, 1, 0), new Vector3(2, 2, 4), 0, true);
-            barrel.TransSELF = barrel.transform;
 
             RopeClimbControl rope = Make<RopeClimbControl>("Rope", null, new Vector3(112.5f, 10, 0), typeof(LineRenderer));
             rope.lineRenderer = rope.GetComponent<LineRenderer>();
             rope.transSTART = rope.transform;
             rope.transEND = Make<Transform>("RopeEnd", rope.transform, new Vector3(0, -9, 0));
             rope.ropeCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
-            TriggerControl trigger = Make<TriggerControl>("RopeTrigger", null, new Vector3(112.5f, 8.5f, 0));
-            Box<Transform>("Trigger", trigger.transform, Vector3.zero, Vector3.one, ActionTriggers, true);
-            RopeDownAction down = Make<RopeDownAction>("RopeDown", trigger.transform, Vector3.zero);
-            down.rope = rope;
-            RopeLoopAction loop = Make<RopeLoopAction>("RopeLoop", trigger.transform, Vector3.zero);
-            loop.rope = rope;
-            RopeUpAction up = Make<RopeUpAction>("RopeUp", trigger.transform, Vector3.zero);
-            trigger.arrTriggers = new[] { new Action { action = down }, new Action { action = loop }, new Action { action = up, mirror = true } };
-            trigger.arrCombos = new Action[0];
+            TriggerControl ropeTrigger = Trigger("RopeTrigger", new Vector3(112.5f, 8.5f, 0), Vector3.zero, Vector3.one, typeof(RopeDownAction), typeof(RopeLoopAction), typeof(RopeUpAction));
+            ((RopeDownAction)ropeTrigger.arrTriggers[0].action).rope = rope;
+            ((RopeLoopAction)ropeTrigger.arrTriggers[1].action).rope = rope;
+            ropeTrigger.arrTriggers[2].mirror = true;
+            // Above a standing head and below the upper floor, so only a jump enters it (in the air: the long ray up to the trigger).
+            Zone(ZoneControl.Zone.Rope, new Vector3(112.5f, 4.55f, 0), new Vector3(2, 5.9f, 4), true);
+
+            RopeBridgeControl bridge = Box<RopeBridgeControl>("RopeBridge", null, new Vector3(115, -0.1f, 0), Vector3.one, 0, true, typeof(LineRenderer));
+            bridge.lineRenderer = bridge.GetComponent<LineRenderer>();
+            bridge.transSTART = bridge.transform;
+            bridge.transEND = Make<Transform>("BridgeEnd", null, new Vector3(125, -0.1f, 0));
+            bridge.iPoints = 10;
+            bridge.fDepth = 0.2f;
+            bridge.ropeCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0));
+            bridge.objCollider = Box<SurfaceType>("Plank", null, Vector3.zero, new Vector3(1, 0.2f, 1), Ground, false).gameObject;
+            bridge.objCollider.GetComponent<SurfaceType>().Surface = SurfaceType.Surfaces.Wood;
+            Host.MakePrefab(bridge.objCollider);
+            Zone(ZoneControl.Zone.Bridge, new Vector3(120, 0.7f, 0), new Vector3(8, 2, 4), true);
+            Zone(ZoneControl.Zone.Pool, new Vector3(120, -1.3f, 0), new Vector3(10, 1.4f, 4), true);
+            // The pool's right wall: Spooner's ledge (his jump from the pool floor), Husk's pool edge (jump holding up).
+            Trigger("OneUp", new Vector3(125, 0, 0), new Vector3(0, -0.45f, 0), Vector3.one, typeof(OneUpAction));
+            Trigger("PoolEdge", new Vector3(125, -1, 0), new Vector3(0.5f, 0.45f, 0), new Vector3(1, 0.5f, 1), typeof(PoolUpAction));
+
+            Box<PlankPusher>("PushZone", null, new Vector3(130, 1.5f, 0), new Vector3(4, 3, 4), 0, true).bRightSide = true;
+            Zone(ZoneControl.Zone.Crawl, new Vector3(133, 1, 0), new Vector3(2, 2, 4), true);
+            ToxicBarrelControl barrel = Box<ToxicBarrelControl>("ToxicBarrel", null, new Vector3(137, 1, 0), new Vector3(2, 2, 4), 0, true);
+            barrel.TransSELF = barrel.transform;
 
             ShroomsControl shroom = Box<ShroomsControl>("Shroom", null, new Vector3(155, 1, 0), new Vector3(1, 2, 4), 0, true, typeof(MeshRenderer));
             shroom.Shroom = Make<MeshRenderer>("Mushroom", shroom.transform, Vector3.zero).gameObject;
             shroom.CarLights = shroom.GetComponent<MeshRenderer>();
         }
 
-        /// <summary>A door: its trigger on the objects' layer, a solid collision child, meshes and sounds.</summary>
+        /// <summary>
+        /// The tree at 142 (its trunk's triggers at the foot, the middle and the top of the branch,
+        /// and its zone above a standing head) and the stairs at 148 up to the steel floor (148-152,
+        /// 3.6 high: a drop that does not kill; the cliff at 218 does).
+        /// </summary>
+        static void Climbs()
+        {
+            Floor("Branch", 142, 145, 3.6f, 0.5f, 2);
+            Trigger("TreeFoot", new Vector3(142, 0.5f, 0), Vector3.zero, new Vector3(1.2f, 1, 1), typeof(TreeUpAction));
+            Trigger("TreeTrunk", new Vector3(142, 2, 0), Vector3.zero, new Vector3(1.2f, 1, 1), typeof(TreeLoopAction), typeof(TreeDownwardsAction));
+            Trigger("TreeTop", new Vector3(142, 4.1f, 0), Vector3.zero, new Vector3(1.2f, 1, 1), typeof(TreeEndAction), typeof(TreeDownAction));
+            Zone(ZoneControl.Zone.Tree, new Vector3(142, 3.1f, 0), new Vector3(2, 3, 4), true);
+
+            Floor("StairFloor", 148, 152, 3.6f, 0.5f).gameObject.AddComponent<SurfaceType>().Surface = SurfaceType.Surfaces.Steel;
+            ((StairUpAction)Trigger("StairsUp", new Vector3(148, 0.5f, 0), new Vector3(-0.5f, 0, 0), Vector3.one, typeof(StairUpAction), typeof(StairReachAction)).arrTriggers[0].action).IsSteel = true;
+            ((StairDownAction)Trigger("StairsDown", new Vector3(148, 4.1f, 0), new Vector3(-0.5f, 0, 0), Vector3.one, typeof(StairDownAction)).arrTriggers[0].action).IsSteel = true;
+        }
+
+        /// <summary>
+        /// What the player passes by: the tutorial hints for the switch keys (Husk, at 5) and the action
+        /// key (Tent, at 26), flies at 8, a bird at 12 and one that flies off when reached at 15, the
+        /// camera's point of interest over the bridge and the head-down zone at 160.
+        /// </summary>
+        static void Surroundings(GameCamControl cam)
+        {
+            Tutorial(5, CharacterControl.NameChar.Husk, TutControl.KindOfKey.Triggers, "Switch with key");
+            Tutorial(26, CharacterControl.NameChar.Tent, TutControl.KindOfKey.Action, "Push the crate with key");
+
+            Flys flies = Make<Flys>("Flies", null, new Vector3(8, 1, 0), typeof(AudioSource));
+            flies.Source = flies.GetComponent<AudioSource>();
+            flies.FlySounds = Clips("FlySounds", 2);
+            Bird<BirdControl>("Bird", 12);
+            BirdWayPointControl bird = Bird<BirdWayPointControl>("BirdWayPoint", 15);
+            bird.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+            bird.GetComponent<SphereCollider>().radius = 1.5f;
+            bird.target = new Vector3(24, 6, 0);
+
+            CameraPointOfIntrest poi = Make<CameraPointOfIntrest>("PointOfInterest", null, new Vector3(120, 2, 0));
+            poi.SizeOfCamera = 7;
+            poi.TransFocus = Make<Transform>("Focus", poi.transform, new Vector3(0, 1, 0));
+            poi.TransOuter = Make<Transform>("Outer", poi.transform, Vector3.zero);
+            poi.TransOuter.localScale = Vector3.one * 24;
+            poi.TransInner = Make<Transform>("Inner", poi.TransOuter, Vector3.zero);
+            poi.TransInner.localScale = Vector3.one * 0.5f;
+
+            Box<HeadDown>("HeadDown", null, new Vector3(160, 1, 0), new Vector3(2, 2, 4), 0, true);
+        }
+
+        /// <summary>A hint zone at x for one character, its text two levels under the panel it shows.</summary>
+        static void Tutorial(float x, CharacterControl.NameChar who, TutControl.KindOfKey key, string info)
+        {
+            TutControl tut = Box<TutControl>("Tutorial" + who, null, new Vector3(x, 1, 0), new Vector3(2, 4, 4), 0, true);
+            GameObject panel = Make<RectTransform>("Panel", tut.transform, new Vector3(0, 3, 0), typeof(Image)).gameObject;
+            tut.txtInfo = Make<Text>("Info", Make<RectTransform>("Frame", panel.transform, Vector3.zero).transform, Vector3.zero);
+            tut.forThisChar = who;
+            tut.kindOfKey = key;
+            tut.info = info;
+        }
+
+        /// <summary>A bird on the ground at x with its clips and sounds.</summary>
+        static T Bird<T>(string name, float x) where T : BirdControl
+        {
+            T bird = Make<T>(name, null, new Vector3(x, 0, 0), typeof(Animation), typeof(AudioSource));
+            bird.transSELF = bird.transform;
+            bird.animCTRL = bird.GetComponent<Animation>();
+            foreach (string clip in new[] { "Bird_Idle", "Bird_Pick", "Bird_Fly" }) bird.animCTRL[clip].length = 1;
+            bird.AudioBird = bird.GetComponent<AudioSource>();
+            bird.Shirp = Clip("Shirp");
+            bird.FlyAway = Clip("FlyAway");
+            return bird;
+        }
+
+        /// <summary>A door: its trigger on the objects' layer (none for a switch door, which only its switch opens), a solid collision child, meshes and sounds.</summary>
         static DoorControl Door(string name, float x, DoorControl.TypeOfDoor type)
         {
-            DoorControl door = Box<DoorControl>(name, null, new Vector3(x, 1.5f, 0), new Vector3(2, 3, 2), Objects, true, typeof(MeshFilter));
+            Vector3 pos = new Vector3(x, 1.5f, 0);
+            DoorControl door = type == DoorControl.TypeOfDoor.Switch ? Make<DoorControl>(name, null, pos, typeof(MeshFilter))
+                : Box<DoorControl>(name, null, pos, new Vector3(2, 3, 2), Objects, true, typeof(MeshFilter));
             door.transSELF = door.transform;
             door.DoorType = type;
             door.Meshfilter = door.GetComponent<MeshFilter>();
             door.Meshfilter.mesh = new Mesh { name = "DoorClosed" };
             door.OpenMesh = new Mesh { name = "DoorOpen" };
             door.DoorBroke = new Mesh { name = "DoorBroken" };
-            door.audioOpenDoor = Make<AudioSource>("Open", door.transform, Vector3.zero);
-            door.audioCloseDoor = Make<AudioSource>("Close", door.transform, Vector3.zero);
-            door.audioBreakDoor = Make<AudioSource>("Break", door.transform, Vector3.zero);
+            door.audioOpenDoor = Source("audioOpenDoor", door.transform);
+            door.audioCloseDoor = Source("audioCloseDoor", door.transform);
+            door.audioBreakDoor = Source("audioBreakDoor", door.transform);
             door.P_Break = Make<ParticleSystem>("Splinters", door.transform, Vector3.zero).gameObject;
             door.P_Break.SetActive(false);
             door.CollDoor = Box<Transform>("Collision", door.transform, Vector3.zero, new Vector3(0.3f, 3, 2), 0, false).GetComponent<BoxCollider>();
@@ -532,6 +662,7 @@ namespace GarvaRenStart
             dispensed.SetActive(false);
             dispenser.ObjectsToActivate = new[] { dispensed };
             dispenser.RopeDespenderSound = dispenser.GetComponent<AudioSource>();
+            dispenser.RopeDespenderSound.clip = Clip("RopeDespenderSound");
             return dispenser;
         }
 
@@ -543,6 +674,7 @@ namespace GarvaRenStart
             lift.anim["LiftOpen"].length = 0.5f;
             lift.anim["LiftClose"].length = 0.5f;
             lift.LiftSound = lift.GetComponent<AudioSource>();
+            lift.LiftSound.clip = Clip("LiftSound");
             return lift;
         }
 

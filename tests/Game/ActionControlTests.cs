@@ -1,54 +1,48 @@
+using GarvaRenStart;
 using UnityEngine;
 using Xunit;
 
 namespace Tests.Game
 {
     /// <summary>
-    /// ActionControl's stair walk, which no chapter of the start holds, started through a real
-    /// StairUpAction on a character. The rope test (CharacterTests) goes through its other coroutines.
+    /// ActionControl's stair walk, started as Husk's up and down keys reach the chapter's stairs
+    /// triggers. The rope and the tree (CharacterTests) go through its other coroutines.
     /// </summary>
     public class ActionControlTests
     {
-        readonly CharacterControl husk;
-
-        public ActionControlTests()
-        {
-            Host.Reset();
-            GameObject go = new GameObject("Husk");
-            go.AddComponent<CharacterController>();
-            husk = go.AddComponent<CharacterControl>();
-            husk.Name = CharacterControl.NameChar.Husk;
-            husk.transSELF = go.transform;
-            husk.animCTRL = go.AddComponent<Animator>();
-            husk.deadCTRL = go.AddComponent<DeadControl>();
-            husk.deadCTRL.transSELF = go.transform;
-            husk.charCTRL = go.GetComponent<CharacterController>();
-            go.transform.position = new Vector3(-1f, 0f, 0f);
-            Host.Step();
-        }
-
-        static T Trigger<T>(Vector3 at) where T : ActionControl
-        {
-            GameObject go = new GameObject(typeof(T).Name);
-            go.transform.position = at;
-            T action = go.AddComponent<T>();
-            Host.Step();
-            return action;
-        }
-
         [Fact]
-        public void StairsClimbTheFloorsAndEndTheSpecialMove()
+        public void TheStairsTakeHuskUpToTheSteelFloorAndDownAndTheFloorsEdgeIsASafeDrop()
         {
-            StairUpAction stairs = Trigger<StairUpAction>(Vector3.zero);
-            stairs.FloorsUp = 2;
-            stairs.IsSteel = true;
-            stairs.PerformAction(husk, false);
+            Play.Boot(true);
+            Play.EnterChapter(0);
+            HuskControl husk = Scenes.Husk;
+            husk.transSELF.position = new Vector3(146.5f, 0, 0);
+            Play.Seconds(0.1f);
+            Play.Press(KeyCode.S);
+            Assert.True(husk.IsThereInput());
+
+            Play.Press(KeyCode.W);
             Assert.True(husk.IsOnSteelStair());
-            Play.Seconds(3.1f);
-            Assert.Equal(new Vector3(0.5f, -0.5f + 7.2f, 0f), husk.transSELF.position);
+            Assert.False(husk.IsThereInput());
+            Play.Seconds(1.6f);
+            Assert.Equal(148.5f, husk.transSELF.position.x);
+            Assert.InRange(husk.transSELF.position.y, 3.55f, 3.6f);
             Assert.True(husk.IsThereInput());
             Assert.False(husk.animCTRL.GetBool("Special"));
             Assert.False(husk.IsOnSteelStair());
+
+            Play.Press(KeyCode.S);
+            Play.Seconds(1.6f);
+            Assert.Equal(148.5f, husk.transSELF.position.x);
+            Assert.InRange(husk.transSELF.position.y, -0.05f, 0f);
+
+            Play.Press(KeyCode.W);
+            Play.Seconds(1.6f);
+            Play.Hold(60, 0.02f, KeyCode.D);
+            Play.Seconds(1f);
+            Assert.InRange(husk.transSELF.position.y, -0.05f, 0.05f);
+            Assert.False(GameControl.bPause);
+            Assert.False(husk.deadCTRL.IsDead());
         }
     }
 }

@@ -14,7 +14,16 @@ namespace Tests.Game
     {
         public LevelTests()
         {
-            Play.Boot();
+            Play.Boot(true);
+        }
+
+        static void EndLevel()
+        {
+            Scenes.Husk.transSELF.position = new Vector3(170, 0, 0);
+            Scenes.Spooner.transSELF.position = new Vector3(171, 0, 0);
+            Scenes.Tent.transSELF.position = new Vector3(172, 0, 0);
+            Host.Step();
+            Host.Step();
         }
 
         [Fact]
@@ -33,19 +42,36 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void ADeadTriggerShowsASloganAndReloadsTheLevelAtTheLastCheckpoint()
+        public void HuskDiesAtTheNuclearTriggerTentPassesItToTheDeadTriggerAndTheCliffKillsEachReloadingAtTheCheckpoint()
         {
             Play.Enter(ControlCenter.GetLevelByChapter(0) + 1);
             GameControl before = ControlCenter.gameCTRL;
-            Scenes.Husk.transSELF.position = new Vector3(-10, 0, 0);
-            Play.Seconds(0.6f);
+            Scenes.Husk.transSELF.position = new Vector3(-3, 0, 0);
+            Play.Hold(20, 0.02f, KeyCode.A);
             Assert.True(GameControl.bPause);
+            Assert.False(Scenes.Husk.deadCTRL.IsDead());
+            Play.Seconds(0.5f);
             Assert.True(ControlCenter.gameCTRL.deadCTRL.slogans[0].activeSelf);
-
             Play.Seconds(2.1f);
             Assert.NotSame(before, ControlCenter.gameCTRL);
             Assert.False(GameControl.bPause);
             Assert.Equal(60f, Scenes.Husk.transSELF.position.x);
+
+            Play.Press(KeyCode.E);
+            Play.Seconds(0.6f);
+            Scenes.Tent.transSELF.position = new Vector3(-3, 0, 0);
+            Play.Hold(40, 0.02f, KeyCode.A);
+            Assert.False(GameControl.bPause);
+            Play.Hold(40, 0.02f, KeyCode.A);
+            Assert.True(GameControl.bPause);
+            Assert.True(Scenes.Tent.deadCTRL.IsDead());
+            Play.Seconds(2.6f);
+
+            Scenes.Husk.transSELF.position = new Vector3(216, 0, 0);
+            Play.Hold(30, 0.02f, KeyCode.D);
+            Play.Seconds(1.5f);
+            Assert.True(GameControl.bPause);
+            Assert.True(Scenes.Husk.deadCTRL.IsDead());
             Assert.Empty(Host.Errors);
         }
 
@@ -54,11 +80,7 @@ namespace Tests.Game
         {
             Play.EnterChapter(0);
             Play.Seconds(1.5f);
-            Scenes.Husk.transSELF.position = new Vector3(170, 0, 0);
-            Scenes.Spooner.transSELF.position = new Vector3(171, 0, 0);
-            Scenes.Tent.transSELF.position = new Vector3(172, 0, 0);
-            Host.Step();
-            Host.Step();
+            EndLevel();
 
             Assert.Equal(ControlCenter.GetLevelByChapter(1), ControlCenter.iCurrentLevel);
             Assert.StartsWith(ControlCenter.GetLevelByChapter(1) + "/2/", File.ReadAllText(Play.Steam("settings.sav")));
@@ -96,6 +118,29 @@ namespace Tests.Game
             Host.Step();
             Assert.Equal("Secret", LoadingScreen.sLevelToLoad);
             Assert.Equal(1, ControlCenter.GetSceneIndex());
+
+            Play.Seconds(3.2f);
+            Assert.Equal("game", ControlCenter.sCurrentStage);
+            Assert.Equal("Secret", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            EndLevel();
+            Play.Seconds(3.2f);
+            Assert.Equal("Credits", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
+        public void TheLastChaptersEndKeepsItsCheckpointForTheNextStartAndShowsTheCredits()
+        {
+            Play.EnterChapter(8);
+            EndLevel();
+            Assert.StartsWith(ControlCenter.GetLevelByChapter(8) + 1 + "/", File.ReadAllText(Play.Steam("settings.sav")));
+            Play.Seconds(3.2f);
+            Assert.Equal("Credits", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+
+            Play.Restart();
+            ControlCenter.LoadGame();
+            Play.Seconds(3.2f);
+            Assert.Equal(60f, Scenes.Husk.transSELF.position.x);
             Assert.Empty(Host.Errors);
         }
 

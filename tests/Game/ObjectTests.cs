@@ -1,3 +1,4 @@
+using GarvaRen;
 using GarvaRenStart;
 using UnityEngine;
 using Xunit;
@@ -32,6 +33,33 @@ namespace Tests.Game
             Assert.Equal(34.08f, crate.position.x, 3);
             Assert.Equal(34.08f - 2.64f, Scenes.Tent.transSELF.position.x, 3);
             Assert.True(Scenes.Tent.IsThereInput());
+
+            Play.Seconds(0.5f);
+            Assert.Equal(-2f, crate.position.y, 3);
+            Assert.True(crate.GetComponent<CrateControl>().audioDrop.isPlaying);
+            Assert.True(ControlCenter.gameCTRL.camCTRL.GetComponent<CameraShake>().enabled);
+            Play.Seconds(0.3f);
+            Assert.True(GameObject.Find("Car").GetComponent<CarAlarm>().AlarmSound.isPlaying);
+            Play.Hold(100, 0.02f, KeyCode.D);
+            Assert.True(Scenes.Tent.transSELF.position.x > 40f);
+            Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
+        public void TheSwitchDoorStaysShutWhenWalkedIntoAndItsToggleSwitchOpensIt()
+        {
+            DoorControl door = GameObject.Find("SwitchDoor").GetComponent<DoorControl>();
+            Scenes.Husk.transSELF.position = new Vector3(66, 0, 0);
+            Play.Hold(50, 0.02f, KeyCode.D);
+            Assert.True(door.CollDoor.enabled);
+            Assert.InRange(Scenes.Husk.transSELF.position.x, 67f, 67.5f);
+
+            Play.Hold(35, 0.02f, KeyCode.A);
+            Play.Press(KeyCode.D);
+            Play.Press(KeyCode.RightControl);
+            Assert.False(door.CollDoor.enabled);
+            Play.Hold(50, 0.02f, KeyCode.D);
+            Assert.True(Scenes.Husk.transSELF.position.x > 69f);
             Assert.Empty(Host.Errors);
         }
 

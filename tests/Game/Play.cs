@@ -17,7 +17,7 @@ namespace Tests.Game
         public static string Folder;
 
         /// <summary>
-        /// A new, empty folder for PlayerPrefs and the Steam stand-in, the statics as a new process
+        /// A new, empty folder for PlayerPrefs, the Steam stand-in and screenshots (the current one), the statics as a new process
         /// has them, and the root scene after its first frame. With rebind, the switch keys are stored
         /// as Q and E (as the keyboard menu would), so the default D and A only walk.
         /// </summary>
@@ -27,6 +27,7 @@ namespace Tests.Game
                 Directory.Delete(Folder, true);
             Folder = Path.Combine(Path.GetTempPath(), "garvaren-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
+            Directory.SetCurrentDirectory(Folder);
             Environment.SetEnvironmentVariable("GARVAREN_DATA", Folder);
             Environment.SetEnvironmentVariable("STEAM_STANDIN_DIR", Path.Combine(Folder, "Steam"));
             InputControl.bInGame = false;

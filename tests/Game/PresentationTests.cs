@@ -9,8 +9,6 @@ namespace Tests.Game
 {
     /// <summary>
     /// Camera, comics, screenshots, tutorial hints and sounds around the chapters the start builds.
-    /// Where the start's chapter has no such object (screenshot, tutorial), the test adds one as a
-    /// level would hold it.
     /// </summary>
     public class PresentationTests
     {
@@ -70,55 +68,40 @@ namespace Tests.Game
         public void TheScreenshotKeySavesNumberedPictures()
         {
             Play.EnterChapter(0);
-            new GameObject("Screenshots").AddComponent<ScreenshotControl>();
-            string before = Directory.GetCurrentDirectory();
-            Directory.SetCurrentDirectory(Play.Folder);
-            try {
-                Play.Press(KeyCode.S);
-                Host.Step();
-                Play.Press(KeyCode.S);
-            } finally {
-                Directory.SetCurrentDirectory(before);
-            }
+            Play.Press(KeyCode.S);
+            Host.Step();
+            Play.Press(KeyCode.S);
             Assert.Single(Directory.GetFiles(Play.Folder, "*_000_low.png"));
             Assert.Single(Directory.GetFiles(Play.Folder, "*_001_low.png"));
         }
 
         [Fact]
-        public void ATutorialZoneShowsItsCharactersHintWithTheBoundSwitchKeys()
+        public void TheHintZonesShowTheirCharactersHintWithTheBoundKeys()
         {
             Play.EnterChapter(0);
-            GameObject panel = new GameObject("TutorialPanel");
-            GameObject frame = new GameObject("Frame");
-            frame.transform.SetParent(panel.transform, false);
-            Text text = new GameObject("Info").AddComponent<Text>();
-            text.transform.SetParent(frame.transform, false);
-            GameObject zone = new GameObject("Tutorial");
-            zone.transform.position = new Vector3(10, 1, 0);
-            zone.AddComponent<BoxCollider>().isTrigger = true;
-            zone.GetComponent<BoxCollider>().size = new Vector3(2, 4, 4);
-            TutControl tut = zone.AddComponent<TutControl>();
-            tut.txtInfo = text;
-            tut.forThisChar = CharacterControl.NameChar.Husk;
-            tut.kindOfKey = TutControl.KindOfKey.Triggers;
-            tut.info = "Switch with key";
+            TutControl tut = GameObject.Find("TutorialHusk").GetComponent<TutControl>();
+            GameObject panel = tut.txtInfo.transform.parent.parent.gameObject;
             Play.Seconds(0.1f);
             Assert.False(panel.activeSelf);
 
-            Scenes.Spooner.transSELF.position = new Vector3(10, 0, 0);
+            Scenes.Spooner.transSELF.position = new Vector3(5, 0, 0);
             Play.Seconds(0.1f);
             Assert.False(panel.activeSelf);
 
-            Scenes.Husk.transSELF.position = new Vector3(10.5f, 0, 0);
+            Scenes.Husk.transSELF.position = new Vector3(5.5f, 0, 0);
             Play.Seconds(0.1f);
             Assert.True(panel.activeSelf);
-            Assert.StartsWith("Switch with '", text.text);
-            Assert.Contains("D' and '", text.text);
-            Assert.EndsWith("A' ", text.text);
-
-            Scenes.Husk.transSELF.position = new Vector3(0, 0, 0);
+            Assert.StartsWith("Switch with '", tut.txtInfo.text);
+            Assert.Contains(PlayerPrefs.GetString("SwitchLeft") + "' and '", tut.txtInfo.text);
+            Assert.EndsWith(PlayerPrefs.GetString("SwitchRight") + "' ", tut.txtInfo.text);
+            Scenes.Husk.transSELF.position = Vector3.zero;
             Play.Seconds(0.1f);
             Assert.False(panel.activeSelf);
+
+            Text action = GameObject.Find("TutorialTent").GetComponent<TutControl>().txtInfo;
+            Scenes.Tent.transSELF.position = new Vector3(26, 0, 0);
+            Play.Seconds(0.1f);
+            Assert.Equal("Push the crate with Right Control", action.text);
         }
 
         [Fact]
