@@ -255,8 +255,10 @@ namespace GarvaRenStart
             Floor("Ground", -20, 33, 0, 3);
             Floor("CratePit", 33, 35.2f, -2, 1);
             Floor("Ground", 35.2f, 115, 0, 3);
-            Floor("Pool", 115, 125, -2, 1);
-            Floor("Ground", 125, 218, 0, 3);
+            Floor("BridgePit", 115, 125, -2, 1);
+            Floor("Ground", 125, 158, 0, 3);
+            Floor("Pool", 158, 161, -2, 1);
+            Floor("Ground", 161, 218, 0, 3);
 
             Husk = Character<HuskControl>("Husk", CharacterControl.NameChar.Husk, 0);
             Spooner = Character<SpoonerControl>("Spooner", CharacterControl.NameChar.Spooner, 1);
@@ -427,8 +429,8 @@ namespace GarvaRenStart
         /// One of each object along the way, from x 30 on (the stations block the walk as the level's
         /// puzzles would): crate with its pit and car alarm, plank, door, toggle switch with its door,
         /// pressure switch with the rope dispenser, the jungle garage, the lift pair up to the upper
-        /// floor with the urban garage, the rope hanging from it, the rope bridge over the pool with
-        /// Spooner's ledge out of it, push zone, crawl zone, toxic barrel and the shroom.
+        /// floor with the urban garage, the rope hanging from it, the rope bridge over a pit with
+        /// Spooner's ledge out of it, push zone, crawl zone, toxic barrel, the shroom and the pool.
         /// </summary>
         static void Stations(CameraShake camShake)
         {
@@ -530,10 +532,7 @@ namespace GarvaRenStart
             bridge.objCollider.GetComponent<SurfaceType>().Surface = SurfaceType.Surfaces.Wood;
             Host.MakePrefab(bridge.objCollider);
             Zone(ZoneControl.Zone.Bridge, new Vector3(120, 0.7f, 0), new Vector3(8, 2, 4), true);
-            Zone(ZoneControl.Zone.Pool, new Vector3(120, -1.3f, 0), new Vector3(10, 1.4f, 4), true);
-            // The pool's right wall: Spooner's ledge (his jump from the pool floor), Husk's pool edge (jump holding up).
-            Trigger("OneUp", new Vector3(125, 0, 0), new Vector3(0, -0.45f, 0), Vector3.one, typeof(OneUpAction));
-            Trigger("PoolEdge", new Vector3(125, -1, 0), new Vector3(0.5f, 0.45f, 0), new Vector3(1, 0.5f, 1), typeof(PoolUpAction));
+            Ledge(125);
 
             Box<PlankPusher>("PushZone", null, new Vector3(130, 1.5f, 0), new Vector3(4, 3, 4), 0, true).bRightSide = true;
             Zone(ZoneControl.Zone.Crawl, new Vector3(133, 1, 0), new Vector3(2, 2, 4), true);
@@ -543,6 +542,17 @@ namespace GarvaRenStart
             ShroomsControl shroom = Box<ShroomsControl>("Shroom", null, new Vector3(155, 1, 0), new Vector3(1, 2, 4), 0, true, typeof(MeshRenderer));
             shroom.Shroom = Make<MeshRenderer>("Mushroom", shroom.transform, Vector3.zero).gameObject;
             shroom.CarLights = shroom.GetComponent<MeshRenderer>();
+
+            // The pool (158-161): Husk's pool edge (his jump holding up) and the ledge at its right wall.
+            Zone(ZoneControl.Zone.Pool, new Vector3(159.5f, -1.3f, 0), new Vector3(3, 1.4f, 4), true);
+            Trigger("PoolEdge", new Vector3(161, -1, 0), new Vector3(0.5f, 0.45f, 0), new Vector3(1, 0.5f, 1), typeof(PoolUpAction));
+            Ledge(161);
+        }
+
+        /// <summary>Spooner's ledge at the right wall at x of a pit 2 deep: his jump from the pit's floor takes him up onto the ground.</summary>
+        static void Ledge(float x)
+        {
+            Trigger("OneUp", new Vector3(x, 0, 0), new Vector3(0, -0.45f, 0), Vector3.one, typeof(OneUpAction));
         }
 
         /// <summary>
@@ -566,7 +576,7 @@ namespace GarvaRenStart
         /// <summary>
         /// What the player passes by: the tutorial hints for the switch keys (Husk, at 5) and the action
         /// key (Tent, at 26), flies at 8, a bird at 12 and one that flies off when reached at 15, the
-        /// camera's point of interest over the bridge and the head-down zone at 160.
+        /// camera's point of interest over the bridge and the head-down zone at 165.
         /// </summary>
         static void Surroundings(GameCamControl cam)
         {
@@ -590,7 +600,7 @@ namespace GarvaRenStart
             poi.TransInner = Make<Transform>("Inner", poi.TransOuter, Vector3.zero);
             poi.TransInner.localScale = Vector3.one * 0.5f;
 
-            Box<HeadDown>("HeadDown", null, new Vector3(160, 1, 0), new Vector3(2, 2, 4), 0, true);
+            Box<HeadDown>("HeadDown", null, new Vector3(165, 1, 0), new Vector3(2, 2, 4), 0, true);
         }
 
         /// <summary>A hint zone at x for one character, its text two levels under the panel it shows.</summary>
