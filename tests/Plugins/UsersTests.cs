@@ -92,6 +92,7 @@ namespace Tests.Plugins
             UsersManager.OnSignInComplete += (result, id) => seen.Add("complete " + result + " " + id);
 
             Assert.True(UsersManager.RequestSignIn(AccountPickerOptions.None));
+            GC.Collect(); GC.WaitForPendingFinalizers();
             Assert.True(StandIn.WaitFor(() => seen.Count == 3));
 
             Assert.Equal(new[] { "changed 3 True", "in 3", "complete 1 3" }, seen);
@@ -167,6 +168,7 @@ namespace Tests.Plugins
         {
             GetObjectAsyncOp<PicturePngData> gamer = UsersManager.GetGamerPictureAsync(0, Picture.Size.Small, null);
             GetObjectAsyncOp<PicturePngData> app = UsersManager.GetApplicationPictureAsync(0, Picture.Size.Large, null);
+            GC.Collect(); GC.WaitForPendingFinalizers();
             Assert.True(StandIn.WaitFor(() => gamer.IsComplete && app.IsComplete));
 
             byte[] png = gamer.Value.Data;

@@ -55,6 +55,8 @@ namespace Users
         private static ObjectResultCallback gOnAudioDeviceAddedThunk = new ObjectResultCallback(OnAudioDeviceAddedThunk);
         private static ObjectResultCallback gOnAudioDeviceChangedThunk = new ObjectResultCallback(OnAudioDeviceChangedThunk);
         private static ObjectResultCallback gOnAudioDeviceRemovedThunk = new ObjectResultCallback(OnAudioDeviceRemovedThunk);
+        private static OnSignInCompleteDelegate gRequestSignInOnSignInCompleteThunk = new OnSignInCompleteDelegate(RequestSignInOnSignInCompleteThunk);
+        private static ObjectResultCallback gGetPictureAsyncResultThunk = new ObjectResultCallback(GetPictureAsyncResultThunk);
 
         public static event OnUserChangeDelegate OnUsersChanged;
         public static event OnUserObjectHasChangedDelegate OnUserSignIn;
@@ -276,9 +278,7 @@ namespace Users
 
         public static bool RequestSignIn(AccountPickerOptions options, UInt64 controllerId = UInt64.MaxValue)
         {
-            // The completion delegate is created per call and not stored; native must invoke it
-            // before it is collected.
-            bool result = UsersPlugin.RequestSignIn(options, controllerId, new OnSignInCompleteDelegate(RequestSignInOnSignInCompleteThunk));
+            bool result = UsersPlugin.RequestSignIn(options, controllerId, gRequestSignInOnSignInCompleteThunk);
             // When the native request fails to start, subscribers still get one completion, with
             // result 0 and user id -1.
             if (!result && OnSignInComplete != null)
@@ -489,13 +489,13 @@ namespace Users
             GetObjectAsyncOp<PicturePngData> op = new GetObjectAsyncOp<PicturePngData>(callback);
             // The same static thunk serves gamer and application pictures; the op handle passed as
             // userData tells them apart.
-            return op.Validate(UsersPlugin.GetGamerPictureAsync(idx, userPictureSize, new ObjectResultCallback(GetPictureAsyncResultThunk), op.GetHandle()));
+            return op.Validate(UsersPlugin.GetGamerPictureAsync(idx, userPictureSize, gGetPictureAsyncResultThunk, op.GetHandle()));
         }
 
         public static GetObjectAsyncOp<PicturePngData> GetApplicationPictureAsync(int idx, Picture.Size userPictureSize, GetObjectAsyncOp<PicturePngData>.GetObjectAsyncCallback callback)
         {
             GetObjectAsyncOp<PicturePngData> op = new GetObjectAsyncOp<PicturePngData>(callback);
-            return op.Validate(UsersPlugin.GetApplicationPictureAsync(idx, userPictureSize, new ObjectResultCallback(GetPictureAsyncResultThunk), op.GetHandle()));
+            return op.Validate(UsersPlugin.GetApplicationPictureAsync(idx, userPictureSize, gGetPictureAsyncResultThunk, op.GetHandle()));
         }
 
         public static void SetTraceLevelForUsersLiveContext(int id, XboxServicesDiagnosticsTraceLevel traceLevel)
