@@ -55,7 +55,7 @@ namespace Examples.Plugins
             events.ForEach(e => Console.WriteLine(e));
 
             Console.WriteLine("users now:");
-            UsersManager.Users.ForEach(u => { u.Refresh(); Print(u); });
+            UsersManager.Users.ForEach(Print);
 
             GetObjectAsyncOp<PicturePngData> gamer = UsersManager.GetGamerPictureAsync(0, Picture.Size.Medium, null);
             GetObjectAsyncOp<PicturePngData> app = UsersManager.GetApplicationPictureAsync(0, Picture.Size.Small, null);

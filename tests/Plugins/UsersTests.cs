@@ -77,7 +77,6 @@ namespace Tests.Plugins
             Assert.True(StandIn.WaitFor(() => seen.Count == 4));
 
             Assert.Equal(new[] { "started 2", "out 2 True", "display HuskKing", "current 2" }, seen);
-            spooner.Refresh();
             Assert.False(spooner.IsSignedIn);
             Assert.Same(spooner, UsersManager.FindUserById(2));
         }

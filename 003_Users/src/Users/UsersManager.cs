@@ -407,6 +407,8 @@ namespace Users
                     Users[i].NotifyOfUserRemoval();
                     Users.RemoveAt(i);
                 }
+                else
+                    Users[i].Refresh();
             }
 
             // Add new users
