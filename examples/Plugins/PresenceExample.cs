@@ -1,20 +1,19 @@
 using System;
 using System.Linq;
+using ConsoleUtils;
 using UnityAOT;
+using Users;
 using ZenteVan;
 
 namespace Examples.Plugins
 {
     /// <summary>
-    /// ZenteVan jobs for the first signed-in user: read the friends' presence (all, then filtered),
-    /// set one's own presence while subscribed to its changes, and verify strings.
+    /// ZenteVan jobs for the first signed-in user (from Users) in our title (from ConsoleUtils): read
+    /// the friends' presence (all, then filtered), set one's own presence while subscribed to its
+    /// changes, and verify strings.
     /// </summary>
     static class PresenceExample
     {
-        const int user = 1;
-        const string myXuid = "2814000000000001"; // user 1's xuid in the sample data
-        const uint myTitle = 1234567890;          // the title record's id in the sample data
-
         static void Print(PresenceRecord r)
         {
             Console.WriteLine("  {0} {1}", r.XboxUserId, r.UserState);
@@ -31,6 +30,12 @@ namespace Examples.Plugins
 
         public static void Run()
         {
+            UsersManager.Create();
+            ConsoleUtilsManager.Create();
+            User me = UsersManager.Users.First(u => u.IsSignedIn);
+            int user = me.Id;
+            string myXuid = me.UID;
+            uint myTitle = ConsoleUtilsManager.TitleIdInt();
             var friends = PresenceService.GetPresenceForSocialGroupAsync(user, SocialGroupType.Friends);
             Program.WaitFor(() => friends.IsComplete);
             Console.WriteLine("friends' presence:");
@@ -48,7 +53,7 @@ namespace Examples.Plugins
             Program.WaitFor(() => subscription.State == RealTimeActivitySubscriptionState.Subscribed);
             Console.WriteLine("subscribed to {0}", subscription.ResourceUri);
 
-            PresenceData data = PresenceService.CreatePresenceData("7a3c0000-1f2e-4d5c-9b8a-0000499602d2", "exploring", null);
+            PresenceData data = PresenceService.CreatePresenceData(ConsoleUtilsManager.PrimaryServiceConfigId(), "exploring", null);
             var set = PresenceService.SetPresenceAsync(user, true, data, null);
             Program.WaitFor(() => set.IsComplete && change != null);
             Console.WriteLine("set presence: result {0}; our title {1}", set.Result, change);
