@@ -11,9 +11,11 @@ namespace UnityAOT
     public abstract class AsyncOp<TOp> where TOp : AsyncOp<TOp>
     {
         private GCHandle m_Handle;
+        private uint m_Result;
+        private bool m_IsComplete;
 
-        public uint Result { get; protected set; }
-        public bool IsComplete { get; protected set; }
+        public uint Result { get { return m_Result; } protected set { m_Result = value; } }
+        public bool IsComplete { get { return m_IsComplete; } protected set { m_IsComplete = value; } }
 
         public IntPtr GetHandle()
         {
@@ -51,8 +53,9 @@ namespace UnityAOT
 
         private ActionAsyncCallback m_Callback;
         private Action<string> m_Logger;
+        private uint m_Status;
 
-        public uint Status { get; private set; }
+        public uint Status { get { return m_Status; } }
 
         public ActionAsyncOp(ActionAsyncCallback callback, Action<string> logger)
         {
@@ -63,7 +66,7 @@ namespace UnityAOT
         public void Complete(uint result, uint status)
         {
             Result = result;
-            Status = status;
+            m_Status = status;
             IsComplete = true;
             if (m_Callback != null)
             {
@@ -115,11 +118,12 @@ namespace UnityAOT
         public delegate void GetObjectAsyncCallback(GetObjectAsyncOp<T> op);
 
         private GetObjectAsyncCallback m_Callback;
+        private T m_Value;
 
         /// <summary>
         /// The object the native call produced; null when it gave none.
         /// </summary>
-        public T Value { get; private set; }
+        public T Value { get { return m_Value; } }
 
         public GetObjectAsyncOp(GetObjectAsyncCallback callback)
         {
@@ -133,7 +137,7 @@ namespace UnityAOT
             {
                 T value = new T();
                 value.SetNativePtr(lresult);
-                Value = value;
+                m_Value = value;
             }
             IsComplete = true;
             if (m_Callback != null)
@@ -148,8 +152,9 @@ namespace UnityAOT
         public delegate void GetPODAsyncCallback(GetPODAsyncOp<T> op);
 
         private GetPODAsyncCallback m_Callback;
+        private T m_Value;
 
-        public T Value { get; private set; }
+        public T Value { get { return m_Value; } }
 
         public GetPODAsyncOp(GetPODAsyncCallback callback)
         {
@@ -159,7 +164,7 @@ namespace UnityAOT
         public void Complete(uint result, T value)
         {
             Result = result;
-            Value = value;
+            m_Value = value;
             IsComplete = true;
             if (m_Callback != null)
             {
@@ -173,8 +178,9 @@ namespace UnityAOT
         public delegate void GetStringAsyncCallback(GetStringAsyncOp op);
 
         private GetStringAsyncCallback m_Callback;
+        private string m_Value;
 
-        public string Value { get; private set; }
+        public string Value { get { return m_Value; } }
 
         public GetStringAsyncOp(GetStringAsyncCallback callback)
         {
@@ -184,7 +190,7 @@ namespace UnityAOT
         public void Complete(uint result, string value)
         {
             Result = result;
-            Value = value;
+            m_Value = value;
             IsComplete = true;
             if (m_Callback != null)
             {

@@ -12,8 +12,9 @@ namespace UnityAOT
     {
         protected IntPtr m_Self = IntPtr.Zero;
         private T[] m_Cache;
+        private uint m_Length;
 
-        public uint Length { get; protected set; }
+        public uint Length { get { return m_Length; } protected set { m_Length = value; } }
 
         protected WrappedCachedList()
         {

@@ -7,7 +7,7 @@ namespace ConsoleUtils
 	using UnityPlugin;
 	
 	/// <summary>
-	/// The app's licence as CurrentApp.LicenseInformation reports it.
+	/// The app's license as CurrentApp.LicenseInformation reports it.
 	/// </summary>
 	public class LicenseInformation: IDisposable
 	{
@@ -44,7 +44,7 @@ namespace ConsoleUtils
 		}
 		
 		/// <summary>
-		/// Product id -> licence of each in-app product.
+		/// Product id -> license of each in-app product.
 		/// </summary>
 		public ProductLicenseMap ProductLicenses
 		{

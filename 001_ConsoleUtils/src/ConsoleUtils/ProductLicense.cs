@@ -16,7 +16,7 @@ namespace ConsoleUtils
 	}
 	
 	/// <summary>
-	/// The licence of one in-app product.
+	/// The license of one in-app product.
 	/// </summary>
 	public class ProductLicense: IDisposable
 	{

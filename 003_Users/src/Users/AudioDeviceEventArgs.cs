@@ -50,7 +50,7 @@ namespace Users
         /// <summary>
         /// The tracked user with UserId, set by UsersManager before the event fires.
         /// </summary>
-        public User User { get; set; }
+        public User User { get { return m_User; } set { m_User = value; } }
 
         public AudioDeviceAddedEventArgs(IntPtr self)
         {
@@ -72,6 +72,7 @@ namespace Users
         }
 
         private IntPtr m_Self = IntPtr.Zero;
+        private User m_User;
     }
 
     /// <summary>
@@ -93,7 +94,7 @@ namespace Users
         /// <summary>
         /// The tracked user with UserId, set by UsersManager before the event fires.
         /// </summary>
-        public User User { get; set; }
+        public User User { get { return m_User; } set { m_User = value; } }
 
         public AudioDeviceChangedEventArgs(IntPtr self)
         {
@@ -115,6 +116,7 @@ namespace Users
         }
 
         private IntPtr m_Self = IntPtr.Zero;
+        private User m_User;
     }
 
     /// <summary>
@@ -136,7 +138,7 @@ namespace Users
         /// <summary>
         /// The tracked user with UserId, set by UsersManager before the event fires.
         /// </summary>
-        public User User { get; set; }
+        public User User { get { return m_User; } set { m_User = value; } }
 
         public AudioDeviceRemovedEventArgs(IntPtr self)
         {
@@ -158,5 +160,6 @@ namespace Users
         }
 
         private IntPtr m_Self = IntPtr.Zero;
+        private User m_User;
     }
 }
