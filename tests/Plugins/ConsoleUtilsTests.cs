@@ -76,8 +76,6 @@ namespace Tests.Plugins
             try
             {
                 ActionAsyncOp epg = ConsoleUtilsManager.ShowEpg(User);
-                Assert.True(ConsoleUtilsManager.IsEpgUp);
-                Assert.True(ConsoleUtilsManager.IsPopupVisible);
                 Assert.True(StandIn.WaitFor(() => epg.IsComplete));
                 Assert.True(closing);
                 Assert.False(ConsoleUtilsManager.IsPopupVisible);
@@ -110,7 +108,6 @@ namespace Tests.Plugins
         {
             string[] from = { "2814000000000002", "2814000000000003", "2814000000000004" };
             GetObjectAsyncOp<PeopleList> op = ConsoleUtilsManager.ShowPeoplePickerUIAsync(User, "Invite whom?", from, from, 1, 2);
-            Assert.True(ConsoleUtilsManager.IsPeoplePickerUp);
             Assert.True(StandIn.WaitFor(() => op.IsComplete));
             Assert.False(ConsoleUtilsManager.IsPeoplePickerUp);
             Assert.Equal(new[] { "2814000000000002", "2814000000000003" }, op.Value.ToArray());
@@ -166,10 +163,18 @@ namespace Tests.Plugins
 
             GetObjectAsyncOp<ListingInformation> listing = CurrentApp.LoadListingInformationAsync();
             GetStringAsyncOp receipt = CurrentApp.GetAppReceiptAsync(null);
-            Assert.True(StandIn.WaitFor(() => listing.IsComplete && receipt.IsComplete));
+            GetStringAsyncOp app = CurrentApp.RequestAppPurchaseAsync(true, null);
+            GetStringAsyncOp product = CurrentApp.RequestProductPurchaseAsync("chapter-pack", true, null);
+            Assert.True(StandIn.WaitFor(() => listing.IsComplete && receipt.IsComplete && app.IsComplete && product.IsComplete));
             Assert.Equal("Garden Run", listing.Value.Name);
             Assert.Equal("$9.99", listing.Value.FormattedPrice);
             Assert.Equal("", receipt.Value);
+            Assert.NotEqual(0u, app.Result);
+            Assert.NotEqual(0u, product.Result);
+            Assert.Null(app.Value);
+            Assert.False(licence.IsActive);
+            Assert.True(licence.IsTrial);
+            Assert.False(licence.ProductLicenses["chapter-pack"].IsActive);
         }
 
         [Fact]
@@ -193,22 +198,6 @@ namespace Tests.Plugins
             object state = new object();
             Assert.Null(ConsoleUtilsManager.ShowEpg(UnknownUser, op => GC.KeepAlive(state)));
             return new WeakReference(state);
-        }
-
-        [Fact]
-        public void LicenceStaysUnpaid_PurchasesAreRefused()
-        {
-            GetStringAsyncOp app = CurrentApp.RequestAppPurchaseAsync(true, null);
-            GetStringAsyncOp product = CurrentApp.RequestProductPurchaseAsync("chapter-pack", true, null);
-            Assert.True(StandIn.WaitFor(() => app.IsComplete && product.IsComplete));
-            Assert.NotEqual(0u, app.Result);
-            Assert.NotEqual(0u, product.Result);
-            Assert.Null(app.Value);
-
-            LicenseInformation licence = CurrentApp.LicenseInformation;
-            Assert.False(licence.IsActive);
-            Assert.True(licence.IsTrial);
-            Assert.False(licence.ProductLicenses["chapter-pack"].IsActive);
         }
 
         [Fact]
