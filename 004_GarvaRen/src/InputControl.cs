@@ -233,14 +233,12 @@ public class InputControl : MonoBehaviour {
 
     //Reset all keys
     public void ResetKeys() {
-        // SwitchLeft and SwitchRight default to the same keys as Right and Left, so one press both
-        // moves and switches.
         PlayerPrefs.SetString("Up", "W");
         PlayerPrefs.SetString("Down", "S");
         PlayerPrefs.SetString("Right", "D");
         PlayerPrefs.SetString("Left", "A");
-        PlayerPrefs.SetString("SwitchLeft", "D");
-        PlayerPrefs.SetString("SwitchRight", "A");
+        PlayerPrefs.SetString("SwitchLeft", "Q");
+        PlayerPrefs.SetString("SwitchRight", "E");
         PlayerPrefs.SetString("Jump", "Space");
         PlayerPrefs.SetString("Action", "RightControl");
         PlayerPrefs.SetString("Pause", "Escape");

@@ -118,7 +118,6 @@ namespace Tests.Game
             Assert.Equal(2, input.Count("Action1"));
 
             // A switch key fires on the press, again only after 0.25 s, then every 0.03 s.
-            InputControl.Instance.SetKeySwitchLeft(KeyCode.Q);
             Play.Hold(17, Dt, KeyCode.Q);
             Assert.Equal(1, input.Count("Switch -1"));
             Play.Hold(1, Dt, KeyCode.Q);

@@ -11,7 +11,7 @@ namespace Tests.Game
     {
         public ObjectTests()
         {
-            Play.Boot(true);
+            Play.Boot();
             Play.EnterChapter(0);
         }
 

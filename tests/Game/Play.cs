@@ -18,10 +18,9 @@ namespace Tests.Game
 
         /// <summary>
         /// A new, empty folder for PlayerPrefs and the Steam stand-in, the statics as a new process
-        /// has them, and the root scene after its first frame. With rebind, the switch keys are stored
-        /// as Q and E (as the keyboard menu would), so the default D and A only walk.
+        /// has them, and the root scene after its first frame.
         /// </summary>
-        public static void Boot(bool rebind = false)
+        public static void Boot()
         {
             if (Folder != null && Directory.Exists(Folder))
                 Directory.Delete(Folder, true);
@@ -32,13 +31,6 @@ namespace Tests.Game
             InputControl.bInGame = false;
             ControlCenter.hideUI = false;
             Host.Reset();
-            if (rebind) {
-                string[] keys = { "Up", "W", "Down", "S", "Right", "D", "Left", "A", "SwitchLeft", "Q", "SwitchRight", "E",
-                    "Jump", "Space", "Action", "RightControl", "Pause", "Escape" };
-                for (int i = 0; i < keys.Length; i += 2)
-                    PlayerPrefs.SetString(keys[i], keys[i + 1]);
-                PlayerPrefs.SetInt("keys", 1);
-            }
             Scenes.Boot();
             Host.Step();
             ControlCenter.SetData("0/1/10/10/10/0/0/0/0/0/0/0/0/0/");

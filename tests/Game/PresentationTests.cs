@@ -113,8 +113,8 @@ namespace Tests.Game
             Play.Seconds(0.1f);
             Assert.True(panel.activeSelf);
             Assert.StartsWith("Switch with '", text.text);
-            Assert.Contains("D' and '", text.text);
-            Assert.EndsWith("A' ", text.text);
+            Assert.Contains("Q' and '", text.text);
+            Assert.EndsWith("E' ", text.text);
 
             Scenes.Husk.transSELF.position = new Vector3(0, 0, 0);
             Play.Seconds(0.1f);

@@ -1,3 +1,4 @@
+using System.IO;
 using GarvaRenStart;
 using UnityEngine;
 using Xunit;
@@ -5,15 +6,32 @@ using Xunit;
 namespace Tests.Game
 {
     /// <summary>
-    /// The mended slips of the characters, the elevator and the tutorial hint, in the chapters the
-    /// start builds. The switch keys are rebound off the walking keys (as the keyboard menu stores
-    /// them), so holding a walking key only walks.
+    /// The mended slips of the keys, menu, characters, actions, objects and Steam, in the chapters
+    /// the start builds; where a chapter lacks the object (a tree, a ledge), the test adds it.
     /// </summary>
     public class SlipTests
     {
         public SlipTests()
         {
-            Play.Boot(true);
+            Play.Boot();
+        }
+
+        [Fact]
+        public void TheDefaultKeysWalkRightTwiceWithoutSwitchingAndQAndESwitch()
+        {
+            Play.EnterChapter(0);
+            Play.Hold(25, 0.02f, KeyCode.D);
+            Play.Seconds(0.2f);
+            float x = Scenes.Husk.transSELF.position.x;
+            Play.Hold(25, 0.02f, KeyCode.D);
+            Assert.True(Scenes.Husk.transSELF.position.x > x + 1f);
+
+            GameCamControl cam = ControlCenter.gameCTRL.camCTRL;
+            Play.Press(KeyCode.Q);
+            Assert.Same(Scenes.Spooner.transSELF, cam.transCHAR);
+            Play.Seconds(0.6f);
+            Play.Press(KeyCode.E);
+            Assert.Same(Scenes.Husk.transSELF, cam.transCHAR);
         }
 
         [Fact]
