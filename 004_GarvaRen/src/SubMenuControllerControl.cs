@@ -7,6 +7,7 @@ public class SubMenuControllerControl : SubMenuControl
 	public override void InputSelect()
 	{
 		menuCTRL.ShowSubMenu(buttons[iSelected].sAction);
+		GameMenuControl.bCanInput = true;
 		menuCTRL.PlaySelect();
 	}
 

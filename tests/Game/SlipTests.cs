@@ -35,6 +35,19 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void TheMenuStillAnswersAfterTheControllerLayoutRowIsSelected()
+        {
+            Play.EnterChapter(0);
+            SubMenuControl[] subs = Play.Menu.arrSubMenus;
+            Play.OpenMenu();
+            Play.Choose(subs[0], 3);
+            Play.Choose(subs[2], 2);
+            Play.Choose(subs[6], 1);
+            Play.Press(KeyCode.UpArrow);
+            Assert.Equal(0, Play.Selected(subs[6]));
+        }
+
+        [Fact]
         public void PausingStopsTheWalkingCharacter()
         {
             Play.EnterChapter(0);
