@@ -79,9 +79,7 @@ public class TentControl : CharacterControl {
 			Vector3 p = transSELF.position; p.z = 0f; transSELF.position = p;
 			break;
 		case ZoneControl.Zone.Tree:
-			// The name test means this script only auto-grabs a tree when the shown component is
-			// configured as one of those two names.
-			if((Name==CharacterControl.NameChar.Husk || Name == CharacterControl.NameChar.Spooner) && animCTRL.GetBool("OnAir") && animCTRL.GetInteger("SpecialType")!=31 && !animCTRL.GetBool("MoveV")){
+			if(animCTRL.GetBool("OnAir") && animCTRL.GetInteger("SpecialType")!=31 && !animCTRL.GetBool("MoveV")){
 				CheckForActions(-1, 3.06f); 
 			}
 			break;

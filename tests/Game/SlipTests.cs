@@ -16,6 +16,18 @@ namespace Tests.Game
             Play.Boot();
         }
 
+        /// <summary>A TriggerControl at pos with its layer 12 box and one action, as a level holds them.</summary>
+        static void Trigger<T>(Vector3 pos) where T : ActionControl
+        {
+            GameObject trigger = new GameObject("Trigger");
+            trigger.transform.position = pos;
+            GameObject box = new GameObject("Box");
+            box.transform.SetParent(trigger.transform, false);
+            box.AddComponent<BoxCollider>().isTrigger = true;
+            box.layer = 12;
+            trigger.AddComponent<TriggerControl>().arrTriggers = new[] { new Action { action = trigger.AddComponent<T>() } };
+        }
+
         [Fact]
         public void TheDefaultKeysWalkRightTwiceWithoutSwitchingAndQAndESwitch()
         {
@@ -45,6 +57,21 @@ namespace Tests.Game
             Play.Choose(subs[6], 1);
             Play.Press(KeyCode.UpArrow);
             Assert.Equal(0, Play.Selected(subs[6]));
+        }
+
+        [Fact]
+        public void TentFallingIntoATreeZoneGrabsTheTree()
+        {
+            Play.EnterChapter(0);
+            Trigger<TreeLoopAction>(new Vector3(12, 3, 0));
+            ZoneControl zone = new GameObject("TreeZone").AddComponent<ZoneControl>();
+            zone.kindOfZone = ZoneControl.Zone.Tree;
+            zone.transform.position = new Vector3(12, 3, 0);
+            zone.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            zone.GetComponent<BoxCollider>().size = new Vector3(2, 2, 4);
+            Scenes.Tent.transSELF.position = new Vector3(12, 5, 0);
+            Play.Seconds(0.5f);
+            Assert.Equal(33, Scenes.Tent.animCTRL.GetInteger("SpecialType"));
         }
 
         [Fact]
