@@ -152,7 +152,7 @@ public class Dispenser : ObjectControl
 
 	/// <summary>
 	/// Picks the wheel marker above Begin that is closest in x, starting from a 10 unit limit;
-	/// marker 0 is the fallback and is never tested.
+	/// marker 0 is the fallback.
 	/// </summary>
 	Vector3 GetPositionOnTheWheel ()
 	{
@@ -160,7 +160,7 @@ public class Dispenser : ObjectControl
 		float distance = 10f;
 		int index = 0;
 
-		for (int i = 1; i < WheelPositions.Length; i++) {
+		for (int i = 0; i < WheelPositions.Length; i++) {
 			if (WheelPositions [i].position.y > startpoint.y) {
 				float seconddistance = Mathf.Abs (WheelPositions [i].position.x - startpoint.x);
 				if (seconddistance < distance) {

@@ -75,6 +75,19 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void TheRopeLeavesFromWheelMarkerZeroWhenItIsNearestAboveTheStart()
+        {
+            Play.EnterChapter(0);
+            Dispenser dispenser = GameObject.Find("Dispenser").GetComponent<Dispenser>();
+            dispenser.WheelPositions[0].position = new Vector3(80, 6, 0);
+            Scenes.Husk.transSELF.position = new Vector3(75, 0, 0);
+            Play.Seconds(0.7f);
+            Vector3 from = dispenser.GetComponent<LineRenderer>().GetPosition(0);
+            Assert.Equal(0f, from.x, 3);
+            Assert.Equal(2f, from.y, 3);
+        }
+
+        [Fact]
         public void PausingStopsTheWalkingCharacter()
         {
             Play.EnterChapter(0);
