@@ -186,9 +186,9 @@ public class RopeBridgeControl : MonoBehaviour
 
         int iIndex = 0;
         float dist = float.PositiveInfinity;
-        // Search starts at index 1 and stops at the first point that is further away; a nearest
-        // point at the last index never gets the child.
-        for (int i = 1; i < arrBridge.Length; i++)
+        // Search stops at the first point that is further away; the nearest point gets the child,
+        // the last one too.
+        for (int i = 0; i < arrBridge.Length; i++)
         {
             float _dist = Vector3.Distance(arrBridge[i].position, pos);
             if (_dist < dist)
@@ -202,5 +202,6 @@ public class RopeBridgeControl : MonoBehaviour
                 return;
             }
         }
+        t.SetParent(arrBridge[iIndex], true);
     }
 }
