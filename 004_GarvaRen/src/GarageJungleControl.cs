@@ -184,6 +184,7 @@ public class GarageJungleControl : ObjectControl
 		
 		bCanInteract = true;
 		c.EnableInput(true);
+		objDead.SetActive(true);
 		c.HandCTRL.gameObject.SetActive(true);
 	}
 

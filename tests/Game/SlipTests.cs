@@ -103,6 +103,22 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void TheJungleGarageDoorKillsAgainOnceLetDown()
+        {
+            Play.EnterChapter(0);
+            GarageJungleControl garage = GameObject.Find("GarageJungle").GetComponent<GarageJungleControl>();
+            Scenes.Tent.transSELF.position = new Vector3(85.5f, 0, 0);
+            Play.Press(KeyCode.E);
+            Play.Seconds(0.6f);
+            Play.Press(KeyCode.RightControl);
+            Scenes.Tent.animCTRL.SetState(0, "Lift", "garage");
+            Play.Seconds(1.5f);
+            Play.Press(KeyCode.RightControl);
+            Play.Seconds(1.5f);
+            Assert.True(garage.objDead.activeSelf);
+        }
+
+        [Fact]
         public void PausingStopsTheWalkingCharacter()
         {
             Play.EnterChapter(0);
