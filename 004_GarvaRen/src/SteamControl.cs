@@ -63,14 +63,15 @@ public class SteamControl : Gamification
     }
 
     /// <summary>
-    /// Reads ACHIEVEMENT_1 to ACHIEVEMENT_12 at 0.5 s intervals, about 6 s in total. It writes into
-    /// the same _unlockTest field and leaves it false when done.
+    /// Reads ACHIEVEMENT_1 to ACHIEVEMENT_12 at 0.5 s intervals, about 6 s in total; each of 1 to 9
+    /// found unlocked marks hidden object 0 to 8 taken. Leaves _unlockTest false when done.
     /// </summary>
     public IEnumerator CheckAchievementsState()
     {
         for (int i = 0; i < 12; ++i)
         {
             SteamUserStats.GetAchievement("ACHIEVEMENT_" + (i + 1), out _unlockTest);
+            if (_unlockTest && i < 9) CollectablesCTRL.HiddenObjectUnlocked(i);
             yield return new WaitForSeconds(0.5f);
         }
 

@@ -119,6 +119,16 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void AnAchievedHiddenObjectCountsAsTakenAtTheNextStart()
+        {
+            File.WriteAllText(Play.Steam("achievements.txt"), "ACHIEVEMENT_4\nACHIEVEMENT_12\n");
+            Play.Restart();
+            Play.Seconds(6.1f);
+            Assert.True(ControlCenter.gamificationCTRL.CollectablesCTRL.IsHiddenObjectUnlocked(3));
+            Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
         public void PausingStopsTheWalkingCharacter()
         {
             Play.EnterChapter(0);
