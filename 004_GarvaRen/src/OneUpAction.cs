@@ -13,11 +13,11 @@ public class OneUpAction : ActionControl
 	}
 
 	/// <summary>
-	/// Only for the jump (dir -1), on the ground, below the ledge.
+	/// Only Spooner, only for the jump (dir -1), on the ground, below the ledge.
 	/// </summary>
 	public override bool CheckIfPossible(CharacterControl c, int dir)
 	{
-		return dir.Equals(-1) && !c.animCTRL.GetBool("OnAir") && c.transSELF.position.y < base.transform.position.y;
+		return c.Name == CharacterControl.NameChar.Spooner && dir.Equals(-1) && !c.animCTRL.GetBool("OnAir") && c.transSELF.position.y < base.transform.position.y;
 	}
 
 	public override void PerformAction(CharacterControl c, bool mirror)

@@ -129,6 +129,21 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void OnlySpoonerStepsUpALedge()
+        {
+            Play.EnterChapter(0);
+            Trigger<OneUpAction>(new Vector3(0, 1.2f, 0));
+            Play.Press(KeyCode.W);
+            Assert.NotEqual(37, Scenes.Husk.animCTRL.GetInteger("SpecialType"));
+
+            Trigger<OneUpAction>(new Vector3(1, 1.2f, 0));
+            Play.Press(KeyCode.Q);
+            Play.Seconds(0.6f);
+            Play.Press(KeyCode.W);
+            Assert.Equal(37, Scenes.Spooner.animCTRL.GetInteger("SpecialType"));
+        }
+
+        [Fact]
         public void PausingStopsTheWalkingCharacter()
         {
             Play.EnterChapter(0);
