@@ -30,11 +30,7 @@ public class ActionControl : MonoBehaviour
 	{
 		c.EnableInput(false);
 		c.SetDirection(mirror ? -1f : 1f);
-		IEnumerator move = Move(c, start, end, velocity);
-		while (move.MoveNext())
-		{
-			yield return move.Current;
-		}
+		yield return StartCoroutine(Move(c, start, end, velocity));
 		if (stopTime > 0f)
 		{
 			yield return new WaitForSeconds(stopTime);
@@ -58,11 +54,7 @@ public class ActionControl : MonoBehaviour
 			yield return null;
 		}
 		while (!c.animCTRL.GetCurrentAnimatorStateInfo(0).IsTag(tag));
-		IEnumerator move = Move(c, start, end, velocity);
-		while (move.MoveNext())
-		{
-			yield return move.Current;
-		}
+		yield return StartCoroutine(Move(c, start, end, velocity));
 		c.EnableInput(true);
 	}
 
@@ -74,11 +66,7 @@ public class ActionControl : MonoBehaviour
 	{
 		c.EnableInput(false);
 		Vector3 end = start + Vector3.up * (FLOOR_HEIGHT * floors * direction);
-		IEnumerator move = Move(c, start, end, FLOOR_TIME * floors);
-		while (move.MoveNext())
-		{
-			yield return move.Current;
-		}
+		yield return StartCoroutine(Move(c, start, end, FLOOR_TIME * floors));
 		c.animCTRL.SetBool("Special", false);
 		c.SetOnSteelStair(false);
 		c.EnableInput(true);
