@@ -108,6 +108,9 @@ namespace Tests.Game
 
             Assert.Equal("21/3/10/8/10/1/0/0/0/0/0/0/0/1/", ControlCenter.GetData());
             Assert.Equal(0.8f, ControlCenter.audioMaster.GetMusicVolumeFloat(), 3);
+            ControlCenter.SetData("");
+            ControlCenter.SetData("89/9/");
+            Assert.Equal("21/3/10/8/10/1/0/0/0/0/0/0/0/1/", ControlCenter.GetData());
         }
     }
 }

@@ -154,6 +154,9 @@ namespace Tests.Game
             Assert.Equal("Loading", SceneManager.GetActiveScene().name);
             Play.Seconds(3.2f);
             Assert.Equal("Chapter2", SceneManager.GetActiveScene().name);
+            ControlCenter.SetCurrentLevel(ControlCenter.GetLevelByChapter(2) + 1);
+            ControlCenter.SetCurrentLevel(0);
+            Assert.Equal(3, ControlCenter.GetFurtestGameScene());
         }
 
         [Fact]

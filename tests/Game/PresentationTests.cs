@@ -38,6 +38,10 @@ namespace Tests.Game
         [Fact]
         public void AComicPlaysBeforeItsChapterStepsBothWaysAndSkipsIntoTheLevel()
         {
+            ControlCenter.SetCurrentLevel(ControlCenter.GetLevelByChapter(2) + 1);
+            ControlCenter.LoadGame();
+            Assert.Equal("Chapter3", LoadingScreen.sLevelToLoad);
+            Assert.False(LoadingScreen.LoadComic);
             ControlCenter.SetCurrentLevel(ControlCenter.GetLevelByChapter(2));
             ControlCenter.LoadGame();
             Play.Seconds(5.5f);
