@@ -38,6 +38,10 @@ namespace Tests.Game
         [Fact]
         public void AComicPlaysBeforeItsChapterStepsBothWaysAndSkipsIntoTheLevel()
         {
+            ControlCenter.SetCurrentLevel(ControlCenter.GetLevelByChapter(2) + 1);
+            ControlCenter.LoadGame();
+            Assert.Equal("Chapter3", LoadingScreen.sLevelToLoad);
+            Assert.False(LoadingScreen.LoadComic);
             ControlCenter.SetCurrentLevel(ControlCenter.GetLevelByChapter(2));
             ControlCenter.LoadGame();
             Play.Seconds(5.5f);
@@ -113,8 +117,8 @@ namespace Tests.Game
             Play.Seconds(0.1f);
             Assert.True(panel.activeSelf);
             Assert.StartsWith("Switch with '", text.text);
-            Assert.Contains("D' and '", text.text);
-            Assert.EndsWith("A' ", text.text);
+            Assert.Contains("Q' and '", text.text);
+            Assert.EndsWith("E' ", text.text);
 
             Scenes.Husk.transSELF.position = new Vector3(0, 0, 0);
             Play.Seconds(0.1f);

@@ -1,3 +1,4 @@
+using System.IO;
 using GarvaRenStart;
 using UnityEngine;
 using Xunit;
@@ -5,15 +6,141 @@ using Xunit;
 namespace Tests.Game
 {
     /// <summary>
-    /// The mended slips of the characters, the elevator and the tutorial hint, in the chapters the
-    /// start builds. The switch keys are rebound off the walking keys (as the keyboard menu stores
-    /// them), so holding a walking key only walks.
+    /// The mended slips of the keys, menu, characters, actions, objects and Steam, in the chapters
+    /// the start builds; where a chapter lacks the object (a tree, a ledge), the test adds it.
     /// </summary>
     public class SlipTests
     {
         public SlipTests()
         {
-            Play.Boot(true);
+            Play.Boot();
+        }
+
+        /// <summary>A TriggerControl at pos with its layer 12 box and one action, as a level holds them.</summary>
+        static void Trigger<T>(Vector3 pos) where T : ActionControl
+        {
+            GameObject trigger = new GameObject("Trigger");
+            trigger.transform.position = pos;
+            GameObject box = new GameObject("Box");
+            box.transform.SetParent(trigger.transform, false);
+            box.AddComponent<BoxCollider>().isTrigger = true;
+            box.layer = 12;
+            trigger.AddComponent<TriggerControl>().arrTriggers = new[] { new Action { action = trigger.AddComponent<T>() } };
+        }
+
+        [Fact]
+        public void TheDefaultKeysWalkRightTwiceWithoutSwitchingAndQAndESwitch()
+        {
+            Play.EnterChapter(0);
+            Play.Hold(25, 0.02f, KeyCode.D);
+            Play.Seconds(0.2f);
+            float x = Scenes.Husk.transSELF.position.x;
+            Play.Hold(25, 0.02f, KeyCode.D);
+            Assert.True(Scenes.Husk.transSELF.position.x > x + 1f);
+
+            GameCamControl cam = ControlCenter.gameCTRL.camCTRL;
+            Play.Press(KeyCode.Q);
+            Assert.Same(Scenes.Spooner.transSELF, cam.transCHAR);
+            Play.Seconds(0.6f);
+            Play.Press(KeyCode.E);
+            Assert.Same(Scenes.Husk.transSELF, cam.transCHAR);
+        }
+
+        [Fact]
+        public void TheMenuStillAnswersAfterTheControllerLayoutRowIsSelected()
+        {
+            Play.EnterChapter(0);
+            SubMenuControl[] subs = Play.Menu.arrSubMenus;
+            Play.OpenMenu();
+            Play.Choose(subs[0], 3);
+            Play.Choose(subs[2], 2);
+            Play.Choose(subs[6], 1);
+            Play.Press(KeyCode.UpArrow);
+            Assert.Equal(0, Play.Selected(subs[6]));
+        }
+
+        [Fact]
+        public void TentFallingIntoATreeZoneGrabsTheTree()
+        {
+            Play.EnterChapter(0);
+            Trigger<TreeLoopAction>(new Vector3(12, 3, 0));
+            ZoneControl zone = new GameObject("TreeZone").AddComponent<ZoneControl>();
+            zone.kindOfZone = ZoneControl.Zone.Tree;
+            zone.transform.position = new Vector3(12, 3, 0);
+            zone.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            zone.GetComponent<BoxCollider>().size = new Vector3(2, 2, 4);
+            Scenes.Tent.transSELF.position = new Vector3(12, 5, 0);
+            Play.Seconds(0.5f);
+            Assert.Equal(33, Scenes.Tent.animCTRL.GetInteger("SpecialType"));
+        }
+
+        [Fact]
+        public void TheRopeLeavesFromWheelMarkerZeroWhenItIsNearestAboveTheStart()
+        {
+            Play.EnterChapter(0);
+            Dispenser dispenser = GameObject.Find("Dispenser").GetComponent<Dispenser>();
+            dispenser.WheelPositions[0].position = new Vector3(80, 6, 0);
+            Scenes.Husk.transSELF.position = new Vector3(75, 0, 0);
+            Play.Seconds(0.7f);
+            Vector3 from = dispenser.GetComponent<LineRenderer>().GetPosition(0);
+            Assert.Equal(0f, from.x, 3);
+            Assert.Equal(2f, from.y, 3);
+        }
+
+        [Fact]
+        public void LianasHangFromTheNearestBridgePointAtEitherEnd()
+        {
+            Play.EnterChapter(0);
+            RopeBridgeControl bridge = GameObject.Find("RopeBridge").GetComponent<RopeBridgeControl>();
+            Transform first = new GameObject("Liana").transform, last = new GameObject("Liana").transform;
+            first.SetParent(bridge.transform, false);
+            last.SetParent(bridge.transform, false);
+            first.position = new Vector3(115.2f, -1, 0);
+            last.position = new Vector3(124.8f, -1, 0);
+            bridge.CreateBridge();
+            Assert.Equal("Point_0", first.parent.name);
+            Assert.Equal("Point_9", last.parent.name);
+        }
+
+        [Fact]
+        public void TheJungleGarageDoorKillsAgainOnceLetDown()
+        {
+            Play.EnterChapter(0);
+            GarageJungleControl garage = GameObject.Find("GarageJungle").GetComponent<GarageJungleControl>();
+            Scenes.Tent.transSELF.position = new Vector3(85.5f, 0, 0);
+            Play.Press(KeyCode.E);
+            Play.Seconds(0.6f);
+            Play.Press(KeyCode.RightControl);
+            Scenes.Tent.animCTRL.SetState(0, "Lift", "garage");
+            Play.Seconds(1.5f);
+            Play.Press(KeyCode.RightControl);
+            Play.Seconds(1.5f);
+            Assert.True(garage.objDead.activeSelf);
+        }
+
+        [Fact]
+        public void AnAchievedHiddenObjectCountsAsTakenAtTheNextStart()
+        {
+            File.WriteAllText(Play.Steam("achievements.txt"), "ACHIEVEMENT_4\nACHIEVEMENT_12\n");
+            Play.Restart();
+            Play.Seconds(6.1f);
+            Assert.True(ControlCenter.gamificationCTRL.CollectablesCTRL.IsHiddenObjectUnlocked(3));
+            Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
+        public void OnlySpoonerStepsUpALedge()
+        {
+            Play.EnterChapter(0);
+            Trigger<OneUpAction>(new Vector3(0, 1.2f, 0));
+            Play.Press(KeyCode.W);
+            Assert.NotEqual(37, Scenes.Husk.animCTRL.GetInteger("SpecialType"));
+
+            Trigger<OneUpAction>(new Vector3(1, 1.2f, 0));
+            Play.Press(KeyCode.Q);
+            Play.Seconds(0.6f);
+            Play.Press(KeyCode.W);
+            Assert.Equal(37, Scenes.Spooner.animCTRL.GetInteger("SpecialType"));
         }
 
         [Fact]
