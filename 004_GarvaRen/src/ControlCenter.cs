@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// The persistent root, created in the intro scene: it carries the audio listener, the pause menu
 /// and the shared services, keeps the player's progress and moves between the scenes listed in
-/// Levels.txt (line n is build index n).
+/// Levels.txt (its n-th scene line is build index n).
 /// </summary>
 [AddComponentMenu("GarvaRen/Game Controllers/Control Center")]
 public class ControlCenter : MonoBehaviour
