@@ -227,8 +227,8 @@ namespace GarvaRenStart
 
         /// <summary>
         /// Chapter n (0-based; 9 is the secret level, first level 90) along x, as the README's layout
-        /// lists it: the start at 0, the objects from 4 on, a checkpoint at 60, the level end at 170
-        /// and the cliff at 218; the nuclear and dead triggers behind the start.
+        /// lists it: the start at 0, the objects from 4 on, a checkpoint at 60, the level end at 170,
+        /// the pool at 176 and the cliff at 218; the nuclear and dead triggers behind the start.
         /// </summary>
         static void Chapter(int chapter)
         {
@@ -256,9 +256,9 @@ namespace GarvaRenStart
             Floor("CratePit", 33, 35.2f, -2, 1);
             Floor("Ground", 35.2f, 115, 0, 3);
             Floor("BridgePit", 115, 125, -2, 1);
-            Floor("Ground", 125, 158, 0, 3);
-            Floor("Pool", 158, 161, -2, 1);
-            Floor("Ground", 161, 218, 0, 3);
+            Floor("Ground", 125, 176, 0, 3);
+            Floor("Pool", 176, 179, -2, 1);
+            Floor("Ground", 179, 218, 0, 3);
 
             Husk = Character<HuskControl>("Husk", CharacterControl.NameChar.Husk, 0);
             Spooner = Character<SpoonerControl>("Spooner", CharacterControl.NameChar.Spooner, 1);
@@ -543,10 +543,10 @@ namespace GarvaRenStart
             shroom.Shroom = Make<MeshRenderer>("Mushroom", shroom.transform, Vector3.zero).gameObject;
             shroom.CarLights = shroom.GetComponent<MeshRenderer>();
 
-            // The pool (158-161): Husk's pool edge (his jump holding up) and the ledge at its right wall.
-            Zone(ZoneControl.Zone.Pool, new Vector3(159.5f, -1.3f, 0), new Vector3(3, 1.4f, 4), true);
-            Trigger("PoolEdge", new Vector3(161, -1, 0), new Vector3(0.5f, 0.45f, 0), new Vector3(1, 0.5f, 1), typeof(PoolUpAction));
-            Ledge(161);
+            // The pool past the level end (176-179): Husk's pool edge (his jump holding up) and Spooner's ledge at its right wall.
+            Zone(ZoneControl.Zone.Pool, new Vector3(177.5f, -1.3f, 0), new Vector3(3, 1.4f, 4), true);
+            Trigger("PoolEdge", new Vector3(179, -1, 0), new Vector3(0.5f, 0.45f, 0), new Vector3(1, 0.5f, 1), typeof(PoolUpAction));
+            Ledge(179);
         }
 
         /// <summary>Spooner's ledge at the right wall at x of a pit 2 deep: his jump from the pit's floor takes him up onto the ground.</summary>

@@ -13,7 +13,7 @@ namespace Tests.Game
         [Fact]
         public void TheStairsTakeHuskUpToTheSteelFloorAndDownAndTheFloorsEdgeIsASafeDrop()
         {
-            Play.Boot(true);
+            Play.Boot();
             Play.EnterChapter(0);
             HuskControl husk = Scenes.Husk;
             husk.transSELF.position = new Vector3(146.5f, 0, 0);

@@ -77,7 +77,6 @@ namespace Tests.Plugins
             Assert.True(StandIn.WaitFor(() => seen.Count == 4));
 
             Assert.Equal(new[] { "started 2", "out 2 True", "display HuskKing", "current 2" }, seen);
-            spooner.Refresh();
             Assert.False(spooner.IsSignedIn);
             Assert.Same(spooner, UsersManager.FindUserById(2));
         }
@@ -92,6 +91,7 @@ namespace Tests.Plugins
             UsersManager.OnSignInComplete += (result, id) => seen.Add("complete " + result + " " + id);
 
             Assert.True(UsersManager.RequestSignIn(AccountPickerOptions.None));
+            GC.Collect(); GC.WaitForPendingFinalizers();
             Assert.True(StandIn.WaitFor(() => seen.Count == 3));
 
             Assert.Equal(new[] { "changed 3 True", "in 3", "complete 1 3" }, seen);
@@ -167,6 +167,7 @@ namespace Tests.Plugins
         {
             GetObjectAsyncOp<PicturePngData> gamer = UsersManager.GetGamerPictureAsync(0, Picture.Size.Small, null);
             GetObjectAsyncOp<PicturePngData> app = UsersManager.GetApplicationPictureAsync(0, Picture.Size.Large, null);
+            GC.Collect(); GC.WaitForPendingFinalizers();
             Assert.True(StandIn.WaitFor(() => gamer.IsComplete && app.IsComplete));
 
             byte[] png = gamer.Value.Data;
