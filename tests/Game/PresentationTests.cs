@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests.Game
 {
     /// <summary>
-    /// Camera, comics, screenshots, tutorial hints and sounds around the chapters the start builds.
+    /// Camera, comics, screenshots, tutorial hints, fauna and sounds around the chapters the start builds.
     /// </summary>
     public class PresentationTests
     {
@@ -18,13 +18,19 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void TheCameraFollowsTheSelectedCharacterWithinTheLevelLimits()
+        public void TheCameraFollowsTheSelectedCharacterWithinTheLevelLimitsAndWidensOverTheBridge()
         {
             Play.EnterChapter(0);
             Transform cam = ControlCenter.gameCTRL.camCTRL.transSELF;
             Scenes.Husk.transSELF.position = new Vector3(100, 0, 0);
             Play.Seconds(6f);
             Assert.InRange(cam.position.x, 99.8f, 100.2f);
+            Assert.Equal(5f, ControlCenter.gameCTRL.camCTRL.cam.orthographicSize);
+
+            Scenes.Husk.transSELF.position = new Vector3(113, 0, 0);
+            Play.Seconds(6f);
+            Assert.InRange(cam.position.x, 116f, 120f);
+            Assert.InRange(ControlCenter.gameCTRL.camCTRL.cam.orthographicSize, 6.5f, 7f);
 
             Scenes.Husk.transSELF.position = new Vector3(215, 0, 0);
             Play.Seconds(6f);
@@ -106,6 +112,26 @@ namespace Tests.Game
             Scenes.Tent.transSELF.position = new Vector3(26, 0, 0);
             Play.Seconds(0.1f);
             Assert.Equal("Push the crate with Right Control", action.text);
+        }
+
+        [Fact]
+        public void FliesBuzzABirdFliesOffWhenHuskReachesItAndSpoonerBowsHisHeadInItsZone()
+        {
+            Play.EnterChapter(0);
+            Assert.True(GameObject.Find("Flies").GetComponent<Flys>().Source.isPlaying);
+            Transform bird = GameObject.Find("BirdWayPoint").transform;
+            Play.Hold(100, 0.02f, KeyCode.D);
+            Assert.Equal(new Vector3(15, 0, 0), bird.position);
+            Play.Hold(50, 0.02f, KeyCode.D);
+            Play.Seconds(1.2f);
+            Assert.Equal(new Vector3(24, 6, 0), bird.position);
+
+            Scenes.Spooner.transSELF.position = new Vector3(165, 0, 0);
+            Play.Seconds(0.1f);
+            Assert.True(Scenes.Spooner.animCTRL.GetBool("HeadDown"));
+            Scenes.Spooner.transSELF.position = new Vector3(168, 0, 0);
+            Play.Seconds(0.1f);
+            Assert.False(Scenes.Spooner.animCTRL.GetBool("HeadDown"));
         }
 
         [Fact]
