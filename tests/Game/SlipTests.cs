@@ -7,7 +7,7 @@ namespace Tests.Game
 {
     /// <summary>
     /// The mended slips of the keys, menu, characters, actions, objects and Steam, in the chapters
-    /// the start builds; where a chapter lacks the object (a tree, a ledge), the test adds it.
+    /// the start builds; where a chapter lacks the object (a tree Tent falls into), the test adds it.
     /// </summary>
     public class SlipTests
     {
@@ -132,11 +132,11 @@ namespace Tests.Game
         public void OnlySpoonerStepsUpALedge()
         {
             Play.EnterChapter(0);
-            Trigger<OneUpAction>(new Vector3(0, 1.2f, 0));
+            Scenes.Husk.transSELF.position = Scenes.Spooner.transSELF.position = new Vector3(124.6f, -2, 0);
+            Play.Seconds(0.2f);
             Play.Press(KeyCode.W);
             Assert.NotEqual(37, Scenes.Husk.animCTRL.GetInteger("SpecialType"));
 
-            Trigger<OneUpAction>(new Vector3(1, 1.2f, 0));
             Play.Press(KeyCode.Q);
             Play.Seconds(0.6f);
             Play.Press(KeyCode.W);
