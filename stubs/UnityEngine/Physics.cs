@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's physics: colliders as axis-aligned boxes and spheres on layers, Raycast/OverlapBox,
-// trigger messages, CharacterController.Move and gravity-driven Rigidbodies.
+// trigger messages, CharacterController.Move (out of overlaps, up steps) and gravity-driven Rigidbodies.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -88,6 +88,8 @@ namespace UnityEngine
         }
 
         public bool Overlaps(Box b) { return Overlaps(b, 0, 0) && Overlaps(b, 1, 0) && Overlaps(b, 2, 0); }
+
+        public Box Shift(Vector3 v) { return new Box(min + v, max + v); }
 
         public Vector3 Closest(Vector3 p)
         {
@@ -216,8 +218,10 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// The capsule is approximated by an upright box of width 2*radius and the given height around center. Move slides it
-    /// axis by axis (y, x, z) against solid colliders; other CharacterControllers do not block it.
+    /// The capsule is approximated by an upright box of width 2*radius and the given height around center. Move first lets the
+    /// box out of solid colliders it starts inside (along the shortest way), then slides it axis by axis (y, x, z) against
+    /// solid colliders; a grounded box stopped sideways climbs a step up to stepOffset high (up, across, down again). Other
+    /// CharacterControllers do not block it.
     /// </summary>
     public class CharacterController : Collider
     {
@@ -245,8 +249,23 @@ namespace UnityEngine
         {
             if (!Live) return CollisionFlags.None;
             Transform root = transform;
+            Func<Collider, bool> solid = c => !(c is CharacterController) && !IsUnder(c.transform, root);
+            transform.position += Physics.Depenetrate(Bounds, solid);
             CollisionFlags flags;
-            Vector3 moved = Physics.Sweep(Bounds, motion, c => !(c is CharacterController) && !IsUnder(c.transform, root), out flags);
+            Box box = Bounds;
+            Vector3 moved = Physics.Sweep(box, motion, solid, out flags);
+            if ((flags & CollisionFlags.Sides) != 0 && _grounded)
+            {
+                CollisionFlags side, down;
+                Vector3 up = Physics.Sweep(box, Vector3.up * stepOffset, solid, out side);
+                Vector3 over = Physics.Sweep(box.Shift(up), new Vector3(motion.x, 0, motion.z), solid, out side);
+                Vector3 drop = Physics.Sweep(box.Shift(up + over), Vector3.up * (Math.Min(motion.y, 0) - up.y), solid, out down);
+                if ((down & CollisionFlags.Below) != 0 && over.sqrMagnitude > new Vector3(moved.x, 0, moved.z).sqrMagnitude + 1e-6f)
+                {
+                    moved = up + over + drop;
+                    flags = down | side;
+                }
+            }
             transform.position += moved;
             _grounded = (flags & CollisionFlags.Below) != 0;
             return flags;
@@ -351,6 +370,27 @@ namespace UnityEngine
                 box.max = Box.With(box.max, a, Box.Get(box.max, a) + allowed);
             }
             return moved;
+        }
+
+        /// <summary>How far to move box so that it leaves the solid colliders it sinks into, each along its shortest way out.</summary>
+        internal static Vector3 Depenetrate(Box box, Func<Collider, bool> solid)
+        {
+            Vector3 push = Vector3.zero;
+            foreach (Collider c in LiveColliders())
+            {
+                Box w = c.Bounds;
+                if (c.isTrigger || !solid(c) || !box.Overlaps(w, 0, Eps) || !box.Overlaps(w, 1, Eps) || !box.Overlaps(w, 2, Eps)) continue;
+                Vector3 least = Vector3.zero;
+                for (int a = 0; a < 3; a++)
+                {
+                    float up = Box.Get(w.max, a) - Box.Get(box.min, a), down = Box.Get(w.min, a) - Box.Get(box.max, a);
+                    Vector3 way = Box.With(Vector3.zero, a, up < -down ? up : down);
+                    if (a == 0 || way.sqrMagnitude < least.sqrMagnitude) least = way;
+                }
+                box = box.Shift(least);
+                push += least;
+            }
+            return push;
         }
 
         /// <summary>The host calls this once per fixed step, after every FixedUpdate.</summary>

@@ -36,6 +36,14 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void HuskStepsUpOntoTheRopeBridgesPlanksAndWalksAcross()
+        {
+            Scenes.Husk.transSELF.position = new Vector3(112, 0, 0);
+            Play.Hold(150, 0.02f, KeyCode.D);
+            Assert.True(Scenes.Husk.transSELF.position.x > 125f);
+        }
+
+        [Fact]
         public void TheActionKeyRidesTheLiftUpAndKeepsBothEndsBusyMeanwhile()
         {
             ElevatorControl bottom = GameObject.Find("LiftBottom").GetComponent<ElevatorControl>();
