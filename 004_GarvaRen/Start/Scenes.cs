@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -51,12 +52,13 @@ namespace GarvaRenStart
             return first;
         }
 
-        static AudioClip Clip() { return new AudioClip { name = "clip", length = 0.5f }; }
+        static AudioClip Clip(string name = "clip") { return new AudioClip { name = name, length = 0.5f }; }
 
-        static AudioClip[] Clips(int n)
+        /// <summary>n clips named name0, name1, ...</summary>
+        static AudioClip[] Clips(int n, string name = "clip")
         {
             AudioClip[] clips = new AudioClip[n];
-            for (int i = 0; i < n; i++) clips[i] = Clip();
+            for (int i = 0; i < n; i++) clips[i] = Clip(name + i);
             return clips;
         }
 
@@ -80,8 +82,9 @@ namespace GarvaRenStart
         {
             GameMenuControl menu = Make<GameMenuControl>("GameMenu", root, Vector3.zero, typeof(AudioSource));
             menu.audioButton = menu.GetComponent<AudioSource>();
-            menu.SelectClip = Clip(); menu.HoverClip = Clip(); menu.ReturnClip = Clip(); menu.ForwardClip = Clip();
-            menu.BackwardClip = Clip(); menu.UnlockedClip = Clip(); menu.LockedClip = Clip();
+            menu.SelectClip = Clip("Select"); menu.HoverClip = Clip("Hover"); menu.ReturnClip = Clip("Return");
+            menu.ForwardClip = Clip("Forward"); menu.BackwardClip = Clip("Backward");
+            menu.UnlockedClip = Clip("Unlocked"); menu.LockedClip = Clip("Locked");
             menu.Cam = Make<Camera>("MenuCamera", menu.transform, new Vector3(0, 0, -10));
             menu.Cam.enabled = false;
             menu.Canvas = Make<RectTransform>("Canvas", menu.transform, Vector3.zero).gameObject;
@@ -312,13 +315,15 @@ namespace GarvaRenStart
         }
 
         /// <summary>
-        /// A character on layer 8 standing at x on the ground. Its Animator starts in a "Locomotion"
-        /// state that turns on ApplyPhysics and Move, as the animation assets' default state would.
+        /// A character on layer 8 standing at x on the ground, facing along x (forward turned to +x), its
+        /// Animator playing the character's controller from Animator.txt beside the start (the animation
+        /// assets' part), its sounds named after their lists.
         /// </summary>
         static T Character<T>(string name, CharacterControl.NameChar who, float x) where T : CharacterControl
         {
             T c = Make<T>(name, null, new Vector3(x, 0, 0), typeof(Animator), typeof(CharacterController), typeof(DeadControl),
                 typeof(AudioCharacterControl), typeof(AudioSource));
+            c.transform.rotation = Quaternion.Euler(0, 90, 0);
             c.gameObject.layer = Characters;
             c.Name = who;
             c.transSELF = c.transform;
@@ -340,8 +345,8 @@ namespace GarvaRenStart
             audio.Source = c.GetComponent<AudioSource>();
             audio.SourceBackup = Make<AudioSource>("AudioBackup", c.transform, Vector3.zero);
             foreach (System.Reflection.FieldInfo f in typeof(AudioCharacterControl).GetFields())
-                if (f.FieldType == typeof(AudioClip[])) f.SetValue(audio, Clips(6));
-            audio.BashDoor = Clip();
+                if (f.FieldType == typeof(AudioClip[])) f.SetValue(audio, Clips(6, f.Name));
+            audio.BashDoor = Clip("BashDoor");
             c.audioCTRL = audio;
 
             SetHands hands = Make<SetHands>("Hands", c.transform, new Vector3(0, 1.1f, 0));
@@ -350,11 +355,10 @@ namespace GarvaRenStart
             hands.BoxCol = hands.gameObject.AddComponent<BoxCollider>();
             hands.BoxCol.isTrigger = true;
             hands.LayerToCheck = 1 << Objects | 1 << Ground;
+            hands.MaxDistance = 0.8f;
             c.HandCTRL = hands;
 
-            c.animCTRL.AddBehaviour("Locomotion", new OnEntryState { sName = "ApplyPhysics" });
-            c.animCTRL.AddBehaviour("Locomotion", new OnEntryState { sName = "Move" });
-            c.animCTRL.SetState(0, "Locomotion", "");
+            c.animCTRL.runtimeAnimatorController = RuntimeAnimatorController.Load(Path.Combine(AppContext.BaseDirectory, "Animator.txt"), name);
             return c;
         }
 

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's audio: nothing is heard; sources play for their clip's length, mixers keep their values.
+// Stand-in for the Unity engine's audio: nothing is heard; sources play for their clip's length (Host.Played hears each start),
+// mixers keep their values.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -26,6 +27,7 @@ namespace UnityEngine
         {
             started = true;
             startAt = Time.time + delay;
+            if (Host.Played != null) Host.Played(this);
         }
     }
 }

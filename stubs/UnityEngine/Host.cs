@@ -7,22 +7,24 @@
 //                                      progress 0.9, then loads once allowSceneActivation); Awake (+OnEnable) on every new MonoBehaviour
 //                                      of an active object, all before any Start; Start (an IEnumerator Start runs as a coroutine);
 //                                      FixedUpdate + Physics.Simulate(Time.fixedDeltaTime = 0.02) once per elapsed fixed step; Update;
-//                                      OnStateUpdate of the StateMachineBehaviours of active Animators; coroutines (yield null /
-//                                      WaitForSeconds / AsyncOperation / Coroutine / IEnumerator, resumed from the next frame on);
+//                                      coroutines (yield null / WaitForSeconds / AsyncOperation / Coroutine / IEnumerator, resumed
+//                                      from the next frame on); active Animators play their controllers' states (see Animator);
 //                                      deferred Destroy; then this frame's keys become the previous frame's.
 //   Host.Reset()                       drops every object, scene, coroutine, fed input, time, PlayerPrefs cache (the file stays), screen
-//                                      setting, error, Pads, BuildScenes and SceneBuilder; leaves one empty untitled scene active;
+//                                      setting, error, Pads, BuildScenes, SceneBuilder and Played; leaves one empty untitled scene active;
 //                                      Random restarts from seed 0.
 //   Host.SetKeys(IEnumerable<KeyCode>) the keys held from the next Step on, until changed; GetKeyDown/GetKeyUp/GetButtonDown/GetButtonUp
 //                                      are true during the first Step where a key is held / no longer held.
-//   Host.SetAxis(string axis, float v) value of an Input Manager axis of kind "fed" (pad sticks/triggers, mouse); kept until changed.
+//   Host.SetAxis(string axis, float v) value of an Input Manager axis of kind "fed" (pad sticks/triggers, mouse); kept until changed;
+//                                      false (nothing set) if no axis of that name is of kind "fed".
 //   Host.Pads : string[]               connected joystick names (Input.GetJoystickNames).
 //   Host.MakePrefab(GameObject go)     turns go into a prefab asset: in no scene, never active in the hierarchy (no messages, not found);
 //                                      Object.Instantiate of it makes live copies in the active (or building) scene.
+//   Host.Played : Action<AudioSource>  called with the source whenever an AudioSource starts playing (Play, PlayDelayed).
 //   Host.QuitRequested : bool          set by Application.Quit().
 //   Host.Errors : List<Exception>      exceptions thrown by game messages/coroutines; each is also written to Console.Error and the frame goes on.
-//   Unity calls the host also uses: SceneManager.LoadScene(0) for the first scene; Animator.SetState(layer, name, tag),
-//   SetNextState(layer, name, tag) and AddBehaviour(state, behaviour) in place of the animation assets.
+//   Unity calls the host also uses: SceneManager.LoadScene(0) for the first scene; Animator.runtimeAnimatorController set to a
+//   RuntimeAnimatorController.Load(path, name) of a data file, in place of the animation assets.
 //
 // Rules kept: messages are looked up on the most-derived type, then its bases, private included. enabled gates Update/FixedUpdate/Start
 // only; toggling it, and SetActive, fire OnEnable/OnDisable (a behaviour inactive at its Awake phase wakes when activated);
@@ -30,8 +32,8 @@
 // until then the object is not null. A single scene load destroys the objects of all loaded scenes except DontDestroyOnLoad roots.
 //
 // For the engine's other parts (internal):
-//   GameObject.SendMessageToAll(string name, object arg) calls the one-parameter message on every MonoBehaviour of the object, disabled
-//       ones included (trigger dispatch: OnTriggerEnter/Stay/Exit(Collider)).
+//   GameObject.SendMessageToAll(string name, params object[] args) calls the message on every MonoBehaviour of the object, disabled
+//       ones included (trigger dispatch: OnTriggerEnter/Stay/Exit(Collider); animation events).
 //   Host.Send(MonoBehaviour mb, string name, params object[] args) one message; an IEnumerator result runs as a coroutine; exceptions go
 //       to Errors.
 //   Host.objects: every live GameObject (prefabs included), in creation order.
@@ -66,6 +68,7 @@ namespace UnityEngine
         public static string[] BuildScenes;
         public static Action<string> SceneBuilder;
         public static string[] Pads = new string[0];
+        public static Action<AudioSource> Played;
         public static bool QuitRequested { get; internal set; }
         public static readonly List<Exception> Errors = new List<Exception>();
 
@@ -95,6 +98,7 @@ namespace UnityEngine
             buildingScene = null;
             BuildScenes = null;
             SceneBuilder = null;
+            Played = null;
             Pads = new string[0];
             QuitRequested = false;
             frame = 0;
@@ -108,7 +112,12 @@ namespace UnityEngine
 
         public static void SetKeys(IEnumerable<KeyCode> keys) { Input.held = new HashSet<KeyCode>(keys); }
 
-        public static void SetAxis(string name, float value) { Input.fed[name] = value; }
+        public static bool SetAxis(string name, float value)
+        {
+            if (!Input.IsFed(name)) return false;
+            Input.fed[name] = value;
+            return true;
+        }
 
         public static void MakePrefab(GameObject go)
         {
@@ -160,13 +169,6 @@ namespace UnityEngine
 
             foreach (MonoBehaviour mb in Behaviours())
                 if (mb.started && mb.isActiveAndEnabled) Send(mb, "Update");
-            foreach (GameObject go in objects.ToArray())
-                foreach (Component c in go.components.ToArray())
-                    if (c is Animator && ((Animator)c).isActiveAndEnabled)
-                    {
-                        try { ((Animator)c).UpdateStates(); }
-                        catch (Exception e) { Fail(e); }
-                    }
 
             foreach (Coroutine c in coroutines.ToArray())
             {
@@ -174,6 +176,14 @@ namespace UnityEngine
                 if (Object.IsNull(c.owner)) { c.done = true; coroutines.Remove(c); continue; }
                 if (c.yieldFrame < frame && Ready(c)) Advance(c);
             }
+
+            foreach (GameObject go in objects.ToArray())
+                foreach (Component c in go.components.ToArray())
+                    if (c is Animator && ((Animator)c).isActiveAndEnabled)
+                    {
+                        try { ((Animator)c).UpdateStates(); }
+                        catch (Exception e) { Fail(e); }
+                    }
 
             while (pendingDestroy.Count > 0)
             {

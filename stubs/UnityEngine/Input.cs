@@ -89,10 +89,17 @@ namespace UnityEngine
             return false;
         }
 
-        private static List<Axis> Lines(string name)
+        internal static bool IsFed(string name) { return Axes().Exists(a => a.fed && a.name == name); }
+
+        private static List<Axis> Axes()
         {
             if (axes == null) axes = Load(Path.Combine(AppContext.BaseDirectory, "ProjectSettings", "InputManager.txt"));
-            List<Axis> found = axes.FindAll(a => a.name == name);
+            return axes;
+        }
+
+        private static List<Axis> Lines(string name)
+        {
+            List<Axis> found = Axes().FindAll(a => a.name == name);
             if (found.Count == 0) throw new ArgumentException("Input Axis " + name + " is not setup.");
             return found;
         }

@@ -191,15 +191,15 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Calls the message method (one parameter) on every MonoBehaviour of this object, disabled ones included
-        /// (phys's trigger dispatch uses it for OnTriggerEnter/Stay/Exit).
+        /// Calls the message method (as many parameters as args) on every MonoBehaviour of this object, disabled ones
+        /// included (phys's trigger dispatch uses it for OnTriggerEnter/Stay/Exit, the Animator for its clips' events).
         /// </summary>
-        internal void SendMessageToAll(string methodName, object arg)
+        internal void SendMessageToAll(string methodName, params object[] args)
         {
             foreach (Component c in components.ToArray())
             {
                 MonoBehaviour mb = c as MonoBehaviour;
-                if (mb != null && !mb.destroyed) Host.Send(mb, methodName, arg);
+                if (mb != null && !mb.destroyed) Host.Send(mb, methodName, args);
             }
         }
     }

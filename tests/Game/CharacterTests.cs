@@ -5,8 +5,8 @@ using Xunit;
 namespace Tests.Game
 {
     /// <summary>
-    /// The three characters in a chapter, driven with the pad or the keyboard; the tests play the
-    /// animation assets' part by setting Animator states and their state behaviours.
+    /// The three characters in a chapter, driven with the pad or the keyboard; their Animators play the
+    /// start's controllers (Animator.txt), whose clips' events play the characters' sounds.
     /// </summary>
     public class CharacterTests
     {
@@ -26,12 +26,6 @@ namespace Tests.Game
             Host.Step();
         }
 
-        /// <summary>The state behaviour that sets a bool when the state is entered.</summary>
-        static void OnEntry(Animator anim, string state, string parameter, bool value)
-        {
-            anim.AddBehaviour(state, new OnEntryState { sName = parameter, bSet = value });
-        }
-
         [Fact]
         public void HuskWalksAndJumpsThenTheWheelSwitchesToSpoonerWhoKicksHusk()
         {
@@ -39,16 +33,20 @@ namespace Tests.Game
             Host.Pads = new[] { "Pad" };
             HuskControl husk = Scenes.Husk;
             SpoonerControl spooner = Scenes.Spooner;
+            AudioCharacterControl audio = husk.audioCTRL;
 
             Stick(-1f, 0.4f);
             Assert.InRange(husk.transform.position.x, -2.2f, -1.8f);
             Assert.Equal(-1, husk.GetDirection());
+            Assert.Contains(audio.Source.clip, audio.FS_Grass);
             Play.Press(KeyCode.JoystickButton0);
             Play.Seconds(0.2f);
             Assert.True(husk.transform.position.y > 0.5f);
             Play.Seconds(1f);
             Assert.InRange(husk.transform.position.y, -0.05f, 0.05f);
             Assert.False(husk.animCTRL.GetBool("OnAir"));
+            Assert.False(husk.animCTRL.GetBool("Special"));
+            Assert.Contains(audio.Source.clip, audio.Landing_Grass);
 
             Pull("XBOX_TRIGGERL");
             float huskX = husk.transform.position.x;
@@ -58,17 +56,16 @@ namespace Tests.Game
             Assert.InRange(spooner.transform.position.x, -3.2f, -2.8f);
             Assert.Equal(huskX, husk.transform.position.x);
 
-            OnEntry(husk.animCTRL, "Fly", "Move", false);
             Play.Press(KeyCode.JoystickButton1);
             Assert.Equal(23, spooner.animCTRL.GetInteger("SpecialType"));
-            spooner.animCTRL.SetNextState(0, "Kick", "kick");
-            husk.animCTRL.SetState(0, "Fly", "fly");
             Play.Seconds(0.3f);
             Assert.False(husk.IsThereInput());
+            Assert.True(husk.animCTRL.GetCurrentAnimatorStateInfo(0).IsTag("fly"));
             Play.Seconds(1.5f);
             Assert.True(husk.transform.position.x > 3f);
             Assert.True(husk.IsThereInput());
             Assert.True(spooner.IsThereInput());
+            Assert.Contains(audio.Source.clip, audio.KickLanding);
         }
 
         [Fact]
@@ -79,12 +76,11 @@ namespace Tests.Game
             HuskControl husk = Scenes.Husk;
             // Just inside the crawl zone.
             husk.transform.position = new Vector3(132.5f, 0f, 0f);
-            Play.Seconds(0.1f);
+            Host.Step();
             Assert.Equal(ZoneControl.Zone.Crawl, husk.GetZoneState());
             Assert.Equal(1.45f, husk.charCTRL.height);
 
-            husk.animCTRL.SetState(0, "Crawl", "Crawl");
-            Host.Step();
+            Play.Seconds(0.2f);
             Assert.Equal(0.7f, husk.charCTRL.height);
             Play.Press(KeyCode.JoystickButton0);
             Assert.NotEqual(21, husk.animCTRL.GetInteger("SpecialType"));
@@ -92,8 +88,11 @@ namespace Tests.Game
             Assert.InRange(husk.transform.position.x, 133.1f, 133.3f);
 
             Stick(1f, 0.6f);
+            Assert.Contains(husk.audioCTRL.Source.clip, husk.audioCTRL.FS_GrassCrawl);
             Assert.Equal(ZoneControl.Zone.Default, husk.GetZoneState());
             Assert.Equal(1.45f, husk.charCTRL.height);
+            Play.Seconds(0.5f);
+            Assert.InRange(husk.transform.position.y, -0.05f, 0.05f);
         }
 
         [Fact]
@@ -109,18 +108,14 @@ namespace Tests.Game
             Assert.Equal(31, husk.animCTRL.GetInteger("SpecialType"));
             Play.Seconds(0.2f);
             Assert.False(husk.IsThereInput());
-            Assert.Equal(new Vector3(113f, 8f, 0f), husk.transform.position);
+            Assert.True(husk.animCTRL.GetCurrentAnimatorStateInfo(0).IsTag("down"));
 
-            OnEntry(husk.animCTRL, "RopeDown", "ApplyPhysics", false);
-            husk.animCTRL.SetState(0, "RopeDown", "down");
-            Play.Seconds(0.6f);
+            Play.Seconds(0.8f);
             Assert.Equal(112.5f, husk.transform.position.x, 3);
             Assert.Equal(6.3f, husk.transform.position.y, 3);
             Assert.True(husk.IsThereInput());
+            Assert.True(husk.animCTRL.GetCurrentAnimatorStateInfo(0).IsTag("climbing"));
 
-            OnEntry(husk.animCTRL, "RopeClimb", "ApplyPhysics", true);
-            OnEntry(husk.animCTRL, "RopeClimb", "MoveV", true);
-            husk.animCTRL.SetState(0, "RopeClimb", "climbing");
             Host.SetKeys(new[] { KeyCode.W });
             Play.Seconds(0.3f);
             Host.SetKeys(new KeyCode[0]);

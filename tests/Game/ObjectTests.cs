@@ -23,11 +23,10 @@ namespace Tests.Game
             Play.Press(KeyCode.E);
             Play.Seconds(0.6f);
             Play.Press(KeyCode.RightControl);
-            Play.Seconds(0.5f);
-            Assert.Equal(30f, crate.position.x);
+            Play.Seconds(0.2f);
+            Assert.True(Scenes.Tent.animCTRL.GetCurrentAnimatorStateInfo(0).IsTag("block"));
             Assert.False(Scenes.Tent.IsThereInput());
 
-            Scenes.Tent.animCTRL.SetState(0, "Push", "block");
             Play.Seconds(1.2f);
             Assert.Equal(34.08f, crate.position.x, 3);
             Assert.Equal(34.08f - 2.64f, Scenes.Tent.transSELF.position.x, 3);

@@ -43,12 +43,12 @@ namespace Tests.Game
             Host.Step();
             Assert.Equal(Scenes.Spooner.transSELF.position, Scenes.Husk.transSELF.position);
 
-            Scenes.Spooner.animCTRL.SetState(0, "Throw", "combo");
-            Play.Seconds(1.2f);
+            Play.Seconds(0.2f);
+            Assert.True(Scenes.Spooner.animCTRL.GetCurrentAnimatorStateInfo(0).IsTag("combo"));
+            Assert.True(Scenes.Husk.animCTRL.GetCurrentAnimatorStateInfo(0).IsTag("combo"));
             Assert.True(Scenes.Husk.GetVelocity() <= 0f);
 
-            Scenes.Husk.animCTRL.SetState(0, "Thrown", "combo");
-            Play.Seconds(1.2f);
+            Play.Seconds(1f);
             Assert.True(Scenes.Husk.GetVelocity() > 0f);
             Assert.True(Scenes.Spooner.IsThereInput());
         }
