@@ -197,6 +197,21 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void TheStartsPadAxisTokensWalkOnlyPastTheStickDeadZoneAndUnknownTokensAreSkipped()
+        {
+            Play.Chapter();
+            Host.Pads = new[] { "Pad" };
+            float x = Scenes.Husk.transSELF.position.x;
+            Program.Feed("XBOX_XAs=0.15 KEY_SELECT=1 Nonsense");
+            Play.Seconds(0.5f);
+            Assert.Equal(x, Scenes.Husk.transSELF.position.x);
+
+            Program.Feed("XBOX_XAs=0.5");
+            Play.Seconds(0.5f);
+            Assert.True(Scenes.Husk.transSELF.position.x > x + 1f);
+        }
+
+        [Fact]
         public void ARebindIsStoredByKeyNameAndReadBackAfterARestart()
         {
             Play.Boot();
