@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -258,7 +259,7 @@ namespace GarvaRenStart
             Floor("BridgePit", 115, 125, -2, 1);
             Floor("Ground", 125, 176, 0, 3);
             Floor("Pool", 176, 179, -2, 1);
-            Floor("Ground", 179, 218, 0, 3);
+            Floor("Ground", 179, 218, 0, 0.5f);
 
             Husk = Character<HuskControl>("Husk", CharacterControl.NameChar.Husk, 0);
             Spooner = Character<SpoonerControl>("Spooner", CharacterControl.NameChar.Spooner, 1);
@@ -286,7 +287,7 @@ namespace GarvaRenStart
 
             Stations(camShake);
             Climbs();
-            Surroundings(cam);
+            Surroundings();
         }
 
         /// <summary>Solid ground from x to x2 with its top at top, thick units thick and depth deep (Spooner drops through the bridge at z -3).</summary>
@@ -369,13 +370,16 @@ namespace GarvaRenStart
         }
 
         /// <summary>
-        /// A character on layer 8 standing at x on the ground. Its Animator starts in a "Locomotion"
-        /// state that turns on ApplyPhysics and Move, as the animation assets' default state would.
+        /// A character on layer 8 standing at x on the ground, facing along x (forward turned to +x), its
+        /// Animator playing the character's controller from Animator.txt beside the start (the animation
+        /// assets' part), its sounds named after their lists, its hands up at walls (the ground's layer;
+        /// the objects' triggers, which the action key reaches along the same line, do not hold it back).
         /// </summary>
         static T Character<T>(string name, CharacterControl.NameChar who, float x) where T : CharacterControl
         {
             T c = Make<T>(name, null, new Vector3(x, 0, 0), typeof(Animator), typeof(CharacterController), typeof(DeadControl),
                 typeof(AudioCharacterControl), typeof(AudioSource));
+            c.transform.rotation = Quaternion.Euler(0, 90, 0);
             c.gameObject.layer = Characters;
             c.Name = who;
             c.transSELF = c.transform;
@@ -406,12 +410,11 @@ namespace GarvaRenStart
             hands.DirCheck = hands.transform;
             hands.BoxCol = hands.gameObject.AddComponent<BoxCollider>();
             hands.BoxCol.isTrigger = true;
-            hands.LayerToCheck = 1 << Objects | 1 << Ground;
+            hands.LayerToCheck = 1 << Ground;
+            hands.MaxDistance = 0.8f;
             c.HandCTRL = hands;
 
-            c.animCTRL.AddBehaviour("Locomotion", new OnEntryState { sName = "ApplyPhysics" });
-            c.animCTRL.AddBehaviour("Locomotion", new OnEntryState { sName = "Move" });
-            c.animCTRL.SetState(0, "Locomotion", "");
+            c.animCTRL.runtimeAnimatorController = RuntimeAnimatorController.Load(Path.Combine(AppContext.BaseDirectory, "Animator.txt"), name);
             return c;
         }
 
@@ -514,12 +517,16 @@ namespace GarvaRenStart
             rope.transSTART = rope.transform;
             rope.transEND = Make<Transform>("RopeEnd", rope.transform, new Vector3(0, -9, 0));
             rope.ropeCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
-            TriggerControl ropeTrigger = Trigger("RopeTrigger", new Vector3(112.5f, 8.5f, 0), Vector3.zero, Vector3.one, typeof(RopeDownAction), typeof(RopeLoopAction), typeof(RopeUpAction));
+            // Its trigger (110.5-114) and zone (111-114.5) as wide as the rope's swing; the down key reaches the
+            // trigger from the upper floor left of it.
+            TriggerControl ropeTrigger = Trigger("RopeTrigger", new Vector3(112.5f, 8.5f, 0), new Vector3(-0.25f, 0, 0), new Vector3(3.5f, 1, 1), typeof(RopeDownAction), typeof(RopeLoopAction), typeof(RopeUpAction));
             ((RopeDownAction)ropeTrigger.arrTriggers[0].action).rope = rope;
             ((RopeLoopAction)ropeTrigger.arrTriggers[1].action).rope = rope;
             ropeTrigger.arrTriggers[2].mirror = true;
-            // Above a standing head and below the upper floor, so only a jump enters it (in the air: the long ray up to the trigger).
-            Zone(ZoneControl.Zone.Rope, new Vector3(112.5f, 4.55f, 0), new Vector3(2, 5.9f, 4), true);
+            // Above a standing head and below the upper floor, so only a jump enters it (in the air: the long ray
+            // up to the trigger); a grab holds once the jump's take-off is over, so the jump comes 2.5 units or
+            // more before it.
+            Zone(ZoneControl.Zone.Rope, new Vector3(112.75f, 4.55f, 0), new Vector3(3.5f, 5.9f, 4), true);
 
             RopeBridgeControl bridge = Box<RopeBridgeControl>("RopeBridge", null, new Vector3(115, -0.1f, 0), Vector3.one, 0, true, typeof(LineRenderer));
             bridge.lineRenderer = bridge.GetComponent<LineRenderer>();
@@ -531,7 +538,8 @@ namespace GarvaRenStart
             bridge.objCollider = Box<SurfaceType>("Plank", null, Vector3.zero, new Vector3(1, 0.2f, 1), Ground, false).gameObject;
             bridge.objCollider.GetComponent<SurfaceType>().Surface = SurfaceType.Surfaces.Wood;
             Host.MakePrefab(bridge.objCollider);
-            Zone(ZoneControl.Zone.Bridge, new Vector3(120, 0.7f, 0), new Vector3(8, 2, 4), true);
+            // Not reset on leaving: Spooner drops through it out of its depth.
+            Zone(ZoneControl.Zone.Bridge, new Vector3(120, 0.7f, 0), new Vector3(8, 2, 4), false);
             Ledge(125);
 
             Box<PlankPusher>("PushZone", null, new Vector3(130, 1.5f, 0), new Vector3(4, 3, 4), 0, true).bRightSide = true;
@@ -543,30 +551,39 @@ namespace GarvaRenStart
             shroom.Shroom = Make<MeshRenderer>("Mushroom", shroom.transform, Vector3.zero).gameObject;
             shroom.CarLights = shroom.GetComponent<MeshRenderer>();
 
-            // The pool past the level end (176-179): Husk's pool edge (his jump holding up) and Spooner's ledge at its right wall.
-            Zone(ZoneControl.Zone.Pool, new Vector3(177.5f, -1.3f, 0), new Vector3(3, 1.4f, 4), true);
-            Trigger("PoolEdge", new Vector3(179, -1, 0), new Vector3(0.5f, 0.45f, 0), new Vector3(1, 0.5f, 1), typeof(PoolUpAction));
+            // The pool past the level end (176-179), up to its edge: its right wall under the ground's thin top is
+            // no wall for the hands, so Husk gets close enough for his jump holding up to take him onto the edge
+            // (he hangs there; a jump in the zone lets go); Spooner's ledge at that wall.
+            Box<Transform>("PoolWall", null, new Vector3(179.5f, -1.25f, 0), new Vector3(1, 1.5f, 8), 0, false);
+            Zone(ZoneControl.Zone.Pool, new Vector3(177.5f, -0.75f, 0), new Vector3(3, 2.5f, 4), true);
+            Trigger("PoolUp", new Vector3(179, -1.1f, 0), new Vector3(0.25f, 0.5f, 0), new Vector3(0.5f, 0.6f, 1), typeof(PoolUpAction));
             Ledge(179);
         }
 
-        /// <summary>Spooner's ledge at the right wall at x of a pit 2 deep: his jump from the pit's floor takes him up onto the ground.</summary>
+        /// <summary>
+        /// Spooner's ledge at the right wall at x of a pit 2 deep: his jump from the pit's floor (where
+        /// his hands keep him 0.4 to 0.8 off the wall) takes him up onto the ground.
+        /// </summary>
         static void Ledge(float x)
         {
-            Trigger("OneUp", new Vector3(x, 0, 0), new Vector3(0, -0.45f, 0), Vector3.one, typeof(OneUpAction));
+            Trigger("OneUp", new Vector3(x, 0, 0), new Vector3(-0.5f, -0.45f, 0), Vector3.one, typeof(OneUpAction));
         }
 
         /// <summary>
-        /// The tree at 142 (its trunk's triggers at the foot, the middle and the top of the branch,
-        /// and its zone above a standing head) and the stairs at 148 up to the steel floor (148-152,
+        /// The tree at 142 (its trunk's triggers at the foot: up; the middle: a jump into its zone grabs
+        /// it, as does the down key at a jump's height beside it; the top of the branch: up onto it,
+        /// down from it; its zone above a standing head) and the stairs at 148 up to the steel floor (148-152,
         /// 3.6 high: a drop that does not kill; the cliff at 218 does).
         /// </summary>
         static void Climbs()
         {
             Floor("Branch", 142, 145, 3.6f, 0.5f, 2);
-            Trigger("TreeFoot", new Vector3(142, 0.5f, 0), Vector3.zero, new Vector3(1.2f, 1, 1), typeof(TreeUpAction));
-            Trigger("TreeTrunk", new Vector3(142, 2, 0), Vector3.zero, new Vector3(1.2f, 1, 1), typeof(TreeLoopAction), typeof(TreeDownwardsAction));
-            Trigger("TreeTop", new Vector3(142, 4.1f, 0), Vector3.zero, new Vector3(1.2f, 1, 1), typeof(TreeEndAction), typeof(TreeDownAction));
-            Zone(ZoneControl.Zone.Tree, new Vector3(142, 3.1f, 0), new Vector3(2, 3, 4), true);
+            // Deep enough for the climber at z -2.
+            Vector3 size = new Vector3(1.2f, 1, 5);
+            Trigger("TreeFoot", new Vector3(142, 0.5f, 0), Vector3.zero, size, typeof(TreeUpAction));
+            Trigger("TreeTrunk", new Vector3(142, 1.7f, 0), Vector3.zero, size, typeof(TreeLoopAction), typeof(TreeDownwardsAction));
+            Trigger("TreeTop", new Vector3(142, 4.1f, 0), Vector3.zero, size, typeof(TreeEndAction), typeof(TreeDownAction));
+            Zone(ZoneControl.Zone.Tree, new Vector3(141.25f, 3.1f, 0), new Vector3(3.5f, 3, 4), true);
 
             Floor("StairFloor", 148, 152, 3.6f, 0.5f).gameObject.AddComponent<SurfaceType>().Surface = SurfaceType.Surfaces.Steel;
             ((StairUpAction)Trigger("StairsUp", new Vector3(148, 0.5f, 0), new Vector3(-0.5f, 0, 0), Vector3.one, typeof(StairUpAction), typeof(StairReachAction)).arrTriggers[0].action).IsSteel = true;
@@ -578,7 +595,7 @@ namespace GarvaRenStart
         /// key (Tent, at 26), flies at 8, a bird at 12 and one that flies off when reached at 15, the
         /// camera's point of interest over the bridge and the head-down zone at 165.
         /// </summary>
-        static void Surroundings(GameCamControl cam)
+        static void Surroundings()
         {
             Tutorial(5, CharacterControl.NameChar.Husk, TutControl.KindOfKey.Triggers, "Switch with key");
             Tutorial(26, CharacterControl.NameChar.Tent, TutControl.KindOfKey.Action, "Push the crate with key");

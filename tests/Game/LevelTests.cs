@@ -95,6 +95,60 @@ namespace Tests.Game
             Assert.Empty(Host.Errors);
         }
 
+        /// <summary>Switches with the key, then walks right for the frames.</summary>
+        static void Walk(KeyCode switchKey, int frames)
+        {
+            Play.Press(switchKey);
+            Play.Seconds(0.6f);
+            Play.Hold(frames, 0.02f, KeyCode.D);
+        }
+
+        [Fact]
+        public void TheTeamPlaysTheChapterThroughFromTheStartWithKeysToTheNextChapter()
+        {
+            Play.Seconds(8.4f);
+            Play.Press(KeyCode.Space);
+            Play.Seconds(3.4f);
+            Assert.Equal("game", ControlCenter.sCurrentStage);
+
+            // Tent: the crate into its pit, the plank over, the toggle switch, the jungle garage held up.
+            Walk(KeyCode.E, 300);
+            Play.Press(KeyCode.RightControl);
+            Play.Seconds(2.5f);
+            Play.Hold(175, 0.02f, KeyCode.D);
+            Play.Press(KeyCode.RightControl);
+            Play.Seconds(3f);
+            Play.Hold(195, 0.02f, KeyCode.D);
+            Play.Press(KeyCode.RightControl);
+            Play.Seconds(0.6f);
+            Play.Hold(250, 0.02f, KeyCode.D);
+            Play.Press(KeyCode.RightControl);
+            Play.Seconds(3f);
+
+            // Husk and Spooner under the garage, past the checkpoint; Tent lets it down and walks on.
+            Walk(KeyCode.Q, 930);
+            Walk(KeyCode.Q, 930);
+            Assert.Equal(ControlCenter.GetLevelByChapter(0) + 1, ControlCenter.iCurrentLevel);
+            Play.Press(KeyCode.Q);
+            Play.Seconds(0.6f);
+            Play.Press(KeyCode.RightControl);
+            Play.Seconds(3f);
+            Play.Hold(825, 0.02f, KeyCode.D);
+
+            // Husk over the bridge to the level end; Spooner through it, up his ledge, to the level end.
+            Walk(KeyCode.Q, 800);
+            Walk(KeyCode.Q, 550);
+            Assert.InRange(Scenes.Spooner.transSELF.position.y, -2.2f, -2f);
+            Play.Press(KeyCode.Space);
+            Play.Seconds(1f);
+            Play.Hold(460, 0.02f, KeyCode.D);
+            Play.Seconds(5f);
+            Assert.Equal("Chapter2", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal("game", ControlCenter.sCurrentStage);
+            Assert.Contains(File.ReadAllLines(Play.Steam("leaderboards.txt")), line => line.StartsWith("LEADERBOARD_1 "));
+            Assert.Empty(Host.Errors);
+        }
+
         [Fact]
         public void TheLastHiddenObjectUnlocksTheShroomThatLeadsToTheSecretLevel()
         {

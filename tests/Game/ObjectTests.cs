@@ -17,18 +17,17 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void TentPushesTheCrateOneCellOnceThePushAnimationRuns()
+        public void TentPushesTheCrateIntoItsPitWhereItDropsShakesTheViewAndSetsOffTheCar()
         {
             Transform crate = GameObject.Find("Crate").transform;
             Scenes.Tent.transSELF.position = new Vector3(28.5f, 0, 0);
             Play.Press(KeyCode.E);
             Play.Seconds(0.6f);
             Play.Press(KeyCode.RightControl);
-            Play.Seconds(0.5f);
-            Assert.Equal(30f, crate.position.x);
+            Play.Seconds(0.2f);
+            Assert.True(Scenes.Tent.animCTRL.GetCurrentAnimatorStateInfo(0).IsTag("block"));
             Assert.False(Scenes.Tent.IsThereInput());
 
-            Scenes.Tent.animCTRL.SetState(0, "Push", "block");
             Play.Seconds(1.2f);
             Assert.Equal(34.08f, crate.position.x, 3);
             Assert.Equal(34.08f - 2.64f, Scenes.Tent.transSELF.position.x, 3);
@@ -61,6 +60,14 @@ namespace Tests.Game
             Play.Hold(50, 0.02f, KeyCode.D);
             Assert.True(Scenes.Husk.transSELF.position.x > 69f);
             Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
+        public void HuskStepsUpOntoTheRopeBridgesPlanksAndWalksAcross()
+        {
+            Scenes.Husk.transSELF.position = new Vector3(112, 0, 0);
+            Play.Hold(150, 0.02f, KeyCode.D);
+            Assert.True(Scenes.Husk.transSELF.position.x > 125f);
         }
 
         [Fact]
