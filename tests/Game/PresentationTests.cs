@@ -135,15 +135,15 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void StepsSoundByTheSurfaceUnderfootAndTheMenuPlaysItsClips()
+        public void StepsAndLandingsSoundByTheSurfaceUnderfootAndTheMenuPlaysItsClips()
         {
             Play.EnterChapter(0);
             AudioCharacterControl audio = Scenes.Husk.audioCTRL;
             Scenes.Husk.PlaySFX(0);
             Assert.Contains(audio.Source.clip, audio.FS_Grass);
 
-            GameObject.Find("Ground").AddComponent<SurfaceType>().Surface = SurfaceType.Surfaces.Steel;
-            Scenes.Husk.PlaySFX(1);
+            Scenes.Husk.transSELF.position = new Vector3(150, 8.5f, 0);
+            Play.Seconds(1.3f);
             Assert.Contains(audio.SourceBackup.clip, audio.Landing_Steel);
 
             Play.Press(KeyCode.Escape);
