@@ -441,6 +441,7 @@ namespace GarvaRenStart
             crate.transSELF = crate.transform;
             crate.GetComponent<Rigidbody>().isKinematic = true;
             Box<Transform>("Body", crate.transform, new Vector3(0, 1, 0), new Vector3(2, 2, 2), Objects, false);
+            Box<Transform>("Wall", crate.transform, new Vector3(0, 1, 0), new Vector3(2, 2, 2), Ground, false);
             crate.fallMask = 1 << Ground;
             crate.charMask = 1 << Characters;
             crate.audioDrag = crate.GetComponent<AudioSource>();

@@ -20,9 +20,11 @@ namespace Tests.Game
         public void TentPushesTheCrateIntoItsPitWhereItDropsShakesTheViewAndSetsOffTheCar()
         {
             Transform crate = GameObject.Find("Crate").transform;
-            Scenes.Tent.transSELF.position = new Vector3(28.5f, 0, 0);
+            Scenes.Tent.transSELF.position = new Vector3(27, 0, 0);
             Play.Press(KeyCode.E);
             Play.Seconds(0.6f);
+            Play.Hold(30, 0.02f, KeyCode.D);
+            Assert.True(Scenes.Tent.animCTRL.GetBool("SetHands"));
             Play.Press(KeyCode.RightControl);
             Play.Seconds(0.2f);
             Assert.True(Scenes.Tent.animCTRL.GetCurrentAnimatorStateInfo(0).IsTag("block"));
