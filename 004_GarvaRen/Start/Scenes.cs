@@ -285,7 +285,7 @@ namespace GarvaRenStart
             Box<NuclearTrigger>("NuclearTrigger", null, new Vector3(-5, 1, 0), new Vector3(1, 4, 4), 0, true);
             Box<DeadTrigger>("DeadTrigger", null, new Vector3(-10, 1, 0), new Vector3(1, 4, 4), 0, true).gameObject.tag = "Dead";
 
-            Stations(camShake);
+            Stations(camShake, game.SettingMode == GameControl.Mode.City);
             Climbs();
             Surroundings();
         }
@@ -433,9 +433,10 @@ namespace GarvaRenStart
         /// puzzles would): crate with its pit and car alarm, plank, door, toggle switch with its door,
         /// pressure switch with the rope dispenser, the jungle garage, the lift pair up to the upper
         /// floor with the urban garage, the rope hanging from it, the rope bridge over a pit with
-        /// Spooner's ledge out of it, push zone, crawl zone, toxic barrel, the shroom and the pool.
+        /// Spooner's ledge out of it, push zone, crawl zone, toxic barrel, the shroom and the pool; in the city
+        /// the plank and the door are metal.
         /// </summary>
-        static void Stations(CameraShake camShake)
+        static void Stations(CameraShake camShake, bool city)
         {
             CrateControl crate = Make<CrateControl>("Crate", null, new Vector3(30, 0, 0), typeof(Rigidbody), typeof(AudioSource));
             crate.transSELF = crate.transform;
@@ -456,6 +457,7 @@ namespace GarvaRenStart
 
             PlankControl plank = Make<PlankControl>("Plank", null, new Vector3(45, 0, 0));
             plank.transSELF = plank.transform;
+            plank.bMetalPlank = city;
             plank.gameObject.layer = Objects;
             BoxCollider plankBox = plank.gameObject.AddComponent<BoxCollider>();
             plankBox.size = new Vector3(0.3f, 4, 2);
@@ -472,7 +474,7 @@ namespace GarvaRenStart
             breaker.BreakCube = Make<MeshRenderer>("PlankHalf", null, Vector3.zero).gameObject;
             Host.MakePrefab(breaker.BreakCube);
 
-            Door("Door", 55, DoorControl.TypeOfDoor.Normal);
+            Door("Door", 55, city ? DoorControl.TypeOfDoor.Metal : DoorControl.TypeOfDoor.Normal);
             ToggleSwitchControl toggle = Box<ToggleSwitchControl>("ToggleSwitch", null, new Vector3(65, 1, 0), new Vector3(1, 2, 2), Objects, true, typeof(MeshFilter));
             toggle.transSELF = toggle.transform;
             toggle.Meshfilter = toggle.GetComponent<MeshFilter>();
@@ -499,7 +501,8 @@ namespace GarvaRenStart
             jungle.animCurveClose = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0));
             jungle.audioOpen = Source("audioOpen", jungle.transform);
             jungle.audioClose = Source("audioClose", jungle.transform);
-            jungle.objDead = Box<Transform>("Dead", jungle.transform, new Vector3(0, -1, 0), new Vector3(3, 0.5f, 2), 0, true).gameObject;
+            // Deeper than the door: the closing door pushes a body under it out along z.
+            jungle.objDead = Box<Transform>("Dead", jungle.transform, new Vector3(0, -1, 0), new Vector3(3, 0.5f, 4), 0, true).gameObject;
             jungle.objDead.tag = "Dead";
 
             Floor("UpperFloor", 100, 112, 8, 1).gameObject.AddComponent<SurfaceType>().Surface = SurfaceType.Surfaces.Concreet;
@@ -507,6 +510,7 @@ namespace GarvaRenStart
             urban.transSELF = urban.transform;
             urban.anim = urban.GetComponent<Animation>();
             urban.anim["GarageOpen"].length = 1;
+            urban.anim["GarageOpen"].move = new Vector3(0, 2.2f, 0);
             urban.anim.enabled = false;
             ElevatorControl bottom = Lift("LiftBottom", new Vector3(105, 1, 0));
             ElevatorControl top = Lift("LiftTop", new Vector3(105, 9, 0));
@@ -554,9 +558,11 @@ namespace GarvaRenStart
 
             // The pool past the level end (176-179), up to its edge: its right wall under the ground's thin top is
             // no wall for the hands, so Husk gets close enough for his jump holding up to take him onto the edge
-            // (he hangs there; a jump in the zone lets go); Spooner's ledge at that wall.
+            // (he hangs there; a jump in the zone lets go, and so does climbing up into the let-go zone just above his
+            // head there); Spooner's ledge at that wall.
             Box<Transform>("PoolWall", null, new Vector3(179.5f, -1.25f, 0), new Vector3(1, 1.5f, 8), 0, false);
             Zone(ZoneControl.Zone.Pool, new Vector3(177.5f, -0.75f, 0), new Vector3(3, 2.5f, 4), true);
+            Zone(ZoneControl.Zone.LetGo, new Vector3(178.5f, 2.2f, 0), new Vector3(2, 1, 5), true);
             Trigger("PoolUp", new Vector3(179, -1.1f, 0), new Vector3(0.25f, 0.5f, 0), new Vector3(0.5f, 0.6f, 1), typeof(PoolUpAction));
             Ledge(179);
         }
@@ -571,8 +577,8 @@ namespace GarvaRenStart
         }
 
         /// <summary>
-        /// The tree at 142 (its trunk's triggers at the foot: up; the middle: a jump into its zone grabs
-        /// it, as does the down key at a jump's height beside it; the top of the branch: up onto it,
+        /// The tree at 142 (its trunk's triggers at the foot: up; the middle, out of a standing character's
+        /// reach: a jump into its zone grabs it, as does the down key at a jump's height beside it; the top of the branch: up onto it,
         /// down from it; its zone above a standing head) and the stairs at 148 up to the steel floor (148-152,
         /// 3.6 high: a drop that does not kill; the cliff at 218 does).
         /// </summary>
@@ -582,7 +588,7 @@ namespace GarvaRenStart
             // Deep enough for the climber at z -2.
             Vector3 size = new Vector3(1.2f, 1, 5);
             Trigger("TreeFoot", new Vector3(142, 0.5f, 0), Vector3.zero, size, typeof(TreeUpAction));
-            Trigger("TreeTrunk", new Vector3(142, 1.7f, 0), Vector3.zero, size, typeof(TreeLoopAction), typeof(TreeDownwardsAction));
+            Trigger("TreeTrunk", new Vector3(142, 1.9f, 0), Vector3.zero, size, typeof(TreeLoopAction), typeof(TreeDownwardsAction));
             Trigger("TreeTop", new Vector3(142, 4.1f, 0), Vector3.zero, size, typeof(TreeEndAction), typeof(TreeDownAction));
             Zone(ZoneControl.Zone.Tree, new Vector3(141.25f, 3.1f, 0), new Vector3(3.5f, 3, 4), true);
 
@@ -639,18 +645,25 @@ namespace GarvaRenStart
             bird.transSELF = bird.transform;
             bird.animCTRL = bird.GetComponent<Animation>();
             foreach (string clip in new[] { "Bird_Idle", "Bird_Pick", "Bird_Fly" }) bird.animCTRL[clip].length = 1;
+            bird.animCTRL["Bird_Pick"].events.Add(("PlayShirp", 0.3f));
+            bird.animCTRL["Bird_Fly"].events.Add(("PlayFlyAway", 0.1f));
             bird.AudioBird = bird.GetComponent<AudioSource>();
             bird.Shirp = Clip("Shirp");
             bird.FlyAway = Clip("FlyAway");
             return bird;
         }
 
-        /// <summary>A door: its trigger on the objects' layer (none for a switch door, which only its switch opens), a solid collision child, meshes and sounds.</summary>
+        /// <summary>
+        /// A door: its trigger on the objects' layer (none for a switch door, which only its switch opens), a solid collision
+        /// child, meshes and sounds; a metal door, which only Tent's bash opens, has no trigger: its solid collider on the
+        /// objects' layer is its collision.
+        /// </summary>
         static DoorControl Door(string name, float x, DoorControl.TypeOfDoor type)
         {
             Vector3 pos = new Vector3(x, 1.5f, 0);
+            bool metal = type == DoorControl.TypeOfDoor.Metal;
             DoorControl door = type == DoorControl.TypeOfDoor.Switch ? Make<DoorControl>(name, null, pos, typeof(MeshFilter))
-                : Box<DoorControl>(name, null, pos, new Vector3(2, 3, 2), Objects, true, typeof(MeshFilter));
+                : Box<DoorControl>(name, null, pos, metal ? new Vector3(0.3f, 3, 2) : new Vector3(2, 3, 2), Objects, !metal, typeof(MeshFilter));
             door.transSELF = door.transform;
             door.DoorType = type;
             door.Meshfilter = door.GetComponent<MeshFilter>();
@@ -662,7 +675,7 @@ namespace GarvaRenStart
             door.audioBreakDoor = Source("audioBreakDoor", door.transform);
             door.P_Break = Make<ParticleSystem>("Splinters", door.transform, Vector3.zero).gameObject;
             door.P_Break.SetActive(false);
-            door.CollDoor = Box<Transform>("Collision", door.transform, Vector3.zero, new Vector3(0.3f, 3, 2), 0, false).GetComponent<BoxCollider>();
+            door.CollDoor = (metal ? door.transform : Box<Transform>("Collision", door.transform, Vector3.zero, new Vector3(0.3f, 3, 2), 0, false)).GetComponent<BoxCollider>();
             return door;
         }
 

@@ -1,6 +1,8 @@
 using System;
+using System.Linq;
 using ConsoleUtils;
 using UnityAOT;
+using Users;
 
 namespace Examples.Plugins
 {
@@ -12,8 +14,10 @@ namespace Examples.Plugins
     {
         public static void Run()
         {
-            const int user = 1;
+            UsersManager.Create();
             ConsoleUtilsManager.Create();
+            User me = UsersManager.Users.First(u => u.IsSignedIn);
+            int user = me.Id;
             Console.WriteLine("online state: " + ConsoleUtilsManager.GetOnlineState());
 
             BandwidthMeasurements bandwidth = null;
@@ -26,12 +30,11 @@ namespace Examples.Plugins
             }
 
             ActionAsyncOp epg = ConsoleUtilsManager.ShowEpg(user);
-            Console.WriteLine("EPG shown, popup visible: " + ConsoleUtilsManager.IsPopupVisible);
             Program.WaitFor(() => epg == null || epg.IsComplete);
             Console.WriteLine("EPG closed with result " + (epg == null ? "(not started)" : epg.Result.ToString()) + ", popup visible: " + ConsoleUtilsManager.IsPopupVisible);
 
-            string[] friends = { "2814000000000002", "2814000000000003" };
-            GetObjectAsyncOp<PeopleList> picker = ConsoleUtilsManager.ShowPeoplePickerUIAsync(user, "Invite whom?", friends, friends, 1, 1);
+            string[] others = UsersManager.Users.Where(u => u != me).Select(u => u.UID).ToArray();
+            GetObjectAsyncOp<PeopleList> picker = ConsoleUtilsManager.ShowPeoplePickerUIAsync(user, "Invite whom?", others, others, 1, 1);
             Program.WaitFor(() => picker == null || picker.IsComplete);
             if (picker != null && picker.Value != null)
             {
@@ -53,11 +56,11 @@ namespace Examples.Plugins
                 + ", scid " + ConsoleUtilsManager.PrimaryServiceConfigId() + ", sandbox " + ConsoleUtilsManager.SandboxId());
 
             CurrentApp.Create();
-            LicenseInformation licence = CurrentApp.LicenseInformation;
-            if (licence != null)
+            LicenseInformation license = CurrentApp.LicenseInformation;
+            if (license != null)
             {
-                Console.WriteLine("licence: active " + licence.IsActive + ", trial " + licence.IsTrial);
-                foreach (var product in licence.ProductLicenses)
+                Console.WriteLine("license: active " + license.IsActive + ", trial " + license.IsTrial);
+                foreach (var product in license.ProductLicenses)
                 {
                     Console.WriteLine("  product " + product.Key + ": active " + product.Value.IsActive);
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Friends;
 using UnityAOT;
+using Users;
 
 namespace Examples.Plugins
 {
@@ -13,8 +14,9 @@ namespace Examples.Plugins
     {
         public static void Run()
         {
-            const int user = 1;
+            UsersManager.Create();
             FriendsManager.Create();
+            int user = UsersManager.Users.First(u => u.IsSignedIn).Id;
 
             bool refreshed = false;
             FriendsManager.OnFriendsListRefreshComplete += (userId, type, friends) => refreshed = true;
@@ -29,7 +31,7 @@ namespace Examples.Plugins
             AsyncStatus? profile = null;
             ActionAsyncOp invites = null;
             FriendsManager.OnProfileDialogComplete += (status, code) => profile = status;
-            FriendsManager.ShowProfileCardForUser(user, "2814000000000011");
+            FriendsManager.ShowProfileCardForUser(user, FriendsManager.GetFriendsListForUser(user).First().XboxUserId);
             FriendsManager.ShowSendInvitesForUser(user, op => invites = op);
             Program.WaitFor(() => profile != null && invites != null);
             Console.WriteLine("profile card closed: {0}; invites closed: {1}", profile, (AsyncStatus)invites.Status);

@@ -32,6 +32,7 @@ namespace Examples.Plugins
         public static void Run()
         {
             UsersManager.Create();
+            User me = UsersManager.Users.First(u => u.IsSignedIn);
             Console.WriteLine("users (app current: {0}):", UsersManager.GetAppCurrentUser().OnlineID);
             UsersManager.Users.ForEach(Print);
 
@@ -48,9 +49,10 @@ namespace Examples.Plugins
             UsersManager.RequestSignIn(AccountPickerOptions.None);
             Program.WaitFor(() => signInDone);
 
-            StandIn_PairController("Gamepad", 1001, 3);
-            StandIn_AudioDevice(0, 1);
-            StandIn_SignOut(2);
+            User other = UsersManager.Users.First(u => u != me);
+            StandIn_PairController("Gamepad", 1001, other.Id);
+            StandIn_AudioDevice(0, me.Id);
+            StandIn_SignOut(other.Id);
             Program.WaitFor(() => events.Count >= 6);
             events.ForEach(e => Console.WriteLine(e));
 
@@ -62,7 +64,7 @@ namespace Examples.Plugins
             Program.WaitFor(() => gamer.IsComplete && app.IsComplete);
             Console.WriteLine("gamer picture: {0} PNG bytes; application picture: {1} PNG bytes", gamer.Value.Data.Length, app.Value.Data.Length);
 
-            UsersManager.SetTraceLevelForUsersLiveContext(1, XboxServicesDiagnosticsTraceLevel.Verbose);
+            UsersManager.SetTraceLevelForUsersLiveContext(me.Id, XboxServicesDiagnosticsTraceLevel.Verbose);
             UsersManager.Destroy();
         }
     }

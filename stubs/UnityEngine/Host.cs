@@ -1,14 +1,16 @@
 // Stand-in for the Unity engine's player loop: the frame loop, message dispatch, coroutines, scenes and input feed a host program drives.
 //
 // Host API (public):
-//   Host.BuildScenes : string[]        scene names by build index (SceneManager loads by name or index; a name not listed is logged, not loaded).
+//   Host.BuildScenes : string[]        scene names by build index (SceneManager loads by name or index; a name not listed is
+//                                      logged, not loaded).
 //   Host.SceneBuilder : Action<string> called with the scene name when a scene loads; GameObjects created during the call belong to it.
 //   Host.Step(float deltaTime = 0.02f) one frame: Time.time advances by deltaTime; pending scene loads (LoadScene; LoadSceneAsync reaches
 //                                      progress 0.9, then loads once allowSceneActivation); Awake (+OnEnable) on every new MonoBehaviour
 //                                      of an active object, all before any Start; Start (an IEnumerator Start runs as a coroutine);
 //                                      FixedUpdate + Physics.Simulate(Time.fixedDeltaTime = 0.02) once per elapsed fixed step; Update;
 //                                      coroutines (yield null / WaitForSeconds / AsyncOperation / Coroutine / IEnumerator, resumed
-//                                      from the next frame on; one waiting on a Coroutine as soon as it ends); active Animators play their controllers' states (see Animator);
+//                                      from the next frame on; one waiting on a Coroutine as soon as it ends); active Animators
+//                                      play their controllers' states (see Animator) and active Animations their clips;
 //                                      deferred Destroy; then this frame's keys become the previous frame's.
 //   Host.Reset()                       drops every object, scene, coroutine, fed input, time, PlayerPrefs cache (the file stays), screen
 //                                      setting, error, Pads, BuildScenes, SceneBuilder and Played; leaves one empty untitled scene active;
@@ -22,7 +24,8 @@
 //                                      Object.Instantiate of it makes live copies in the active (or building) scene.
 //   Host.Played : Action<AudioSource>  called with the source whenever an AudioSource starts playing (Play, PlayDelayed).
 //   Host.QuitRequested : bool          set by Application.Quit().
-//   Host.Errors : List<Exception>      exceptions thrown by game messages/coroutines; each is also written to Console.Error and the frame goes on.
+//   Host.Errors : List<Exception>      exceptions thrown by game messages/coroutines; each is also written to Console.Error and
+//                                      the frame goes on.
 //   Unity calls the host also uses: SceneManager.LoadScene(0) for the first scene; Animator.runtimeAnimatorController set to a
 //   RuntimeAnimatorController.Load(path, name) of a data file, in place of the animation assets.
 //
@@ -179,9 +182,9 @@ namespace UnityEngine
 
             foreach (GameObject go in objects.ToArray())
                 foreach (Component c in go.components.ToArray())
-                    if (c is Animator && ((Animator)c).isActiveAndEnabled)
+                    if ((c is Animator || c is Animation) && ((Behaviour)c).isActiveAndEnabled)
                     {
-                        try { ((Animator)c).UpdateStates(); }
+                        try { if (c is Animator) ((Animator)c).UpdateStates(); else ((Animation)c).UpdateClips(); }
                         catch (Exception e) { Fail(e); }
                     }
 

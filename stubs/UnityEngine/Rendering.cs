@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's rendering, particles, legacy animation, gizmos and screen capture: nothing is drawn; the
-// values set are kept and read back.
+// values set are kept and read back; a legacy clip sends its events and moves its object as its curves would.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -147,15 +147,20 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>One legacy clip's playback: playing for length seconds (scaled by speed) from normalizedTime.</summary>
+    /// <summary>
+    /// One legacy clip's playback: playing for length seconds (scaled by speed) from normalizedTime. In place of the clip's
+    /// asset the scene sets its animation events (function, time) and move, how far its curves take the object over length.
+    /// </summary>
     public class AnimationState
     {
         public string name;
         public float length;
         public float speed = 1f;
         public float normalizedTime;
+        public readonly List<(string function, float time)> events = new List<(string, float)>();
+        public Vector3 move;
         internal bool playing;
-        internal float startTime;
+        internal float startTime, clock;
 
         internal bool IsPlaying
         {
@@ -170,6 +175,8 @@ namespace UnityEngine
 
     /// <summary>
     /// Legacy animation: states are made on first use by name (the scene sets their length); Play() plays the first one.
+    /// While enabled, once a frame after the Animators (Host.Step), a playing clip's time advances, sending the events it
+    /// passes through SendMessage and moving the object its share of move.
     /// </summary>
     public class Animation : Behaviour
     {
@@ -204,7 +211,21 @@ namespace UnityEngine
             foreach (AnimationState s in states) s.playing = false;
             played.playing = true;
             played.startTime = Time.time;
+            played.clock = 0;
             return true;
+        }
+
+        internal void UpdateClips()
+        {
+            foreach (AnimationState s in states.ToArray())
+            {
+                if (!s.playing) continue;
+                float before = s.clock;
+                s.clock = Math.Min(s.length, (Time.time - s.startTime) * s.speed);
+                foreach ((string function, float time) e in s.events)
+                    if (e.time > before && e.time <= s.clock) gameObject.SendMessageToAll(e.function);
+                if (s.length > 0) transform.position += s.move * ((s.clock - before) / s.length);
+            }
         }
 
         public void CrossFade(string animation, float fadeLength) { Play(animation); }

@@ -2,7 +2,7 @@
 // bandwidth, the system dialogs, people picker and snapping, token and signature for HTTP requests,
 // the title's identity, and the app store and billing service behind CurrentApp. It answers from the
 // CONSOLE_DATA file (records user, title, network, listing, product). The store side answers unpaid:
-// the licence is not active and a trial, purchase requests are refused and receipts are empty; only
+// the license is not active and a trial, purchase requests are refused and receipts are empty; only
 // a test's own call of StandIn_MarkPaid marks the app or a product paid.
 #include "data.h"
 #include <cstdint>
@@ -401,7 +401,7 @@ EXPORT bool LicenseInformation_ProductLicenses_Iterator_MoveNext(MapIterator* se
     return self->index < self->entries.size();
 }
 
-// A key-value pair is the product's licence; its key is the product id.
+// A key-value pair is the product's license; its key is the product id.
 EXPORT ProductLicense* LicenseInformation_ProductLicenses_Iterator_Current(MapIterator* self)
 {
     return self->index < self->entries.size() ? new ProductLicense(self->entries[self->index]) : nullptr;
@@ -471,7 +471,7 @@ EXPORT void CurrentApp_UnRegisterForLicenseChanged()
     gState.licenseUserData = nullptr;
 }
 
-// Test-only: marks the app (productId null) or one product paid and reports the licence change.
+// Test-only: marks the app (productId null) or one product paid and reports the license change.
 EXPORT void StandIn_MarkPaid(const char16_t* productId)
 {
     std::lock_guard<std::mutex> lock(gMutex);

@@ -18,14 +18,6 @@ namespace Tests.Game
             Host.Step();
         }
 
-        static void Pull(string trigger)
-        {
-            Host.SetAxis(trigger, 1f);
-            Host.Step();
-            Host.SetAxis(trigger, 0f);
-            Host.Step();
-        }
-
         [Fact]
         public void HuskWalksAndJumpsThenTheWheelSwitchesToSpoonerWhoKicksHusk()
         {
@@ -48,7 +40,10 @@ namespace Tests.Game
             Assert.False(husk.animCTRL.GetBool("Special"));
             Assert.Contains(audio.Source.clip, audio.Landing_Grass);
 
-            Pull("XBOX_TRIGGERL");
+            Host.SetAxis("XBOX_TRIGGERL", 1f);
+            Host.Step();
+            Host.SetAxis("XBOX_TRIGGERL", 0f);
+            Host.Step();
             float huskX = husk.transform.position.x;
             Stick(-1f, 0.8f);
             GuiControl gui = ControlCenter.gameCTRL.guiCTRL;
@@ -180,6 +175,8 @@ namespace Tests.Game
             Play.Press(KeyCode.Space);
             Play.Seconds(1f);
             Assert.Equal(0f, husk.transSELF.position.z);
+            Play.Press(KeyCode.S);
+            Play.Seconds(0.3f);
             Assert.False(Climbing(husk));
 
             RunAndJump(135, 136);
@@ -198,7 +195,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void HuskJumpsOutOfThePoolOntoItsEdgeAndLetsGoThere()
+        public void HuskJumpsOntoThePoolsEdgeAndClimbsOutOfIt()
         {
             Play.Chapter();
             HuskControl husk = Scenes.Husk;
@@ -214,7 +211,7 @@ namespace Tests.Game
             Assert.Equal(-2f, husk.transSELF.position.z);
             Play.Seconds(0.5f);
             Assert.True(Climbing(husk));
-            Play.Press(KeyCode.Space);
+            Play.Hold(10, 0.02f, KeyCode.W);
             Play.Hold(25, 0.02f, KeyCode.D);
             Assert.True(husk.transSELF.position.x > 180f);
             Assert.InRange(husk.transSELF.position.y, -0.05f, 0f);

@@ -182,32 +182,18 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void PadStickDeadZoneZeroesValuesInsideAFifth()
-        {
-            InputRecorder input = Record(true);
-            Host.Pads = new[] { "Pad" };
-
-            Host.SetAxis("XBOX_XAs", 0.19f);
-            Host.Step();
-            Assert.Equal("MoveH 0", input.Calls.FindLast(c => c.StartsWith("MoveH")));
-            Host.SetAxis("XBOX_XAs", -0.2f);
-            Host.Step();
-            Assert.Equal("MoveH -0.2", input.Calls.FindLast(c => c.StartsWith("MoveH")));
-        }
-
-        [Fact]
         public void TheStartsPadAxisTokensWalkOnlyPastTheStickDeadZoneAndUnknownTokensAreSkipped()
         {
             Play.Chapter();
             Host.Pads = new[] { "Pad" };
             float x = Scenes.Husk.transSELF.position.x;
-            Program.Feed("XBOX_XAs=0.15 KEY_SELECT=1 Nonsense");
+            Program.Feed("XBOX_XAs=0.19 KEY_SELECT=1 Nonsense");
             Play.Seconds(0.5f);
             Assert.Equal(x, Scenes.Husk.transSELF.position.x);
 
-            Program.Feed("XBOX_XAs=0.5");
+            Program.Feed("XBOX_XAs=-0.2");
             Play.Seconds(0.5f);
-            Assert.True(Scenes.Husk.transSELF.position.x > x + 1f);
+            Assert.True(Scenes.Husk.transSELF.position.x < x - 0.4f);
         }
 
         [Fact]

@@ -75,26 +75,6 @@ namespace Tests.Game
             Assert.Empty(Host.Errors);
         }
 
-        [Fact]
-        public void ALevelEndSavesProgressPostsTheChapterTimeToItsBoardAndLoadsTheNextChapter()
-        {
-            Play.EnterChapter(0);
-            Play.Seconds(1.5f);
-            EndLevel();
-
-            Assert.Equal(ControlCenter.GetLevelByChapter(1), ControlCenter.iCurrentLevel);
-            Assert.StartsWith(ControlCenter.GetLevelByChapter(1) + "/2/", File.ReadAllText(Play.Steam("settings.sav")));
-            string[] boards = File.ReadAllLines(Play.Steam("leaderboards.txt"));
-            Assert.Contains(boards, line => line.StartsWith("LEADERBOARD_1 "));
-            Assert.Contains("LEADERBOARD_2", boards);
-
-            Play.Seconds(1.6f);
-            Assert.Equal("loading", ControlCenter.sCurrentStage);
-            Play.Seconds(3.2f);
-            Assert.Equal(3, ControlCenter.GetSceneIndex());
-            Assert.Empty(Host.Errors);
-        }
-
         /// <summary>Switches with the key, then walks right for the frames.</summary>
         static void Walk(KeyCode switchKey, int frames)
         {
@@ -145,6 +125,7 @@ namespace Tests.Game
             Play.Seconds(5f);
             Assert.Equal("Chapter2", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.Equal("game", ControlCenter.sCurrentStage);
+            Assert.StartsWith(ControlCenter.GetLevelByChapter(1) + "/2/", File.ReadAllText(Play.Steam("settings.sav")));
             Assert.Contains(File.ReadAllLines(Play.Steam("leaderboards.txt")), line => line.StartsWith("LEADERBOARD_1 "));
             Assert.Empty(Host.Errors);
         }

@@ -65,11 +65,36 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void HuskStepsUpOntoTheRopeBridgesPlanksAndWalksAcross()
+        public void InTheCitySpoonerPushesTheMetalPlankTentBashesTheMetalDoorAndLiftsTheUrbanGarage()
         {
-            Scenes.Husk.transSELF.position = new Vector3(112, 0, 0);
-            Play.Hold(150, 0.02f, KeyCode.D);
-            Assert.True(Scenes.Husk.transSELF.position.x > 125f);
+            Play.EnterChapter(4);
+            PlankControl plank = GameObject.Find("Plank").GetComponent<PlankControl>();
+            Scenes.Spooner.transSELF.position = new Vector3(44, 0, 0);
+            Play.Press(KeyCode.Q);
+            Play.Press(KeyCode.RightControl);
+            Play.Seconds(2f);
+            Assert.Equal(270f, plank.transSELF.eulerAngles.z, 3);
+            Assert.Contains(plank.audioPush.clip, plank.PushSteel);
+            Play.Hold(100, 0.02f, KeyCode.D);
+            Assert.True(Scenes.Spooner.transSELF.position.x < 55f);
+
+            Play.Press(KeyCode.Q);
+            Scenes.Tent.transSELF.position = new Vector3(54.4f, 0, 0);
+            Play.Seconds(0.6f);
+            Play.Press(KeyCode.RightControl);
+            Play.Seconds(1.5f);
+            Assert.Equal("BashDoor", Scenes.Tent.audioCTRL.Source.clip.name);
+            Play.Seconds(1.5f);
+            Play.Hold(50, 0.02f, KeyCode.D);
+            Assert.True(Scenes.Tent.transSELF.position.x > 56f);
+
+            Scenes.Tent.transSELF.position = new Vector3(104.5f, 8, 0);
+            Play.Hold(10, 0.02f, KeyCode.A);
+            Play.Press(KeyCode.RightControl);
+            Play.Seconds(3f);
+            Play.Hold(40, 0.02f, KeyCode.A);
+            Assert.True(Scenes.Tent.transSELF.position.x < 101f);
+            Assert.Empty(Host.Errors);
         }
 
         [Fact]

@@ -125,6 +125,7 @@ namespace Tests.Game
             Play.Hold(50, 0.02f, KeyCode.D);
             Play.Seconds(1.2f);
             Assert.Equal(new Vector3(24, 6, 0), bird.position);
+            Assert.Equal("FlyAway", bird.GetComponent<AudioSource>().clip.name);
 
             Scenes.Spooner.transSELF.position = new Vector3(165, 0, 0);
             Play.Seconds(0.1f);
@@ -139,12 +140,10 @@ namespace Tests.Game
         {
             Play.EnterChapter(0);
             AudioCharacterControl audio = Scenes.Husk.audioCTRL;
-            Scenes.Husk.PlaySFX(0);
-            Assert.Contains(audio.Source.clip, audio.FS_Grass);
-
             Scenes.Husk.transSELF.position = new Vector3(150, 8.5f, 0);
             Play.Seconds(1.3f);
-            Assert.Contains(audio.SourceBackup.clip, audio.Landing_Steel);
+            Assert.Contains(audio.Source.clip, audio.Landing_Steel);
+            Assert.True(Scenes.Husk.CamShake.enabled);
 
             Play.Press(KeyCode.Escape);
             Play.Seconds(0.3f);

@@ -6,26 +6,15 @@ using Xunit;
 namespace Tests.Game
 {
     /// <summary>
-    /// The mended slips of the keys, menu, characters, actions, objects and Steam, in the chapters
-    /// the start builds; where a chapter lacks the object (a tree Tent falls into), the test adds it.
+    /// The default keys, the menu after the controller row, Tent's grab of a tree he falls into, the
+    /// rope dispenser's wheel, the bridge's lianas, the jungle garage's death zone, a hidden object's
+    /// achievement, Spooner's ledge, the pause, the throw and the alternate idle.
     /// </summary>
     public class SlipTests
     {
         public SlipTests()
         {
             Play.Boot();
-        }
-
-        /// <summary>A TriggerControl at pos with its layer 12 box and one action, as a level holds them.</summary>
-        static void Trigger<T>(Vector3 pos) where T : ActionControl
-        {
-            GameObject trigger = new GameObject("Trigger");
-            trigger.transform.position = pos;
-            GameObject box = new GameObject("Box");
-            box.transform.SetParent(trigger.transform, false);
-            box.AddComponent<BoxCollider>().isTrigger = true;
-            box.layer = 12;
-            trigger.AddComponent<TriggerControl>().arrTriggers = new[] { new Action { action = trigger.AddComponent<T>() } };
         }
 
         [Fact]
@@ -63,7 +52,13 @@ namespace Tests.Game
         public void TentFallingIntoATreeZoneGrabsTheTree()
         {
             Play.EnterChapter(0);
-            Trigger<TreeLoopAction>(new Vector3(12, 3, 0));
+            GameObject trigger = new GameObject("Trigger");
+            trigger.transform.position = new Vector3(12, 3, 0);
+            GameObject box = new GameObject("Box");
+            box.transform.SetParent(trigger.transform, false);
+            box.AddComponent<BoxCollider>().isTrigger = true;
+            box.layer = 12;
+            trigger.AddComponent<TriggerControl>().arrTriggers = new[] { new Action { action = trigger.AddComponent<TreeLoopAction>() } };
             ZoneControl zone = new GameObject("TreeZone").AddComponent<ZoneControl>();
             zone.kindOfZone = ZoneControl.Zone.Tree;
             zone.transform.position = new Vector3(12, 3, 0);
@@ -103,18 +98,18 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void TheJungleGarageDoorKillsAgainOnceLetDown()
+        public void TheJungleGarageDoorKillsWhoIsUnderItOnceLetDown()
         {
             Play.EnterChapter(0);
-            GarageJungleControl garage = GameObject.Find("GarageJungle").GetComponent<GarageJungleControl>();
             Scenes.Tent.transSELF.position = new Vector3(85.5f, 0, 0);
             Play.Press(KeyCode.E);
             Play.Seconds(0.6f);
             Play.Press(KeyCode.RightControl);
             Play.Seconds(1.5f);
+            Scenes.Husk.transSELF.position = new Vector3(88.1f, 0, 0);
             Play.Press(KeyCode.RightControl);
             Play.Seconds(1.5f);
-            Assert.True(garage.objDead.activeSelf);
+            Assert.True(Scenes.Husk.deadCTRL.IsDead());
         }
 
         [Fact]

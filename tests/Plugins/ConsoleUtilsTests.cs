@@ -152,14 +152,14 @@ namespace Tests.Plugins
         }
 
         [Fact]
-        public void P8_StoreListingLicenceAndReceipts()
+        public void P8_StoreListingLicenseAndReceipts()
         {
             Assert.Equal(new Guid("5b1f7c2e-3a4d-4e6f-8a9b-0c1d2e3f4a5b"), CurrentApp.AppId);
             Assert.Equal(new Uri("https://store.example/apps/5b1f7c2e"), CurrentApp.LinkUri);
 
-            LicenseInformation licence = CurrentApp.LicenseInformation;
-            Assert.Equal("2814000000000001", licence.CurrentLicenseUserXuid);
-            Assert.Equal(new[] { "chapter-pack" }, licence.ProductLicenses.Select(p => p.Key).ToArray());
+            LicenseInformation license = CurrentApp.LicenseInformation;
+            Assert.Equal("2814000000000001", license.CurrentLicenseUserXuid);
+            Assert.Equal(new[] { "chapter-pack" }, license.ProductLicenses.Select(p => p.Key).ToArray());
 
             GetObjectAsyncOp<ListingInformation> listing = CurrentApp.LoadListingInformationAsync();
             GetStringAsyncOp receipt = CurrentApp.GetAppReceiptAsync(null);
@@ -172,9 +172,9 @@ namespace Tests.Plugins
             Assert.NotEqual(0u, app.Result);
             Assert.NotEqual(0u, product.Result);
             Assert.Null(app.Value);
-            Assert.False(licence.IsActive);
-            Assert.True(licence.IsTrial);
-            Assert.False(licence.ProductLicenses["chapter-pack"].IsActive);
+            Assert.False(license.IsActive);
+            Assert.True(license.IsTrial);
+            Assert.False(license.ProductLicenses["chapter-pack"].IsActive);
         }
 
         [Fact]
@@ -201,7 +201,7 @@ namespace Tests.Plugins
         }
 
         [Fact]
-        public void OnlyTheTestExportMarksPaid_AndTheLicenceChangeIsReported()
+        public void OnlyTheTestExportMarksPaid_AndTheLicenseChangeIsReported()
         {
             bool changed = false;
             CurrentApp.OnLicenseChangedDelegate handler = () => changed = true;
@@ -212,10 +212,10 @@ namespace Tests.Plugins
                 StandIn_MarkPaid(null);
                 StandIn_MarkPaid("chapter-pack");
                 Assert.True(StandIn.WaitFor(() => changed));
-                LicenseInformation licence = CurrentApp.LicenseInformation;
-                Assert.True(licence.IsActive);
-                Assert.False(licence.IsTrial);
-                Assert.True(licence.ProductLicenses["chapter-pack"].IsActive);
+                LicenseInformation license = CurrentApp.LicenseInformation;
+                Assert.True(license.IsActive);
+                Assert.False(license.IsTrial);
+                Assert.True(license.ProductLicenses["chapter-pack"].IsActive);
             }
             finally
             {

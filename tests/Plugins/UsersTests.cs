@@ -228,7 +228,7 @@ namespace Tests.Plugins
 
             StandIn_PairController("Gamepad", 1003, 2);
 
-            Assert.True(StandIn.WaitFor(() => spooner.pairedControllerIds.Contains(1003), 1000));
+            Assert.True(StandIn.WaitFor(() => spooner.pairedControllerIds.Contains(1003)));
         }
 
         [Fact]
