@@ -24,12 +24,12 @@ namespace Tests.Plugins
             SetEnv("CONSOLE_DATA", path, 1);
         }
 
-        public static bool WaitFor(Func<bool> done, int milliseconds = 5000)
+        public static bool WaitFor(Func<bool> done)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (!done())
             {
-                if (watch.ElapsedMilliseconds > milliseconds)
+                if (watch.ElapsedMilliseconds > 5000)
                 {
                     return false;
                 }
