@@ -65,6 +65,15 @@ namespace GarvaRenStart
             return clips;
         }
 
+        /// <summary>
+        /// A stinger for each combo, numbered by its SpecialType (23 the kick, 61 the throw), its clip named after
+        /// the field and the combo.
+        /// </summary>
+        static AudioCombo[] Combos(string field)
+        {
+            return new[] { new AudioCombo { comboNr = 23, comboClip = Clip(field + "Kick") }, new AudioCombo { comboNr = 61, comboClip = Clip(field + "Throw") } };
+        }
+
         /// <summary>A child AudioSource holding a clip named after the field it fills.</summary>
         static AudioSource Source(string field, Transform parent)
         {
@@ -194,7 +203,10 @@ namespace GarvaRenStart
             loading.LoadingComic = ComicCamera("LoadingComic", null);
         }
 
-        /// <summary>A comic panel: its camera and one renderer whose image is StreamingAssets/Comic3D/Scene_nnn/Comic_nnn/Panel.gaac.</summary>
+        /// <summary>
+        /// A comic panel: its camera and one renderer whose image is
+        /// StreamingAssets/Comic3D/Scene_nnn/Comic_nnn/Panel.gaac.
+        /// </summary>
         static CameraComicControl ComicCamera(string name, Transform parent)
         {
             CameraComicControl comic = Make<CameraComicControl>(name, parent, Vector3.zero);
@@ -264,6 +276,11 @@ namespace GarvaRenStart
             Husk = Character<HuskControl>("Husk", CharacterControl.NameChar.Husk, 0);
             Spooner = Character<SpoonerControl>("Spooner", CharacterControl.NameChar.Spooner, 1);
             Tent = Character<TentControl>("Tent", CharacterControl.NameChar.Tent, 2);
+            // The combos' stingers, where the kick's and the throw's clip events reach them.
+            AudioComboControl combos = Spooner.gameObject.AddComponent<AudioComboControl>();
+            combos.AudioCombo = Make<AudioSource>("AudioCombo", Spooner.transform, Vector3.zero);
+            combos.CombosJungle = Combos("CombosJungle");
+            combos.CombosUrban = Combos("CombosUrban");
             game.arrayCharacters = new CharacterControl[] { Husk, Spooner, Tent };
             cam.transCHAR = Husk.transSELF;
 
@@ -290,7 +307,10 @@ namespace GarvaRenStart
             Surroundings();
         }
 
-        /// <summary>Solid ground from x to x2 with its top at top, thick units thick and depth deep (Spooner drops through the bridge at z -3).</summary>
+        /// <summary>
+        /// Solid ground from x to x2 with its top at top, thick units thick and depth deep (Spooner drops through the
+        /// bridge at z -3).
+        /// </summary>
         static Transform Floor(string name, float x, float x2, float top, float thick, float depth = 8)
         {
             return Box<Transform>(name, null, new Vector3((x + x2) / 2, top - thick / 2, 0), new Vector3(x2 - x, thick, depth), Ground, false);
@@ -558,12 +578,16 @@ namespace GarvaRenStart
 
             // The pool past the level end (176-179), up to its edge: its right wall under the ground's thin top is
             // no wall for the hands, so Husk gets close enough for his jump holding up to take him onto the edge
-            // (he hangs there; a jump in the zone lets go, and so does climbing up into the let-go zone just above his
-            // head there); Spooner's ledge at that wall.
+            // (he hangs there at z -2; a jump in the zone lets go, and so does climbing down into the let-go zone
+            // below him there, behind the jump's path; the top-out on the edge takes him up onto the ground);
+            // Spooner's ledge at that wall. The pool's floor is a zone of its own, kept on leaving, so one let go
+            // into the pool is in the pool zone again.
             Box<Transform>("PoolWall", null, new Vector3(179.5f, -1.25f, 0), new Vector3(1, 1.5f, 8), 0, false);
             Zone(ZoneControl.Zone.Pool, new Vector3(177.5f, -0.75f, 0), new Vector3(3, 2.5f, 4), true);
-            Zone(ZoneControl.Zone.LetGo, new Vector3(178.5f, 2.2f, 0), new Vector3(2, 1, 5), true);
+            Zone(ZoneControl.Zone.Pool, new Vector3(177.5f, -1.5f, 0), new Vector3(3, 1, 4), false);
+            Zone(ZoneControl.Zone.LetGo, new Vector3(178.5f, -0.7f, -3), new Vector3(2, 0.8f, 2), true);
             Trigger("PoolUp", new Vector3(179, -1.1f, 0), new Vector3(0.25f, 0.5f, 0), new Vector3(0.5f, 0.6f, 1), typeof(PoolUpAction));
+            Trigger("PoolTop", new Vector3(179.5f, 0.5f, 0), Vector3.zero, new Vector3(1, 1, 5), typeof(TreeEndAction));
             Ledge(179);
         }
 
@@ -577,10 +601,11 @@ namespace GarvaRenStart
         }
 
         /// <summary>
-        /// The tree at 142 (its trunk's triggers at the foot: up; the middle, out of a standing character's
-        /// reach: a jump into its zone grabs it, as does the down key at a jump's height beside it; the top of the branch: up onto it,
-        /// down from it; its zone above a standing head) and the stairs at 148 up to the steel floor (148-152,
-        /// 3.6 high: a drop that does not kill; the cliff at 218 does).
+        /// The tree at 142 (its trunk's triggers at the foot: up; the middle, out of reach of a standing
+        /// character and of one sliding down out of its zone: a jump into its zone grabs it, as does the
+        /// down key at a jump's height beside it; the top of the branch: up onto it, down from it; its zone
+        /// above a standing head) and the stairs at 148 up to the steel floor (148-152, 3.6 high: a drop that
+        /// does not kill; the cliff at 218 does).
         /// </summary>
         static void Climbs()
         {
@@ -588,7 +613,7 @@ namespace GarvaRenStart
             // Deep enough for the climber at z -2.
             Vector3 size = new Vector3(1.2f, 1, 5);
             Trigger("TreeFoot", new Vector3(142, 0.5f, 0), Vector3.zero, size, typeof(TreeUpAction));
-            Trigger("TreeTrunk", new Vector3(142, 1.9f, 0), Vector3.zero, size, typeof(TreeLoopAction), typeof(TreeDownwardsAction));
+            Trigger("TreeTrunk", new Vector3(142, 1.95f, 0), Vector3.zero, size, typeof(TreeLoopAction), typeof(TreeDownwardsAction));
             Trigger("TreeTop", new Vector3(142, 4.1f, 0), Vector3.zero, size, typeof(TreeEndAction), typeof(TreeDownAction));
             Zone(ZoneControl.Zone.Tree, new Vector3(141.25f, 3.1f, 0), new Vector3(3.5f, 3, 4), true);
 
@@ -654,9 +679,9 @@ namespace GarvaRenStart
         }
 
         /// <summary>
-        /// A door: its trigger on the objects' layer (none for a switch door, which only its switch opens), a solid collision
-        /// child, meshes and sounds; a metal door, which only Tent's bash opens, has no trigger: its solid collider on the
-        /// objects' layer is its collision.
+        /// A door: its trigger on the objects' layer (none for a switch door, which only its switch opens), a
+        /// solid collision child, meshes and sounds; a metal door, which only Tent's bash opens, has no trigger:
+        /// its solid collider on the objects' layer is its collision.
         /// </summary>
         static DoorControl Door(string name, float x, DoorControl.TypeOfDoor type)
         {

@@ -139,7 +139,7 @@ public class HuskControl : CharacterControl
                     animCTRL.SetBool("Special", false);
                     animCTRL.SetInteger("SpecialType", 34);
                 }
-                else if (zoneState.Equals(ZoneControl.Zone.Pool) && fSpeedV < 0f)
+                else if (zoneState.Equals(ZoneControl.Zone.Pool) && fSpeedV > 0f)
                 {
                     animCTRL.SetBool("Special", false);
                     animCTRL.SetInteger("SpecialType", 34);

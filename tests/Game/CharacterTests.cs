@@ -61,6 +61,7 @@ namespace Tests.Game
             Assert.True(husk.IsThereInput());
             Assert.True(spooner.IsThereInput());
             Assert.Contains(audio.Source.clip, audio.KickLanding);
+            Assert.Equal("CombosJungleKick", spooner.GetComponent<AudioComboControl>().AudioCombo.clip.name);
         }
 
         [Fact]
@@ -147,7 +148,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void HuskClimbsTheTreeOntoItsBranchAndDownAgainAndGrabsItsTrunkInTheAir()
+        public void HuskClimbsTheTreeOntoItsBranchSlidesDownTheTrunkOntoItsFootAndGrabsItInTheAir()
         {
             Play.Chapter();
             HuskControl husk = Scenes.Husk;
@@ -172,18 +173,18 @@ namespace Tests.Game
             Assert.InRange(husk.transSELF.position.y, 1.8f, 2f);
             Assert.Equal(-2f, husk.transSELF.position.z);
             Assert.True(Climbing(husk));
-            Play.Press(KeyCode.Space);
-            Play.Seconds(1f);
-            Assert.Equal(0f, husk.transSELF.position.z);
-            Play.Press(KeyCode.S);
+            Play.Hold(80, 0.02f, KeyCode.S);
             Play.Seconds(0.3f);
             Assert.False(Climbing(husk));
+            Play.Hold(10, 0.02f, KeyCode.D);
+            Assert.True(husk.transSELF.position.x > 143f);
 
-            RunAndJump(135, 136);
+            RunAndJump(135.5f, 136.5f);
             Assert.True(Climbing(husk));
             Assert.Equal(141.5f, husk.transSELF.position.x, 3);
             Play.Press(KeyCode.Space);
             Play.Seconds(1f);
+            Assert.False(Climbing(husk));
 
             husk.transSELF.position = new Vector3(143.5f, 0, 0);
             Play.Seconds(1f);
@@ -195,7 +196,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void HuskJumpsOntoThePoolsEdgeAndClimbsOutOfIt()
+        public void HuskJumpsOntoThePoolsEdgeLetsGoDownIntoThePoolAndClimbsOutOverTheEdge()
         {
             Play.Chapter();
             HuskControl husk = Scenes.Husk;
@@ -204,16 +205,32 @@ namespace Tests.Game
             Play.Hold(40, 0.02f, KeyCode.D);
             Assert.InRange(husk.transSELF.position.y, -2.05f, -2f);
 
-            Play.Press(KeyCode.Space);
-            Play.Hold(20, 0.02f, KeyCode.W);
-            Assert.Equal(178.7f, husk.transSELF.position.x, 3);
-            Assert.InRange(husk.transSELF.position.y, 0f, 0.1f);
-            Assert.Equal(-2f, husk.transSELF.position.z);
+            // A jump holding the up key onto the edge, where he hangs.
+            void Hang()
+            {
+                Play.Press(KeyCode.Space);
+                Play.Hold(12, 0.02f, KeyCode.W);
+                Play.Seconds(0.3f);
+                Assert.Equal(178.7f, husk.transSELF.position.x, 3);
+                Assert.InRange(husk.transSELF.position.y, 0f, 0.1f);
+                Assert.Equal(-2f, husk.transSELF.position.z);
+                Assert.True(Climbing(husk));
+            }
+            Hang();
+            Play.Hold(25, 0.02f, KeyCode.S);
             Play.Seconds(0.5f);
-            Assert.True(Climbing(husk));
+            Assert.InRange(husk.transSELF.position.y, -2.05f, -2f);
+            Assert.Equal(0f, husk.transSELF.position.z);
+            Play.Hold(10, 0.02f, KeyCode.A);
+            Assert.True(husk.transSELF.position.x < 178f);
+            Play.Hold(15, 0.02f, KeyCode.D);
+
+            Hang();
             Play.Hold(10, 0.02f, KeyCode.W);
+            Play.Seconds(1.2f);
+            Assert.Equal(179.5f, husk.transSELF.position.x, 3);
             Play.Hold(25, 0.02f, KeyCode.D);
-            Assert.True(husk.transSELF.position.x > 180f);
+            Assert.True(husk.transSELF.position.x > 181f);
             Assert.InRange(husk.transSELF.position.y, -0.05f, 0f);
         }
     }

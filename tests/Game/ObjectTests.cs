@@ -75,7 +75,7 @@ namespace Tests.Game
             Play.Seconds(2f);
             Assert.Equal(270f, plank.transSELF.eulerAngles.z, 3);
             Assert.Contains(plank.audioPush.clip, plank.PushSteel);
-            Play.Hold(100, 0.02f, KeyCode.D);
+            Play.Hold(150, 0.02f, KeyCode.D);
             Assert.True(Scenes.Spooner.transSELF.position.x < 55f);
 
             Play.Press(KeyCode.Q);

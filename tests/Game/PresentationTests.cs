@@ -136,7 +136,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void StepsAndLandingsSoundByTheSurfaceUnderfootAndTheMenuPlaysItsClips()
+        public void ALandingSoundsByTheSteelUnderfootAndShakesTheViewAndTheMenuPlaysItsClips()
         {
             Play.EnterChapter(0);
             AudioCharacterControl audio = Scenes.Husk.audioCTRL;

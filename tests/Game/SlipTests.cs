@@ -172,6 +172,7 @@ namespace Tests.Game
             Play.Seconds(1f);
             Assert.True(Scenes.Husk.GetVelocity() > 0f);
             Assert.True(Scenes.Spooner.IsThereInput());
+            Assert.Equal("CombosUrbanThrow", Scenes.Spooner.GetComponent<AudioComboControl>().AudioCombo.clip.name);
         }
 
         [Fact]
