@@ -31,10 +31,14 @@ namespace Examples.Plugins
             AsyncStatus? profile = null;
             ActionAsyncOp invites = null;
             FriendsManager.OnProfileDialogComplete += (status, code) => profile = status;
-            FriendsManager.ShowProfileCardForUser(user, FriendsManager.GetFriendsListForUser(user).First().XboxUserId);
+            FriendProfile first = FriendsManager.GetFriendsListForUser(user).FirstOrDefault();
+            if (first == null)
+                Console.WriteLine("no friend to show a profile card for");
+            else
+                FriendsManager.ShowProfileCardForUser(user, first.XboxUserId);
             FriendsManager.ShowSendInvitesForUser(user, op => invites = op);
-            Program.WaitFor(() => profile != null && invites != null);
-            Console.WriteLine("profile card closed: {0}; invites closed: {1}", profile, (AsyncStatus)invites.Status);
+            Program.WaitFor(() => (profile != null || first == null) && invites != null);
+            Console.WriteLine("profile card closed: {0}; invites closed: {1}", first == null ? "none shown" : profile.ToString(), (AsyncStatus)invites.Status);
 
             var favorites = SocialRelationships.GetSocialRelationshipsFilteredAsync(user, SocialRelationship.Favorite);
             Program.WaitFor(() => favorites.IsComplete);

@@ -49,11 +49,17 @@ namespace Examples.Plugins
             UsersManager.RequestSignIn(AccountPickerOptions.None);
             Program.WaitFor(() => signInDone);
 
-            User other = UsersManager.Users.First(u => u != me);
-            StandIn_PairController("Gamepad", 1001, other.Id);
+            // Pairing and sign-out go to another user, when there is one.
+            User other = UsersManager.Users.FirstOrDefault(u => u != me);
+            int expected = events.Count + (other == null ? 1 : 3);
+            if (other == null)
+                Console.WriteLine("no other user to pair a controller with or sign out");
+            else
+                StandIn_PairController("Gamepad", 1001, other.Id);
             StandIn_AudioDevice(0, me.Id);
-            StandIn_SignOut(other.Id);
-            Program.WaitFor(() => events.Count >= 6);
+            if (other != null)
+                StandIn_SignOut(other.Id);
+            Program.WaitFor(() => events.Count >= expected);
             events.ForEach(e => Console.WriteLine(e));
 
             Console.WriteLine("users now:");

@@ -175,8 +175,9 @@ namespace UnityEngine
 
     /// <summary>
     /// Legacy animation: states are made on first use by name (the scene sets their length); Play() plays the first one.
-    /// While enabled, once a frame after the Animators (Host.Step), a playing clip's time advances, sending the events it
-    /// passes through SendMessage and moving the object its share of move.
+    /// While enabled, once a frame after the coroutines (Host.Step, in the same pass over the objects as the Animators),
+    /// a playing clip's time advances, sending the events it passes through SendMessage and moving the object its share
+    /// of move.
     /// </summary>
     public class Animation : Behaviour
     {
