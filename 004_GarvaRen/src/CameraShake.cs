@@ -22,11 +22,13 @@ public class CameraShake : MonoBehaviour {
 	private float fTime =0f;
 
 	private float _scale;
+	private Vector3 vShakeOffset;
 	public Vector3 vOriginalPos;
 	public Transform transSelf;
 	
 	void OnEnable () {
 		fTime = 0f;
+		vShakeOffset = Vector3.zero;
 		// Falls back to the game camera transform when none is assigned.
 		if(transSelf==null){transSelf=ControlCenter.gameCTRL.camCTRL.transSELF;}
 		vOriginalPos = transSelf.position;
@@ -36,9 +38,9 @@ public class CameraShake : MonoBehaviour {
 	/// Update this instance.
 	/// </summary>
 	void Update () {
-		// The base position is re-read every frame, so the shake offsets add onto whatever else
-		// moved the camera.
-		vOriginalPos = transSelf.position;
+		// The base position is re-read every frame less the last frame's offset, so the shake
+		// offsets add onto whatever else moved the camera without piling up.
+		vOriginalPos = transSelf.position - vShakeOffset;
 		fTime+= Time.deltaTime;
 		
 		float t = fTime/fTimeMAX;
@@ -48,6 +50,7 @@ public class CameraShake : MonoBehaviour {
 		// 20/60 ≈ 0.33 units times the curve.
 		Vector3 newPos = Time.deltaTime * Random.insideUnitSphere * _scale * fScalePlus;
 		transSelf.position = vOriginalPos + newPos;
+		vShakeOffset = newPos;
 		
 		// The curve is sampled over 0..1 of fTimeMAX; the shake stops itself once it passes 1.
 		if(t>=1){enabled = false;}

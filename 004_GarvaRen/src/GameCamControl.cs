@@ -127,9 +127,8 @@ public class GameCamControl : MonoBehaviour {
 		float maxTime = 2;
 		float t = maxTime;
 		while (t>0f) {
-			// The cast truncates t/maxTime, so the radius is 4 only on the first frame and 1
-			// after.
-			kuwaFX.radius = (int)(t/maxTime)*3 + 1;
+			// The radius steps down from 4 to 1 as t runs out.
+			kuwaFX.radius = (int)(t/maxTime*3) + 1;
 			wiggleFX.timer = t/maxTime*20;
 			wiggleFX.scale = t/maxTime*50;
 			distFX.cubicDistortion = t/maxTime * -2;

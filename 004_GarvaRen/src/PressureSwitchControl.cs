@@ -119,9 +119,9 @@ public class PressureSwitchControl : ObjectControl
             return c != null;
         }
 
-        // A collider that is not a character needs a parent transform and counts only when that
-        // parent has a CrateControl.
-        CrateControl crate = obj.transform.parent.GetComponent<CrateControl>();
+        // A collider that is not a character counts only when it has a parent with a
+        // CrateControl.
+        CrateControl crate = obj.transform.parent ? obj.transform.parent.GetComponent<CrateControl>() : null;
         return crate != null;
     }
 

@@ -155,7 +155,7 @@ public class RopeBridgeControl : MonoBehaviour
             {
                 if (transform.GetChild(i).childCount > 0)
                 {
-                    for (int j = 0; j < transform.GetChild(i).childCount; j++)
+                    for (int j = transform.GetChild(i).childCount - 1; j >= 0; j--)
                     {
                         transform.GetChild(i).GetChild(j).SetParent(transform, false);
                     }

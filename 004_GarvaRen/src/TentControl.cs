@@ -47,7 +47,7 @@ public class TentControl : CharacterControl {
 		// While input is locked, holding something still lets the button act on the held object;
 		// otherwise the press is dropped.
 		if(!bCanInput){
-			if(bHoldingSomething){CheckForHoldingObject();}
+			if(bHoldingSomething){CheckForHoldingObject();return;}
 			else{
 				return;
 			}

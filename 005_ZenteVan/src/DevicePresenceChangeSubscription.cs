@@ -155,9 +155,10 @@ namespace ZenteVan
                 args.SetNativePtr(lresults);
             }
 
-            if (DevicePresenceChanged != null)
+            DevicePresenceChangedDelegate handler = DevicePresenceChanged;
+            if (handler != null)
             {
-                DevicePresenceChanged(args, this);
+                handler(args, this);
             }
         }
 

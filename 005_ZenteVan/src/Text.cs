@@ -470,9 +470,10 @@ namespace ZenteVan
             }
 
             // calling back into .NET
-            if (TitlePresenceChanged != null)
+            TitlePresenceChangedDelegate handler = TitlePresenceChanged;
+            if (handler != null)
             {
-                TitlePresenceChanged(args, this);
+                handler(args, this);
             }
         }
 

@@ -18,7 +18,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void TheCameraFollowsTheSelectedCharacterWithinTheLevelLimitsAndWidensOverTheBridge()
+        public void TheCameraFollowsTheSelectedCharacterWithinTheLevelLimitsShakesInPlaceAndWidensOverTheBridge()
         {
             Play.EnterChapter(0);
             Transform cam = ControlCenter.gameCTRL.camCTRL.transSELF;
@@ -26,6 +26,14 @@ namespace Tests.Game
             Play.Seconds(6f);
             Assert.InRange(cam.position.x, 99.8f, 100.2f);
             Assert.Equal(5f, ControlCenter.gameCTRL.camCTRL.cam.orthographicSize);
+            float z = cam.position.z;
+            CameraShake shake = cam.GetComponent<CameraShake>();
+            shake.SetScale(1f);
+            shake.enabled = true;
+            Play.Seconds(10.1f);
+            Assert.False(shake.enabled);
+            Assert.InRange(cam.position.x, 99.8f, 100.2f);
+            Assert.Equal(z, cam.position.z, 2);
 
             Scenes.Husk.transSELF.position = new Vector3(113, 0, 0);
             Play.Seconds(6f);

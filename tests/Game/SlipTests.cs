@@ -88,13 +88,21 @@ namespace Tests.Game
             Play.EnterChapter(0);
             RopeBridgeControl bridge = GameObject.Find("RopeBridge").GetComponent<RopeBridgeControl>();
             Transform first = new GameObject("Liana").transform, last = new GameObject("Liana").transform;
+            Transform second = new GameObject("Liana").transform;
             first.SetParent(bridge.transform, false);
+            second.SetParent(bridge.transform, false);
             last.SetParent(bridge.transform, false);
             first.position = new Vector3(115.2f, -1, 0);
+            second.position = new Vector3(115.3f, -1, 0);
             last.position = new Vector3(124.8f, -1, 0);
             bridge.CreateBridge();
             Assert.Equal("Point_0", first.parent.name);
             Assert.Equal("Point_9", last.parent.name);
+
+            // Rebuilt, a point's two lianas both hang on.
+            bridge.CreateBridge();
+            Assert.Equal("Point_0", first.parent.name);
+            Assert.Same(first.parent, second.parent);
         }
 
         [Fact]

@@ -301,8 +301,9 @@ namespace ConsoleUtils
                     op.FreeHandle();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ConsoleUtilsLog.LogCallbackException(Utils.FormatException(ex));
             }
         }
 
@@ -332,8 +333,9 @@ namespace ConsoleUtils
                     op.FreeHandle();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ConsoleUtilsLog.LogCallbackException(Utils.FormatException(ex));
             }
         }
 
@@ -420,9 +422,7 @@ namespace ConsoleUtils
         public static GetPODAsyncOp<bool> TrySnapSelf(GetPODAsyncOp<bool>.GetPODAsyncCallback callback = null)
         {
             GetPODAsyncOp<bool> op = new GetPODAsyncOp<bool>(callback);
-            // Passes the method group, so a new delegate is made per call and only the native side
-            // holds it while pending.
-            return op.Validate(ConsoleUtilsPlugin.TrySnapSelf(TrySnapThunk, op.GetHandle()));
+            return op.Validate(ConsoleUtilsPlugin.TrySnapSelf(gTrySnapThunk, op.GetHandle()));
         }
 
         private static String m_scid;

@@ -104,9 +104,10 @@ namespace GarvaRen
         private void OnTriggerEnter(Collider col)
         {
             CharacterControl c = col.GetComponent<CharacterControl>();
-            if (c)
+            // Only the first character entering the trigger opens or breaks the door, and that
+            // ends the bash interaction.
+            if (c && bCanInteract)
             {
-                // Any character entering the trigger ends the bash interaction.
                 bCanInteract = false;
 
                 if (c.Name == CharacterControl.NameChar.Husk)
