@@ -44,13 +44,10 @@ public class TentControl : CharacterControl {
 	}
 	
 	public override void InputAction2(){
-		// While input is locked, holding something still lets the button act on the held object;
-		// otherwise the press is dropped.
+		// While input is locked, the button acts on the held object, if any, and on nothing else.
 		if(!bCanInput){
-			if(bHoldingSomething){CheckForHoldingObject();return;}
-			else{
-				return;
-			}
+			if(bHoldingSomething){CheckForHoldingObject();}
+			return;
 		}
 		// Objects within 1.25 take priority over combos here, the reverse of the other character.
 		if(!CheckForObjects(1.25f)){CheckForCombos(-1);}
